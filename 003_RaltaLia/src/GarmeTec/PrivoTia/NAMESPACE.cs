@@ -1,0 +1,9 @@
+namespace RaltaLia.GarmeTec.PrivoTia
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class NAMESPACE
+    {
+    }
+}

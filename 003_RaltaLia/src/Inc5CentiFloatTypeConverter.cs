@@ -1,0 +1,57 @@
+using System;
+using System.ComponentModel;
+
+namespace RaltaLia
+{
+    class Inc5CentiFloatTypeConverter : LVFloatTypeConverter, IPropertyEventReceiver
+    {
+        public Inc5CentiFloatTypeConverter()
+        {
+            step = 0.05f;
+            fineStep = 0.01f;
+        }
+
+        protected float step;
+        protected float fineStep;
+
+        /// <summary>
+        /// Steps by 0.05, or 0.01 with Ctrl held; e.g. 1.00 with delta 1 gives 1.05.
+        /// </summary>
+        public void MouseWheel(int delta, int x, int y, System.ComponentModel.PropertyDescriptor descriptor, PropertySpec spec, bool ctrl)
+        {
+
+            if (spec.Up != null && spec.Bottom != null)
+            {
+                float newUp;
+                if (ctrl)
+                {
+                    newUp = (float)Math.Round((float)descriptor.GetValue(spec) + (delta * fineStep), 3);
+                }
+                else
+                {
+                    // Rounding drops float noise so repeated steps stay on the grid.
+                    newUp = (float)Math.Round((float)descriptor.GetValue(spec) + (delta * step), 2);
+                }
+                // Both limits at zero mean no range; otherwise values past one limit wrap to the
+                // other.
+                if ((((float)spec.Up) != 0) || (((float)spec.Bottom) != 0))
+                {
+                    if (newUp > ((float)spec.Up))
+                    {
+                        newUp = (float)spec.Bottom;
+                    }
+
+                    if (newUp < ((float)spec.Bottom))
+                    {
+                        newUp = (float)spec.Up;
+                    }
+                }
+                // Writes only when the rounded value differs from the current one.
+                if (newUp != (float)descriptor.GetValue(spec))
+                {
+                    descriptor.SetValue(spec, newUp);
+                }
+            }
+        }
+    }
+}
