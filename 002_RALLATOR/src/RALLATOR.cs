@@ -454,7 +454,7 @@ namespace RALLATOR
 
             // A NAK reply causes exactly one resend of the same frame. A second NAK returns -9999,
             // and any other reply counts as success (0).
-            if (ReadCommPort()[1] == 0x15)	/*	0x15 = Not available	*/
+            if (ReadCommPort()[0] == 0x15)	/*	0x15 = Not available	*/
             {
                 try
                 {
