@@ -240,7 +240,7 @@ namespace RaltaLia
 			[ComVisible(true)]
 			get 
 			{
-				return members[aIndex];
+				return members[(ParamId)aIndex];
 			}
 		}
 

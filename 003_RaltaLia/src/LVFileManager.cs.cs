@@ -376,7 +376,7 @@ namespace RaltaLia
 		}
 
 		/// <summary>
-		/// Export the current file of the LVFileManager list to the external saving format.
+		/// Export the file specified by aID from LVFileManager to the external saving format.
 		/// </summary>
 		/// <param name="aPath">String containing the absolute path of the exported file.</param>
 		[ComVisible(true)]
@@ -387,7 +387,7 @@ namespace RaltaLia
 				// The type must declare a static ExportFile taking (aDefaultType, string).
 				aDefaultType.GetMethod("ExportFile", 
 					new Type[]{aDefaultType, typeof(string)}).Invoke(null, 
-					new object[]{this.files[this.CurrentID], aPath});
+					new object[]{this.files[aID], aPath});
 			}
 		}
 
@@ -594,10 +594,9 @@ namespace RaltaLia
 			
 			for (int i = 0; i < this.mruList.Count; i++)
 			{
-				// After RemoveAt the next item shifts into index i and is not checked, so
-				// back-to-back duplicates are not all removed.
+				// After RemoveAt the next item shifts into index i, so i steps back to check it.
 				if(this.mruList[i].Equals(aFileName))
-					this.mruList.RemoveAt(i);
+					this.mruList.RemoveAt(i--);
 			}
 
 			this.RefreshMRUList();

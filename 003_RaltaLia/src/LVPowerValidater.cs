@@ -41,8 +41,8 @@ namespace RaltaLia
         {
             bool isOk = false;
             // The bit test clears the lowest set bit; 8 & 7 is 0 and passes, 6 & 5 is 4 and fails.
-            // Zero also passes. Only the number given to the constructor is checked, never val.
-            if((this.mNumberToCheckFor & (this.mNumberToCheckFor - 1)) == 0)
+            // Zero also passes.
+            if(((int)val & ((int)val - 1)) == 0)
             {
                 isOk = true;
             }

@@ -61,9 +61,10 @@ namespace RaltaLia
             [ComVisible (true)]
             set
             {
-                // The setter only runs the lookup and stores nothing, so assigning through this
-                // indexer has no effect.
-                GetSetting(category, name);
+                // The setting found under this category and name is replaced; with none found,
+                // the value is stored under its own Id.
+                LVSetting old = GetSetting(category, name);
+                mSettings[old != null ? old.Id : value.Id] = value;
             }
         }
 

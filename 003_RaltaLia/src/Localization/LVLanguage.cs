@@ -8,7 +8,6 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 
-using RaltaLia.Drawing;
 using RaltaLia.Settings;
 
 namespace RaltaLia.Localization

@@ -65,10 +65,9 @@ namespace RaltaLia.Settings
                             j = (long)va.Up;
                         }
                         s = j.ToString();
-                        // Without a ValidationAttribute the cleaned text is not used and the base
-                        // converter parses the original value.
-                        return base.ConvertFrom(context, culture, s);
                     }
+                    // Without a ValidationAttribute the cleaned text is passed on unclamped.
+                    return base.ConvertFrom(context, culture, s);
                 }
                 catch { return base.ConvertFrom(context, culture, value); }
             }

@@ -732,16 +732,14 @@ namespace RaltaLia.Settings
                 {
                     int i = int.Parse(s);
                     ValidationAttribute att = (ValidationAttribute)context.PropertyDescriptor.Attributes[typeof(ValidationAttribute)];
-                    // With no ValidationAttribute, the try falls through and the unfiltered
-                    // original text goes to the base converter, which may throw on stray
-                    // characters.
+                    // With no ValidationAttribute the cleaned text is passed on unclamped.
                     if (att != null)
                     {
                         if (i < (int)att.Bottom) i = (int)att.Bottom;
                         if (i > (int)att.Up) i = (int)att.Up;
                         s = i.ToString();
-                        return base.ConvertFrom(context, culture, s);
                     }
+                    return base.ConvertFrom(context, culture, s);
                 }
                 catch
                 {

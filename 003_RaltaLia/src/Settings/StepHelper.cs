@@ -1,22 +1,11 @@
-using RaltaLia.Controls;
 using System;
 
 namespace RaltaLia.Settings
 {
     /// <summary>
-    /// Returns val moved by nbSteps multiples of step; nbSteps carries the raw wheel delta, so its
-    /// sign sets the direction.
-    /// </summary>
-    public delegate object StepOperation(object val, object step, int nbSteps);
-    /// <summary>
     /// Same sign convention as IComparable.CompareTo: negative, zero or positive.
     /// </summary>
     public delegate int CompareOperation(object val1, object val2);
-    /// <summary>
-    /// Gets the bounded value and may replace it; whatever it returns is what gets compared and
-    /// stored.
-    /// </summary>
-    public delegate object ValidateOperation(object val, SettingModifier modifier);
 
     internal static class StepHelper
     {
