@@ -28,6 +28,16 @@ namespace RaltaLia.Tests.Core
 
     internal enum Key { Gain, Mode }
 
+    internal class GridSettings : LVCommonSettings
+    {
+        public static readonly LVSettingCategory Category = new LVSettingCategory("Grid");
+
+        public GridSettings()
+        {
+            mSettings.Add(new LVSetting(9, 1, "Gain", "Cat", "", typeof(int), new[] { Category }, null, new IValidater[] { new LVDomainValidater(0, 10) }, "RaltaLia.IncIntTypeConverter, RaltaLia"));
+        }
+    }
+
     /// <summary>The context a property grid hands a converter: the edited property.</summary>
     internal class Context : ITypeDescriptorContext
     {
@@ -137,12 +147,15 @@ namespace RaltaLia.Tests.Core
             converter.MouseWheel(-2, 0, 0, true, (SettingModifier)s.GetModifier("Offset"));
             Assert.Equal(9.8f, s.Offset);
 
-            // The settings grid: an LVSetting in a PropertyBag, bounded by its domain validater.
-            LVSetting gain = new LVSetting(9, 1, "Gain", "Cat", "", typeof(int), null, null, new IValidater[] { new LVDomainValidater(0, 10) }, "RaltaLia.IncIntTypeConverter, RaltaLia");
+            // The settings grid, filled as LVSettingsPanel.ActivateSection does; the setting is
+            // bounded by its domain validater.
+            GridSettings settings = new GridSettings();
             PropertyBag bag = new PropertyBag();
-            bag.GetValue += (o, e) => e.Value = gain.Value;
-            bag.SetValue += (o, e) => gain.Value = e.Value;
-            bag.Properties.Add(gain.PropertySpec);
+            bag.GetValue += settings.GetValue;
+            bag.SetValue += settings.SetValue;
+            foreach (LVSetting setting in settings[GridSettings.Category])
+                bag.Properties.Add(setting.PropertySpec);
+            LVSetting gain = settings[1];
             PropertyDescriptor pd = bag.GetProperties()[0];
             ((IPropertyEventReceiver)pd.Converter).MouseWheel(1, 0, 0, pd, bag.Properties[0], false);
             Assert.Equal(10, gain.Value);

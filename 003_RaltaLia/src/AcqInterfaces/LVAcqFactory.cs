@@ -16,10 +16,8 @@ namespace RaltaLia.AcqInterfaces
 
             // Get the Title of the assembly
             string domainName = ((AssemblyTitleAttribute)a.GetCustomAttributes(typeof(AssemblyTitleAttribute), false)[0]).Title;
-            // Splits on backslash only, so the path is expected in Windows form; what remains
-            // after Remove is the folder, with its trailing separator kept.
-            string[] pathSplit = assemblyPath.Split('\\');
-            string assemblyFileName = pathSplit[pathSplit.Length - 1];
+            // What remains after Remove is the folder, with its trailing separator kept.
+            string assemblyFileName = System.IO.Path.GetFileName(assemblyPath);
             assemblyPath = assemblyPath.Remove(assemblyPath.Length - assemblyFileName.Length, assemblyFileName.Length);
 
             // Build the AppDomain
@@ -30,7 +28,7 @@ namespace RaltaLia.AcqInterfaces
             assemblyFileName = assemblyName.Name;
             AppDomainSetup setup = new AppDomainSetup();
             // The new domain resolves assemblies from the plug-in's own folder, not the host's.
-            setup.ApplicationBase = "file:///" + assemblyPath;
+            setup.ApplicationBase = assemblyPath;
             Evidence setupEvidenceEvidence = AppDomain.CurrentDomain.Evidence;
             AppDomain instanciationDomain = AppDomain.CreateDomain(domainName, setupEvidenceEvidence, setup);
             instanciationDomain.InitializeLifetimeService();

@@ -118,7 +118,7 @@ namespace RaltaLia.Net
             if (receivedData.Length != 0)
             {
                 // Forward data
-                mReceiveHandler.Invoke(this, new LVTcpClientArgs(receivedData));
+                mReceiveHandler.Invoke(this, new LVTcpClientArgs(receivedData) { ByteCount = receivedData.Length });
 
                 // The next read on this client begins only after the handler returns, so handler
                 // calls for one client happen one at a time.

@@ -258,7 +258,7 @@ namespace RaltaLia.GarmeTec.Acq
 
             switch (connectionMode)
             {
-                case ModuleConnectionMode.SIMULATION:
+                case ModuleConnectionMode.Simulation:
                     acq8960 = new GarmeTecPtsSimulator(module8960Index);
                     break;
 

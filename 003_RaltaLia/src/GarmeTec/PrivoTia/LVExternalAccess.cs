@@ -34,7 +34,7 @@ using RaltaLia.OpcInterface;
 
 namespace RaltaLia.GarmeTec.PrivoTia
 {
-	class LVAppSettings:RaltaLia.GarmeTec.PrivoTia.LVCommonSettings
+	class LVAppSettings:RaltaLia.LVCommonSettings
 	{
 		public LVAppSettings():base()
 		{

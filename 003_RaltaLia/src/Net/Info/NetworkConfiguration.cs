@@ -267,6 +267,8 @@ namespace RaltaLia.Net.Info
 				return "127.0.0.1"; 
 			}
                 
+			// No adapter shares the server's subnet.
+			if (validIP.Equals(IPAddress.None)) return "127.0.0.1";
 			return validIP.ToString();
 			
 		}

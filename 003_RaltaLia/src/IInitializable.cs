@@ -1,0 +1,10 @@
+namespace RaltaLia
+{
+	/// <summary>
+	/// A module that the application initializes once it is created and its connection mode set.
+	/// </summary>
+	internal interface IInitializable
+	{
+		void Initialize();
+	}
+}

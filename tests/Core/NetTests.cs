@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using RaltaLia.Net;
+using RaltaLia.Net.Info;
+using Xunit;
+
+namespace RaltaLia.Tests.Core
+{
+    public class NetTests
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+        [Fact]
+        public void ServerAndClientExchangeDataOnLoopbackAndReportErrors()
+        {
+            int port = LVTcpBase.FindAvailablePort();
+            string serverGot = null, clientGot = null;
+            Exception serverError = null, clientError = null;
+            AutoResetEvent serverEvent = new AutoResetEvent(false), clientEvent = new AutoResetEvent(false);
+            LVTcpServer server = new LVTcpServer(1,
+                (s, e) => { serverGot = Encoding.ASCII.GetString(e.DataBuffer, 0, e.ByteCount); serverEvent.Set(); },
+                socket => serverEvent.Set(),
+                (s, e) => { serverError = e; serverEvent.Set(); });
+            server.Start("127.0.0.1", port);
+
+            LVTcpClient client = new LVTcpClient(256,
+                (s, e) => { clientGot = Encoding.ASCII.GetString(e.DataBuffer, 0, e.ByteCount); clientEvent.Set(); },
+                (s, e) => { clientError = e; clientEvent.Set(); });
+            client.Connect("127.0.0.1", port);
+            Assert.True(serverEvent.WaitOne(Wait));
+            client.Send(Encoding.ASCII.GetBytes("ping"));
+            Assert.True(serverEvent.WaitOne(Wait));
+            Assert.Equal("ping", serverGot);
+            server.Send(server.Clients, Encoding.ASCII.GetBytes("pong"));
+            Assert.True(clientEvent.WaitOne(Wait));
+            Assert.Equal("pong", clientGot);
+
+            // A second client is over the limit of one.
+            LVTcpClient extra = new LVTcpClient(256, (s, e) => { }, (s, e) => { });
+            extra.Connect("127.0.0.1", port);
+            Assert.True(serverEvent.WaitOne(Wait));
+            Assert.Equal("Maximum clients count exceeded!", serverError.Message);
+
+            server.Stop();
+            Assert.False(server.IsRunning);
+            Assert.True(clientEvent.WaitOne(Wait));
+            Assert.NotNull(clientError);
+        }
+
+        [Fact]
+        public void LocalAddressForAServerOnThisMachine()
+        {
+            // Here neither WMI nor the IP Helper library answers, so the loopback address is used.
+            Assert.Equal("127.0.0.1", NetworkConfiguration.GetLocalIPFromServerAddress("localhost"));
+            Assert.Equal("127.0.0.1", NetworkConfiguration.GetLocalIPFromServerAddress("127.0.0.1"));
+            Assert.Equal("", NetworkConfiguration.GetLocalDomainName());
+
+            // Where the adapters are known, the one in the server's subnet is chosen.
+            NetworkConfiguration.AdapterTCPIPSettings lan = new NetworkConfiguration.AdapterTCPIPSettings
+            {
+                Ips = new[] { IPAddress.Parse("192.168.7.20") },
+                SubnetMasks = new[] { IPAddress.Parse("255.255.255.0") }
+            };
+            List<NetworkConfiguration.AdapterTCPIPSettings> adapters = new List<NetworkConfiguration.AdapterTCPIPSettings> { lan };
+            Assert.Equal(IPAddress.Parse("192.168.7.20"), NetworkConfiguration.CheckHostServerSubnet(adapters, new[] { IPAddress.Parse("192.168.7.3") }));
+            Assert.Equal(IPAddress.None, NetworkConfiguration.CheckHostServerSubnet(adapters, new[] { IPAddress.Parse("192.168.8.3") }));
+        }
+    }
+}
