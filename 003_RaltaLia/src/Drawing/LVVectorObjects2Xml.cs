@@ -104,7 +104,7 @@ namespace RaltaLia.Drawing
 
             lvtextnode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Font", nameArray, valueArray));
 
-            lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString()));
+            lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
             lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "DrawingOrder", paramDrawingOrder));
 
@@ -174,7 +174,7 @@ namespace RaltaLia.Drawing
             vectorObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Brush", nameArray2, valueArray2));
 
             vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "ObjectStyle", paramObjectStyle));
-            vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString()));
+            vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
             vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "DrawingOrder", paramDrawingOrder));
 
@@ -214,7 +214,7 @@ namespace RaltaLia.Drawing
             String[] nameArray = { "color", "width" };
             String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000") };
             segmentObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
-            segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString()));
+            segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "DrawingOrder", paramDrawingOrder));
 
@@ -253,7 +253,7 @@ namespace RaltaLia.Drawing
             String[] nameArray = { "color", "width" };
             String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000") };
             curveObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
-            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString()));
+            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "DrawingOrder", paramDrawingOrder));
 
@@ -298,7 +298,7 @@ namespace RaltaLia.Drawing
             String[] valueArray2 = { paramBrushColor, paramBrushType };
             circleObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Brush", nameArray2, valueArray2));
 
-            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString()));
+            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "DrawingOrder", paramDrawingOrder));
 

@@ -799,15 +799,14 @@ namespace RaltaLia.Drawing
                 aFontStyle = "STRIKEOUT";
             }
 
-            // This undoes the font-size shift applied on load, but it writes into mPoints itself,
-            // so each call moves the stored point down by one font size. A second export of the
-            // same object without reloading writes a different Y than the first.
-            mPoints[0] = new PointF(mPoints[0].X, mPoints[0].Y + DisplayInfo.FontSize);
+            // This undoes the font-size shift applied on load, on a copy so the text stays put.
+            PointF[] aPoints = (PointF[])mPoints.Clone();
+            aPoints[0] = new PointF(aPoints[0].X, aPoints[0].Y + DisplayInfo.FontSize);
             // The element name is everything before the first underscore in Name, which the XML
             // constructor builds as node name plus "_" plus id. If Name has no underscore, IndexOf
             // returns -1 and Substring throws.
             return LVVectorObjects2Xml.CreateTextObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")),
-                                 this.Id.ToString(), mPoints, this.Text, aJustification, this.DisplayInfo.FontFamily.Name.ToString().ToUpper(), DisplayInfo.FontSize,
+                                 this.Id.ToString(), aPoints, this.Text, aJustification, this.DisplayInfo.FontFamily.Name.ToString().ToUpper(), DisplayInfo.FontSize,
                                  this.DisplayInfo.ActiveBrushColor.Name.ToString().ToUpper(),
                                  aFontStyle, aShadow, this.Layer.ToString(), this.DrawingOrder.ToString(),
                                  null, TextContainerId, Order.ToString());

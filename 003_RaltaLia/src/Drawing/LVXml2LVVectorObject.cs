@@ -43,6 +43,7 @@ namespace RaltaLia.Drawing {
 			for(int i=0;i<lXmlNodeList.Count;i++){	//We get the graphic objects in the xml file
 				if(lXmlNodeList[i].Name!="LAYER"){
 					LVGraphicObjectInfo lGraphicObject=new LVGraphicObjectInfo(lXmlNodeList[i]);
+					lGraphicObject.TextContainerId=VerifyTextContainer(lXmlNodeList,i);
 					AddGraphicObjectsToLayerDictionnary(lGraphicLayerDictionnary,lGraphicObject);
 				}
 			}

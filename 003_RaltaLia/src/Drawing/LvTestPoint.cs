@@ -269,7 +269,7 @@ namespace RaltaLia.Drawing
 				// write it back.
 				if(strLineStyle=="NONE") 
 				{
-					mLVDisplayInfo=new LVDisplayInfo(Color.Transparent,brushColor);
+					mLVDisplayInfo=new LVDisplayInfo(brushColor,LVDisplayInfo.ColorMode.Fill);
 					BorderColor=penColor;
 				}
 				else 
