@@ -236,7 +236,7 @@ namespace RaltaLia.Windows.Forms
 
             // cursor drawing
             // Cursor horizontal position
-            float posX = (offsetWidth / 2) + cursorPosition * sizeDivisions.Width * nbDivisions / maxScaleValue;
+            float posX = (offsetWidth / 2) + (cursorPosition - minScaleValue) * sizeDivisions.Width * nbDivisions / (maxScaleValue - minScaleValue);
 
             // Display of the cursor
             g.DrawLine(pen, new PointF(VisibleWindowLocation.X + posX, VisibleWindowLocation.Y + offsetHeight * 0.25f),
@@ -265,8 +265,8 @@ namespace RaltaLia.Windows.Forms
 
                 // Subtracting the estimated width puts the right edge of the text at boundary i.
                 // The text sits below the divisions with a gap of one font size.
-                tempTextPoint = new PointF( (offsetWidth / 2) + i * sizeDivisions.Width - textSize.Width,
-                    offsetHeight / 2 + sizeDivisions.Height + font.SizeInPoints);
+                tempTextPoint = new PointF(VisibleWindowLocation.X + (offsetWidth / 2) + i * sizeDivisions.Width - textSize.Width,
+                    VisibleWindowLocation.Y + offsetHeight / 2 + sizeDivisions.Height + font.SizeInPoints);
 
                 g.DrawString(tempStringValue, font, brush, tempTextPoint);
             }

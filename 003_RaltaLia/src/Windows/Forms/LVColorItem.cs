@@ -128,7 +128,7 @@ namespace RaltaLia.Windows.Forms
 		/// <summary>
 		/// This event is raised when a new color is selected.
 		/// </summary>
-        [ComVisible(true)]
+        [method: ComVisible(true)]
         public event EventHandler ColorChanged;
 
 		/// <summary>

@@ -165,8 +165,8 @@ namespace RaltaLia.Windows.Forms
 
 			switch (mOrientation)
 			{
-				case Orientation.UP:
-				case Orientation.DOWN:
+				case Orientation.North:
+				case Orientation.South:
 					// Pixel width of one major division. Example: width 400 and 10 divisions give
 					// 40 pixels per step.
 					mDivisionWidth = ((float)WindowSize.Width) / ((float)mDivisionNb);
@@ -174,8 +174,8 @@ namespace RaltaLia.Windows.Forms
 					DrawHorizontalDivision(g);
 					DrawHorizontalNumber(g);
 					break;
-				case Orientation.LEFT:
-				case Orientation.RIGHT:
+				case Orientation.West:
+				case Orientation.East:
 					mDivisionWidth = ((float)WindowSize.Height) / ((float)mDivisionNb);
 					DrawVerticalAxis(g);
 					DrawVerticalDivision(g);

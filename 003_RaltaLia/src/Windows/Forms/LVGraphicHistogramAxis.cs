@@ -65,16 +65,16 @@ namespace RaltaLia.Windows.Forms
 		{
 			float axisData;
 			
-			// East/West map x across the width here, while GetImgDataFromAxisData maps East/West
-			// onto the height. The two conversions are not inverses of each other.
-			if(Orientation == Orientation.East || Orientation == Orientation.West)
+			// North/South map x across the width and East/West y up the height, as
+			// GetImgDataFromAxisData does.
+			if(Orientation == Orientation.North || Orientation == Orientation.South)
 			{
 				// The result is truncated to a whole axis value before it is returned as a float.
 				// With min 0, max 110, width 220 and pixel 45, this gives 22.5, which becomes 22.
 				axisData = (int)((((float)mMax - (float)mMin) / (float)WindowSize.Width)
 					* (float)aImgData + (float)mMin);
 			}
-			else if(Orientation == Orientation.North || Orientation == Orientation.South)
+			else if(Orientation == Orientation.East || Orientation == Orientation.West)
 				axisData = (int)((((float)mMax - (float)mMin)/((float)WindowSize.Height))
 					* (float)((float)WindowSize.Height - (float)aImgData) + (float)mMin);
 			else

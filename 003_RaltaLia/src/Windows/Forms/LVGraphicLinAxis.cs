@@ -45,9 +45,9 @@ namespace RaltaLia.Windows.Forms
                 range = (float)(this.mMax - this.mMin);
                 if (this.Invert)
                 {
-                    // Mirrors the non-inverted result about mMax. With mMin 0, mMax 110 and width
-                    // 220, pixel 40 maps to 20 normally and to 110 - 20 = 90 when inverted.
-                    return (float)(this.mMax - (((float)(range / this.WindowSize.Width) * aImgData) + (float)this.mMin));
+                    // Counts down from mMax. With mMin 0, mMax 110 and width 220, pixel 40 maps to
+                    // 20 normally and to 110 - 20 = 90 when inverted.
+                    return (float)(this.mMax - ((float)(range / this.WindowSize.Width) * aImgData));
                 }
 
                 return (float)(((float)(range / this.WindowSize.Width) * aImgData) + (float)this.mMin);

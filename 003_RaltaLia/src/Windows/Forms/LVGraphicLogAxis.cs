@@ -67,20 +67,17 @@ namespace RaltaLia.Windows.Forms
             if (this.Orientation == RaltaLia.Windows.Forms.Orientation.North || this.Orientation == RaltaLia.Windows.Forms.Orientation.South)
             {
                 range = this.mMax - this.mMin;
-                // The inverted result is mMax minus the power, so it does not mirror
-                // GetImgDataFromAxisData's inverted form. Callers that round-trip values rely on
-                // both staying as they are.
+                // Inverted axes count the offset from the right edge, as GetImgDataFromAxisData does.
                 if (Invert)
-                    return (this.mMax - (float)Math.Pow((double)mBase, (double)(range / WindowSize.Width * aImgData + this.mMin)));
+                    return ((float)Math.Pow((double)mBase, (double)(range / WindowSize.Width * (WindowSize.Width - aImgData) + this.mMin)));
                 else
                     return ((float)Math.Pow((double)mBase, (double)(range / WindowSize.Width * aImgData + this.mMin)));
             }
             else if (this.Orientation == RaltaLia.Windows.Forms.Orientation.East || this.Orientation == RaltaLia.Windows.Forms.Orientation.West)
             {
                 range = this.mMax - this.mMin;
-                // Vertical axes subtract from the height, so the result depends on
-                // WindowSize.Height as well as the exponent.
-                return ((float)(WindowSize.Height - (float)Math.Pow((double)mBase, (double)(range / WindowSize.Height * aImgData + this.mMin))));
+                // Vertical axes count up from the bottom edge.
+                return ((float)Math.Pow((double)mBase, (double)(range / WindowSize.Height * (WindowSize.Height - aImgData) + this.mMin)));
             }
 
             // Any other orientation has no mapping and yields 0.

@@ -60,7 +60,9 @@ namespace RaltaLia.Windows.Forms
 		private bool bMainPanelNeedRedraw = false;
 
 		[DllImport("user32.dll", EntryPoint = "LockWindowUpdate")]
-		private static extern IntPtr LockWindowUpdate(IntPtr intPtr);
+		private static extern IntPtr LockWindowUpdateWin32(IntPtr intPtr);
+		// Mono has no user32 LockWindowUpdate; there painting simply goes unlocked.
+		private static IntPtr LockWindowUpdate(IntPtr intPtr) { return Environment.OSVersion.Platform == PlatformID.Unix ? IntPtr.Zero : LockWindowUpdateWin32(intPtr); }
 		#region Constructor
 		public LVGraphicPanel()
 		{
@@ -974,7 +976,6 @@ namespace RaltaLia.Windows.Forms
 		}
 
     #region Events
-    [ComVisible(true)]
     public event MouseEventHandler CenterPanelClick
     {
       [ComVisible(true)]
@@ -988,7 +989,6 @@ namespace RaltaLia.Windows.Forms
         evtCenterPanelClick -= value;
       }
     }
-    [ComVisible(true)]
     public event EventHandler CenterPanelDoubleClick
     {
       [ComVisible(true)]
@@ -1002,7 +1002,6 @@ namespace RaltaLia.Windows.Forms
         evtCenterPanelDoubleClick -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectClick CenterPanelObjMouseDown
     {
       [ComVisible(true)]
@@ -1016,7 +1015,6 @@ namespace RaltaLia.Windows.Forms
         evtCenterPanelObjMouseDown -= value;
       }
     }
-    [ComVisible(true)]
     public event MouseEventHandler LeftPanelClick
     {
       [ComVisible(true)]
@@ -1030,7 +1028,6 @@ namespace RaltaLia.Windows.Forms
         evtLeftPanelClick -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectClick LeftPanelObjMouseDown
     {
       [ComVisible(true)]
@@ -1044,7 +1041,6 @@ namespace RaltaLia.Windows.Forms
         evtLeftPanelObjMouseDown -= value;
       }
     }
-    [ComVisible(true)]
     public event MouseEventHandler RightPanelClick
     {
       [ComVisible(true)]
@@ -1058,7 +1054,6 @@ namespace RaltaLia.Windows.Forms
         evtRightPanelClick -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectClick RightPanelObjMouseDown
     {
       [ComVisible(true)]
@@ -1072,7 +1067,6 @@ namespace RaltaLia.Windows.Forms
         evtRightPanelObjMouseDown -= value;
       }
     }
-    [ComVisible(true)]
     public event MouseEventHandler TopPanelClick
     {
       [ComVisible(true)]
@@ -1086,7 +1080,6 @@ namespace RaltaLia.Windows.Forms
         evtTopPanelClick -= value;
       }
     }
-    [ComVisible(true)]
     public event MouseEventHandler BottomPanelClick
     {
       [ComVisible(true)]
@@ -1100,7 +1093,6 @@ namespace RaltaLia.Windows.Forms
         evtBottomPanelClick -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectClick BottomPanelObjMouseDown
     {
       [ComVisible(true)]
@@ -1114,7 +1106,6 @@ namespace RaltaLia.Windows.Forms
         evtBottomPanelObjMouseDown -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMove CenterPanelObjMove
     {
       [ComVisible(true)]
@@ -1128,7 +1119,6 @@ namespace RaltaLia.Windows.Forms
         evtCenterPanelObjMove -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMove BottomPanelObjMove
     {
       [ComVisible(true)]
@@ -1142,7 +1132,6 @@ namespace RaltaLia.Windows.Forms
         evtBottomPanelObjMove -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMove RightPanelObjMove
     {
       [ComVisible(true)]
@@ -1156,7 +1145,6 @@ namespace RaltaLia.Windows.Forms
         evtRightPanelObjMove -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMove LeftPanelObjMove
     {
       [ComVisible(true)]
@@ -1170,7 +1158,6 @@ namespace RaltaLia.Windows.Forms
         evtLeftPanelObjMove -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMouseUp CenterPanelObjMouseUp
     {
       [ComVisible(true)]
@@ -1184,7 +1171,6 @@ namespace RaltaLia.Windows.Forms
         evtCenterPanelObjMouseUp -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMouseUp BottomPanelObjMouseUp
     {
       [ComVisible(true)]
@@ -1198,7 +1184,6 @@ namespace RaltaLia.Windows.Forms
         evtBottomPanelObjMouseUp -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMouseUp RightPanelObjMouseUp
     {
       [ComVisible(true)]
@@ -1212,7 +1197,6 @@ namespace RaltaLia.Windows.Forms
         evtRightPanelObjMouseUp -= value;
       }
     }
-    [ComVisible(true)]
     public event ObjectMouseUp LeftPanelObjMouseUp
     {
       [ComVisible(true)]
@@ -1227,7 +1211,6 @@ namespace RaltaLia.Windows.Forms
       }
     }
 
-    [ComVisible(true)]
     public event EventHandler ScrollChanged
     {
       [ComVisible(true)]

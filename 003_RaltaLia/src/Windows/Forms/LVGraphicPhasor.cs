@@ -49,6 +49,7 @@ namespace RaltaLia.Windows.Forms
 
 		public LVGraphicPhasor()
 		{
+			this.phasorpoint=new Point[0];
 			this.borderOffset=21;
 			this.border=3*this.borderOffset;
 			this.mainCenter=new Point();
@@ -146,7 +147,7 @@ namespace RaltaLia.Windows.Forms
 			try
 			{
 				Color c=Color.Black;
-				if(this.Graph!=null) c=this.Graph;
+				if(!this.Graph.IsEmpty) c=this.Graph;
 				this.mPen.Color=c;
 				int taille;
 				// The drawing size is never below 25, so the rings and axes stay visible when the
@@ -243,7 +244,7 @@ namespace RaltaLia.Windows.Forms
 					}
 				}
 				c=Color.Black;
-				if(this.Graph!=null) c=this.Graph;
+				if(!this.Graph.IsEmpty) c=this.Graph;
 				this.mPen.Color=c;
 
 				//Defining Graphic values of values to be calculated by function formulas:

@@ -80,17 +80,17 @@ namespace RaltaLia.Windows.Forms
 		[ComVisible(true)]
 		public void AddData(float x, float y, string aTag, TextPosition aPosition)
 		{
-			lock(this.mData)
-			{
-				this.mData.Add(new PointF(x,y));
-			}
+			base.AddData(x, y);
+			// Tags of the points that MaxDataNumber dropped go with them.
 			lock(this.mTags)
 			{
 				this.mTags.Add(aTag);
+				if (this.mTags.Count > this.mData.Count) this.mTags.RemoveRange(0, this.mTags.Count - this.mData.Count);
 			}
 			lock(this.mTagsPosition)
 			{
 				this.mTagsPosition.Add(aPosition);
+				if (this.mTagsPosition.Count > this.mData.Count) this.mTagsPosition.RemoveRange(0, this.mTagsPosition.Count - this.mData.Count);
 			}
 		}
 		[ComVisible(true)]
@@ -250,10 +250,7 @@ namespace RaltaLia.Windows.Forms
 		[ComVisible(true)]
 		public override void ClearData()
 		{
-			lock(this.mData)
-			{
-				this.mData.Clear();
-			}
+			base.ClearData();
 			lock(this.mTags)
 			{
 				this.mTags.Clear();

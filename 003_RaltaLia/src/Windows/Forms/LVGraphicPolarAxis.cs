@@ -252,13 +252,12 @@ namespace RaltaLia.Windows.Forms
             {
                 // With an inverted scale the centre is Max, so the distance from the centre is
                 // mirrored back into the Min..Max range.
-                nR = -(Math.Sqrt(nXData * nXData + nYData * nYData) - mMin) + mMax;
+                nR = mMax - Math.Sqrt(nXData * nXData + nYData * nYData);
             }
             else
             {
-                // The non-inverted radius is the plain distance from the centre, with no Min added
-                // back, so it only matches GetImgDataFromAxisData when Min is 0.
-                nR = Math.Sqrt(nXData * nXData + nYData * nYData);
+                // The centre is Min, so Min is added back to the distance from the centre.
+                nR = Math.Sqrt(nXData * nXData + nYData * nYData) + mMin;
             }
             return new PointF((float)nTheta, (float)nR);
         }
