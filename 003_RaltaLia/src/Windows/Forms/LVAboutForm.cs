@@ -261,7 +261,7 @@ namespace RaltaLia.Windows.Forms
 		[ComVisible(true)]
 		public string VisitOurWebsiteLabel
 		{
-			set {mLink.Text = Strings.VisitOurWebsite;}
+			set {mLink.Text = value;}
 		}
 
 		/// <summary>

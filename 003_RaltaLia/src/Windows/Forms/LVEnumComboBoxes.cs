@@ -3,7 +3,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using RaltaLia.Windows.GuiComponents;
 using System.Runtime.InteropServices;
 
 namespace RaltaLia.Windows.Forms

@@ -1075,7 +1075,7 @@ namespace RaltaLia.Windows.Forms
             {
                 if (dragging == DragMode.Radial)
                 {
-                    if (dragType == DragType.Smooth)
+                    if (dragType == DragType.Proportional)
                     {
                         // Pick the smallest of three candidate deltas: plain, mouse+360, and
                         // last+360. This stops a crossing of the 0/360 seam from being read as a
@@ -1148,7 +1148,7 @@ namespace RaltaLia.Windows.Forms
                 }
                 else if (dragging == DragMode.Linear)
                 {
-                    if (dragType == DragType.Smooth)
+                    if (dragType == DragType.Proportional)
                     {
                         // Vertical drag: each pixel moved up adds half a degree. Y grows downward,
                         // hence the minus sign.

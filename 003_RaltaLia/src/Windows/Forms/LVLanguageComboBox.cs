@@ -155,8 +155,8 @@ namespace RaltaLia.Windows.Forms
 				{
 					//we create a LVCultureInfo from a cultureInfo
 					LVCultureInfo lvci = new LVCultureInfo(cultureList[cptr]);
-					//we add the corresponding text to the combobox
-					this.Items.Add(correspondingText[cptr]) ;
+					//we add the culture to the combobox, shown with its corresponding text
+					this.Items.Add(new TextCultureInfo(cultureList[cptr], correspondingText[cptr]));
 					//we add this culture to the list
 					lvcularray.Add(lvci);
 				}
@@ -186,8 +186,6 @@ namespace RaltaLia.Windows.Forms
 		[ComVisible(true)]
 		public void SetLanguage(string aLanguage)
 		{
-			// The items must be LVCultureInfo; after the overload that adds plain strings, this
-			// cast throws.
 			for(int cptr=0; cptr<this.Items.Count; cptr++)
 			{
 				if (( (LVCultureInfo) this.Items[cptr]).CultureInfo.Name == aLanguage)
@@ -240,6 +238,24 @@ namespace RaltaLia.Windows.Forms
 
 		}
 
+		/// <summary>
+		/// A culture shown in the list with a given text instead of its native name.
+		/// </summary>
+		private class TextCultureInfo : LVCultureInfo
+		{
+			private string mText;
+
+			public TextCultureInfo(CultureInfo aCultureInfo, string aText) : base(aCultureInfo)
+			{
+				mText = aText;
+			}
+
+			public override string ToString()
+			{
+				return mText;
+			}
+		}
+
 		#endregion
 	
 		#region Properties
@@ -250,8 +266,7 @@ namespace RaltaLia.Windows.Forms
 		[ComVisible(true)]
 		public LVCultureInfo SelectedCultureInfo
 		{
-			// The cast fails when the items are strings, and the result is null when nothing is
-			// selected.
+			// The result is null when nothing is selected.
 			[ComVisible(true)]
 			get {return (LVCultureInfo)this.SelectedItem;}
 		}

@@ -694,16 +694,16 @@ namespace RaltaLia.Windows.Forms {
                     {
                         // The nearest container's resources come first; the inherited container is
                         // consulted only when that lookup yields an empty string.
-                        this.Text = ressMgr.GetString(propName);
-                        if (this.Text=="" && heritedRessMgr!=null)
-                            this.Text = heritedRessMgr.GetString(propName);
+                        this.CategoryText = ressMgr.GetString(propName);
+                        if (this.CategoryText=="" && heritedRessMgr!=null)
+                            this.CategoryText = heritedRessMgr.GetString(propName);
                     }
                     else if (heritedRessMgr!=null)                
-                        this.Text = heritedRessMgr.GetString(propName);
+                        this.CategoryText = heritedRessMgr.GetString(propName);
                 }
                 else
                 {                    
-                    this.Text = ((LVTranslateEventArgs)paramEvent).ResourceManager.GetString(propName);
+                    this.CategoryText = ((LVTranslateEventArgs)paramEvent).ResourceManager.GetString(propName);
                     Console.WriteLine("### Aucun parent implementant ITranslatableContainer n'a été trouvé pour l'objet : " + this.Name);
                 }
             }

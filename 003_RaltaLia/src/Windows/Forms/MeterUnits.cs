@@ -290,12 +290,12 @@ namespace RaltaLia.Windows.Forms {
 					// The loop steps through the units until one with a type bit in common with
 					// the current type is found, and stops once the index comes back to where it
 					// started.
-					int count = CurrentUnitIndex; // to stop infinite loop.
+					int count = currentUnitIndex; // to stop infinite loop.
 					// DeviceType is tested bitwise here, unlike the equality checks elsewhere in
 					// this class.
 					while((((Unit)units[currentUnitIndex]).DeviceType & currentType) == 0){
-						CurrentUnitIndex++;
-						if(count == CurrentUnitIndex){
+						currentUnitIndex = (currentUnitIndex + 1) % units.Count;
+						if(count == currentUnitIndex){
 							break;
 						}
 					}

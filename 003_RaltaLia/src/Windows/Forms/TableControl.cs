@@ -434,7 +434,7 @@ namespace RaltaLia.Windows.Forms
 				for(int i = 0; i < entryData.Length; i++)
 				{
 					if(i < this.elements.Count)
-						entryData[i] = (int)((LVNumericTextBox)this.elements[i]).NumericValue;
+						entryData[i] = this.elements[i] is LVNumericTextBox ? (int)((LVNumericTextBox)this.elements[i]).NumericValue : Convert.ToInt32(((LVTextBox)this.elements[i]).Text);
 				}
 				return entryData;
 			}

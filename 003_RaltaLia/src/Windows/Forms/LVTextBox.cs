@@ -1,0 +1,48 @@
+using System;
+using System.Resources;
+using System.Windows.Forms;
+using RaltaLia.Localization;
+
+namespace RaltaLia.Windows.Forms
+{
+	/// <summary>
+	/// TextBox that takes its text from the resources when the language changes, like LVLabel: the
+	/// form's LVLanguagePropertyProvider gives its TranslationID and the nearest
+	/// ITranslatableContainer, or else the application, the resources. Without an ID it keeps its text.
+	/// </summary>
+	internal class LVTextBox : TextBox, ITranslatable
+	{
+		public LVTextBox()
+			: base()
+		{
+			LVLanguage.Translate += new EventHandler(this.OnTranslate);
+		}
+
+		public void OnTranslate(object paramSender, EventArgs paramEvent)
+		{
+			LVLanguagePropertyProvider lProvider = null;
+			if (this.TopLevelControl != null)
+				lProvider = (LVLanguagePropertyProvider)((LVTranslateEventArgs)paramEvent).LanguagePropertyProviderHashtable[this.TopLevelControl];
+			string lId = lProvider != null ? lProvider.GetTranslationID(this) : "";
+			if (lId == "")
+				return;
+
+			ResourceManager lResourceManager = ((LVTranslateEventArgs)paramEvent).ResourceManager;
+			for (Control c = this; c != null; c = c.Parent)
+			{
+				if (c is ITranslatableContainer)
+				{
+					lResourceManager = ((ITranslatableContainer)c).GetRessMgr();
+					break;
+				}
+			}
+			this.Text = lResourceManager.GetString(lId);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			LVLanguage.Translate -= new EventHandler(this.OnTranslate);
+			base.Dispose(disposing);
+		}
+	}
+}
