@@ -51,7 +51,7 @@ namespace RaltaLia.Windows.Forms.Resources.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Index or parameter is out of range! .
+        ///   Looks up a localized string similar to E3.
         /// </summary>
         public static string E3 {
             get {
@@ -60,7 +60,7 @@ namespace RaltaLia.Windows.Forms.Resources.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You must select an Test Object first! .
+        ///   Looks up a localized string similar to E4.
         /// </summary>
         public static string E4 {
             get {
@@ -87,7 +87,7 @@ namespace RaltaLia.Windows.Forms.Resources.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This application has detected that RSLogix 5000 software is already running. To run this application, you need to close RSLogix 5000 and restart both the application and the software..
+        ///   Looks up a localized string similar to Version.
         /// </summary>
         public static string LKEY_1 {
             get {
@@ -96,7 +96,7 @@ namespace RaltaLia.Windows.Forms.Resources.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to  {0} must have a value greater than {1} and less than {2}..
+        ///   Looks up a localized string similar to Copyright ©.
         /// </summary>
         public static string LKEY_2 {
             get {
@@ -105,7 +105,7 @@ namespace RaltaLia.Windows.Forms.Resources.Translation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to  {0} must have a value greater than {1}..
+        ///   Looks up a localized string similar to OK.
         /// </summary>
         public static string LKEY_3 {
             get {
