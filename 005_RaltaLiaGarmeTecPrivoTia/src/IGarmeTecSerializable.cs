@@ -1,6 +1,5 @@
 using RaltaLia.LVAioEms.PrivoTia;
 using RaltaLia.Ems.LvPhasors.LvPhasorEmsCommon;
-using RaltaLia.Ems.LVLinearKeyboard.LVLinearKeyboardEmsCommon;
 
 namespace RaltaLia.GarmeTec.PrivoTia
 {

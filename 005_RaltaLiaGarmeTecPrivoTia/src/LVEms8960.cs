@@ -194,12 +194,12 @@ namespace RaltaLia.GarmeTec.PrivoTia
         #endregion Bicycle
 
         #region 8960 Module ID structure
-        public const YesNo DEFAULT_RECORD_DATA = YesNo.No;
+        internal const YesNo DEFAULT_RECORD_DATA = YesNo.No;
         public const ThermistorType DEFAULT_BATT_THERMISTOR_TYPE = ThermistorType.T1;
         public const ThermistorType DEFAULT_THERMISTOR_TYPE = ThermistorType.None;
         public const BatteryVoltage DEFAULT_BATT_NUMBER_TYPE = BatteryVoltage.Battery12V;
         public const float DEFAULT_OVER_HEAT = 200.0f;
-        public const StartStopStatus DEFAULT_OP_STATUS = StartStopStatus.Stop;
+        internal const StartStopStatus DEFAULT_OP_STATUS = StartStopStatus.Stopped;
         #endregion 8960 Module ID structure
 
         public const PulleyRatio DEFAULT_P_RATIO = PulleyRatio._24_24;

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using User = LvUser;
 using RaltaLia.Acq;
 using RaltaLia.Instruments;
 using System.Runtime.InteropServices;

@@ -1,6 +1,5 @@
 using RaltaLia.Acq;
 using RaltaLia.Windows.Forms;
-using User = LvUser;
 using System.Runtime.InteropServices;
 
 namespace RaltaLia.Instruments

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using User = LvUser;
 
 namespace RaltaLia.Instruments
 {

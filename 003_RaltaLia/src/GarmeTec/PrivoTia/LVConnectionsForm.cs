@@ -4,7 +4,6 @@ namespace RaltaLia.GarmeTec.PrivoTia
 {
     using System;
     using RaltaLia.Windows.Forms;
-    using LVEmsGlobal;
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;

@@ -5,17 +5,10 @@ using System.Globalization;
 
 
 using RaltaLia.Acq;
-using RaltaLia.Globals;
 using RaltaLia.Instruments;
 using RaltaLia.Windows.Forms;
-using RaltaLia.Translation;
 using RaltaLia.Settings;
-using RaltaLia.Windows.GuiComponents;
-using RaltaLia.Windows.Drawing;
 using RaltaLia.AcqInterfaces;
-using RaltaLia.GarmeTec.LVEms9063;
-using RaltaLia.GarmeTec.LVEms9063.LVDFIGDual;
-using RaltaLia.GarmeTec.Acq;
 
 
 

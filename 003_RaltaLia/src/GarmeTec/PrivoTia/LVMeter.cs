@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using RaltaLia.Acq;
 using RaltaLia.Settings;
 using RaltaLia.Windows.Forms;
-using RaltaLia.Graphing;
-using RaltaLia.Data.Functions;
 
 namespace RaltaLia.GarmeTec.PrivoTia
 {

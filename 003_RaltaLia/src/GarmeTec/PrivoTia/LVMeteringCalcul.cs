@@ -662,9 +662,10 @@ namespace RaltaLia.GarmeTec.PrivoTia
                 throw new Exception("Metering error in CalculACFromFFT()");
 
 
-            // Sums the squares of the harmonic RMS values from the fundamental up to one step
-            // below half the sample count. DC is excluded, and the square root gives the AC RMS.
-            for (int i = 1; (multiply * i) < (data.Length / 2 - multiply); i++)
+            // Sums the squares of the harmonic RMS values from the fundamental up to a quarter of
+            // the sample count; the bins above it hold mirror images of the harmonics. DC is
+            // excluded, and the square root gives the AC RMS.
+            for (int i = 1; (multiply * i) < (data.Length / 4); i++)
             {
                 double metering2 = (float)Math.Abs(2.0 * Math.Sqrt(2.0) * tabFFT[(multiply * i) + 1] / data.Length);
                 metering += metering2 * metering2;
@@ -723,8 +724,8 @@ namespace RaltaLia.GarmeTec.PrivoTia
                     dcTotal = iCalc.CalculDC();
                     metering1 = CalculACHarm(LVEmsGlobal.EIMode.MODE_AC_1, data, ref apdPhase);
 
-                    // The harmonic content is total² - DC² - fundamental².
-                    metering = acTotal * acTotal - dcTotal * dcTotal - metering1 * metering1;
+                    // The harmonic content is total² - fundamental²; the total has no DC.
+                    metering = acTotal * acTotal - metering1 * metering1;
 
                     // Rounding can make this slightly negative, so the result is clamped to 0
                     // before the square root.
@@ -738,7 +739,7 @@ namespace RaltaLia.GarmeTec.PrivoTia
                     dcTotal = iCalc.CalculDC();
                     metering1 = CalculACHarm(LVEmsGlobal.EIMode.MODE_AC_1, data, ref apdPhase);
 
-                    metering = acTotal * acTotal - dcTotal * dcTotal - metering1 * metering1;
+                    metering = acTotal * acTotal - metering1 * metering1;
 
                     metering = (metering < 0.0) ? 0 : Math.Sqrt(metering);
 
@@ -753,7 +754,7 @@ namespace RaltaLia.GarmeTec.PrivoTia
                     dcTotal = iCalc.CalculDC();
                     metering1 = CalculACHarm(LVEmsGlobal.EIMode.MODE_AC_1, data, ref apdPhase);
 
-                    metering = acTotal * acTotal - dcTotal * dcTotal - metering1 * metering1;
+                    metering = acTotal * acTotal - metering1 * metering1;
 
                     metering = (metering < 0.0) ? 0 : Math.Sqrt(metering);
 

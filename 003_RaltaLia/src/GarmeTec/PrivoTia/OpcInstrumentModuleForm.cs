@@ -2,7 +2,6 @@ namespace RaltaLia.GarmeTec.PrivoTia
 {
     using Instruments;
     using System.Timers;
-    using Windows.GuiComponents;
 
 
 

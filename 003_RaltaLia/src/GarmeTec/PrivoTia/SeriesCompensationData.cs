@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Forms;
 using RaltaLia.Acq;
-using RaltaLia.DitMms.Graphics;
-using RaltaLia.Windows.GuiComponents;
-using RaltaLia.DitMms.Utilities;
 
 namespace RaltaLia.GarmeTec.PrivoTia
 {
