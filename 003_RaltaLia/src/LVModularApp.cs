@@ -131,7 +131,8 @@ namespace RaltaLia
 			}
 			// Reading Handle creates the window, so it can be brought to the front before the
 			// modal dialog opens.
-			Win32.SetForegroundWindow((uint)functSelector.Handle);
+			if(Environment.OSVersion.Platform != PlatformID.Unix)
+				Win32.SetForegroundWindow((uint)functSelector.Handle);
 			functSelector.ShowDialog();
 			// Read before Dispose; a null selection makes DoFunctSelection return false.
 			LVModule.ModuleInfo selection = functSelector.SelectedFunctionality;

@@ -178,8 +178,8 @@ namespace RaltaLia
 				[ComVisible(true)]
 				get
 				{
-					// Return the english name of the module regardless of its instance settings.
-					return LVLanguage.GetTranslateResManager(Type.Assembly).GetString(Type.FullName);
+					// The name GetModuleInfo found, or its fallback for a module without translation.
+					return mName;
 				}
 			}
 

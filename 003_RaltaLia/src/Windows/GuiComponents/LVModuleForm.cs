@@ -260,6 +260,8 @@ namespace RaltaLia.Windows.GuiComponents
 			Win32.PROCESSENTRY32 pe32 = new Win32.PROCESSENTRY32();
 			pe32.dwSize = (uint)Marshal.SizeOf(typeof(Win32.PROCESSENTRY32));
 			ArrayList list = new ArrayList();
+			if(Environment.OSVersion.Platform == PlatformID.Unix)
+				return Process.GetProcessesByName(procName.ToLower().EndsWith(".exe") ? procName.Substring(0, procName.Length - 4) : procName).Length > 0;
 			// Flag 2 asks for a snapshot of running processes. The method returns true if any
 			// entry's executable name matches.
 			hProcessSnap = Win32.CreateToolhelp32Snapshot(0x00000002, 0);

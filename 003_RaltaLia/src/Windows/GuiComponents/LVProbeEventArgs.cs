@@ -3,8 +3,6 @@ using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
 using RaltaLia.Windows.Forms;
-using RaltaLia.PC.Control;
-using RaltaLia.Hardware;
 
 namespace RaltaLia.Windows.GuiComponents
 {

@@ -57,7 +57,7 @@ namespace RaltaLia.Windows.GuiComponents
                         CurrentWidth_t = CurrentWidth;
                     }
                     CurrentWidth = 8;
-                    CurrentHeight_t = CurrentHeight + 6;
+                    CurrentHeight_t += CurrentHeight + 6;
                     CurrentHeight = 0;
                 }
                 ((ProbeCategory)mCategory[i]).GroupBox.Location = new System.Drawing.Point(CurrentWidth, CurrentHeight_t);

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using RaltaLia.Soft.Settings;
+using RaltaLia.Localization;
 using RaltaLia.Windows.Forms;
 
 namespace RaltaLia.Windows.GuiComponents {
@@ -44,6 +44,7 @@ namespace RaltaLia.Windows.GuiComponents {
             // the parent form would give the grid.
             propertyGrid.Font = new Font("Microsoft Sans Serif", 8.25F, FontStyle.Regular);
             propertyGrid.MouseWheel += new MouseEventHandler(LVSettingsPanel_MouseWheel);
+            LVLanguage.Translate += new EventHandler(OnTranslate);
         }
         #endregion
 
@@ -163,8 +164,7 @@ namespace RaltaLia.Windows.GuiComponents {
         /// <param name="paramSender">Object sending the event</param>
         /// <param name="paramEvent">Event parameters</param>
         [ComVisible(true)]
-        public override void OnTranslate(object paramSender, EventArgs paramEvent) {
-            base.OnTranslate(paramSender, paramEvent);
+        public virtual void OnTranslate(object paramSender, EventArgs paramEvent) {
             if (propertyGrid != null) {
                 // A translation event may arrive on another thread. Marshalling to the grid's
                 // thread and re-entering this method makes the rebuild below run on the UI thread.
@@ -315,6 +315,7 @@ namespace RaltaLia.Windows.GuiComponents {
         /// </summary>
         /// <param name="disposing">Disposing</param>
         protected override void Dispose(bool disposing) {
+            LVLanguage.Translate -= new EventHandler(OnTranslate);
             if (disposing && (components != null)) {
                 components.Dispose();
             }
