@@ -351,6 +351,78 @@ namespace RaltaLia.GarmeTec.PrivoTia
             WritekVrpmInFlash = 0x1F
         }
 
+        /// <summary>
+        /// Codes the 8960 controller writes: byte 0 of its one-byte commands, which are the
+        /// HostCommand and CalibrationCommand codes, and the function of the power supply or of
+        /// the load in byte 1 of its set-point command. The function codes go to the firmware and
+        /// nothing in the tree gives them (the calibrations excepted, which are their LoadType
+        /// value); these follow the literals of another version of the 8960 controller, check them
+        /// against the firmware. Values repeat across the two kinds.
+        /// </summary>
+        public enum LVEms8960Commands
+        {
+            SetLanguageUnits = (int)HostCommand.LangUnit,
+            StartFriction = (int)HostCommand.FrictionCalib,
+            CopyFriction = (int)HostCommand.CopyFrictionLUT,
+            Start8960 = (int)HostCommand.StartNormal,
+            Close8960 = (int)HostCommand.App8960Closing,
+            OverwriteFrictionLUT = (int)HostCommand.OverwriteFrictionLUT,
+            GetSwitch8960 = (int)HostCommand.GetSwitchState,
+            CancelFriction = (int)HostCommand.CancelFrictionCalib,
+            StartInertia = (int)HostCommand.InertiaCalibration,
+            CancelInertia = (int)HostCommand.CancelInertiaCalibration,
+            StartkVrpm = (int)HostCommand.kVrpmCalibration,
+            CancelkVrpm = (int)HostCommand.CancelkVrpmCalibration,
+            FlasTorqueValues = (int)CalibrationCommand.FlashTorqueValues,
+            GetSpeedsForInertia = (int)CalibrationCommand.AskSpeedForInertia,
+            GetkVrpm = (int)CalibrationCommand.AskkVrpm,
+            WriteKVrpmToFlash = (int)CalibrationCommand.WritekVrpmInFlash,
+
+            // Power supply functions. Those literals give positive and bipolar as 0 and 8 one
+            // way and 8 and 0 the other; 0 is taken as the positive source here.
+            DCVoltageSourcePlus = 0,
+            DCVoltageSourceNeg = 1,
+            DCCurrentSourcePlus = 2,
+            DCCurrentSourceNeg = 3,
+            ACPowerSource50Hz = 4,
+            ACPowerSource60Hz = 5,
+            DCFixed200V = 6,
+            FloatLeadAcid = 7,
+            DCVoltageSourceBipolar = 8,
+            DCCurrentSourceBipolar = 9,
+            ACPowerSource = 10,
+            FastLeadAcid = 11,
+            VoltageCutOff = 12,
+            TimedCharge = 13,
+            WithdVdt = 14,
+            WithdTdt = 15,
+            ThreeStepCharge = 16,
+            Discharger = 17,
+            SolarPanel = 18,
+
+            // Load functions
+            Brake = 0,
+            SpeedCW = 1,
+            SpeedCCW = 2,
+            TorqueCW = 3,
+            TorqueCCW = 4,
+            PrimeMoverCW = 5,
+            PrimeMoverCCW = 6,
+            SpeedBidirectional = 7,
+            TorqueBidirectional = 8,
+            MechanicalLoad = 9,
+            SpeedSweep = 10,
+            TorqueSweep = 11,
+            WindTurbine = 12,
+            HydraulicTurbine = 13,
+            Bicycle = 14,
+            FrictionBeltCompensation = (int)LoadType.FrictionBeltCompensation,
+            FrictionCompensation = (int)LoadType.FrictionCompensation,
+            InertiaCalibration = (int)LoadType.InertiaCalibration,
+            TorqueCalibration = (int)LoadType.TorqueCalibration,
+            SpeedCalibration = (int)LoadType.SpeedCalibration
+        }
+
         public enum Power
         {
             Stop = 0x00,

@@ -265,9 +265,8 @@ namespace RaltaLia.GarmeTec.Acq
 
                     break;
                 case LVEmsGlobal.Commands.AskScopeData:
-                    // The integer cast happens before the multiply, so any acquisition shorter
-                    // than one second produces no delay.
-                    System.Threading.Thread.Sleep((int)(this.nbPoints / this.samplingFreq) * 1000);
+                    // Waits as long as the capture takes, in ms.
+                    System.Threading.Thread.Sleep((int)(this.nbPoints / this.samplingFreq * 1000));
                     Generate9063Inputs();
                     break;
                 case LVEmsGlobal.Commands.AskScopeHardData:

@@ -1,7 +1,5 @@
 using System.Reflection;
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.ClassLibrary;
-using RaltaLia.GarmeTec.Runtime;
 
 using RaltaLia.Acq;
 
@@ -56,9 +54,9 @@ namespace RaltaLia.GarmeTec.Acq
         public void Set8540Function(LVEms8540.Function value)
         {
             function = value;
-            // Only CSPrimeMover selects torque mode. Every other function, CW or CCW, selects
+            // Only Torque2Quad selects torque mode. Every other function, CW or CCW, selects
             // speed mode.
-            if (function == LVEms8540.Function.CSPrimeMover)
+            if (function == LVEms8540.Function.Torque2Quad)
             {
                 LVEmsCommand cmd = new LVEmsCommand();
                 cmd.name = LVEmsGlobal.Commands.SetTorqueMode8540;
@@ -85,7 +83,7 @@ namespace RaltaLia.GarmeTec.Acq
             // not matched below queues nothing.
             if (powerBtnState == LVEms8540.Power.Start)
             {
-                if (function == LVEms8540.Function.CSPrimeMover)
+                if (function == LVEms8540.Function.Torque2Quad)
                 {
                     LVEmsCommand cmd = new LVEmsCommand();
                     cmd.name = LVEmsGlobal.Commands.StartTorque8540;
@@ -117,7 +115,7 @@ namespace RaltaLia.GarmeTec.Acq
             {
                 // Stop picks the stop command from the current function. Changing the function
                 // while the machine runs changes which stop command is sent.
-                if (function == LVEms8540.Function.CSPrimeMover)
+                if (function == LVEms8540.Function.Torque2Quad)
                 {
                     LVEmsCommand cmd = new LVEmsCommand();
                     cmd.name = LVEmsGlobal.Commands.StopTorque8540;
@@ -149,7 +147,7 @@ namespace RaltaLia.GarmeTec.Acq
             cmd.command = new byte[2];
             // The float is packed into two bytes of the command. Its range and resolution are set
             // by Utils.ConvertFloatInTwoBytes.
-            Utils.ConvertFloatInTwoBytes(speed, out cmd.command[0], out cmd.command[1]);
+            Utils.ConvertFloatInTwoBytes(speed, ref cmd.command[0], ref cmd.command[1]);
             cmd.length = 0;
             cmd.module = LVEmsGlobal.Module.Module8540;
             data8540Receiver.AddCommand8540(cmd, LVEmsGlobal.PoolAdding.Always);
@@ -161,7 +159,7 @@ namespace RaltaLia.GarmeTec.Acq
             LVEmsCommand cmd = new LVEmsCommand();
             cmd.name = LVEmsGlobal.Commands.Set8540Torque;
             cmd.command = new byte[2];
-            Utils.ConvertFloatInTwoBytes(torque, out cmd.command[0], out cmd.command[1]);
+            Utils.ConvertFloatInTwoBytes(torque, ref cmd.command[0], ref cmd.command[1]);
             cmd.length = 0;
             cmd.module = LVEmsGlobal.Module.Module8540;
             data8540Receiver.AddCommand8540(cmd, LVEmsGlobal.PoolAdding.Always);

@@ -8,8 +8,6 @@ using Microsoft.Win32;
 
 using RaltaLia.Acq;
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.ClassLibrary;
-using RaltaLia.GarmeTec.Runtime;
 
 
 namespace RaltaLia.GarmeTec.Acq

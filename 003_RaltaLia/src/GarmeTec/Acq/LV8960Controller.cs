@@ -1359,7 +1359,7 @@ namespace RaltaLia.GarmeTec.Acq
 			{
 				instantSpeed = (short)((data[22] * 256) + data[23]);
 				tGen = (short)((data[24] * 256) + data[25])/1000.0f;
-				if (this._8960ControlMode == (int)ControlMode.EmulationMode)
+				if (this._8960ControlMode == (int)KnobControl.CommandInput)
 				{
 					switch (this._8960LoadType)
 					{
@@ -1399,7 +1399,7 @@ namespace RaltaLia.GarmeTec.Acq
 			}
 			else
 			{
-				if (this._8960ControlMode == (int)ControlMode.EmulationMode)
+				if (this._8960ControlMode == (int)KnobControl.CommandInput)
 				{
 					if (this._8960PowerSupplyType == (int)LVEms8960.PowerSupplyType.SolarPanel || this._8960PowerSupplyType == (int)LVEms8960.PowerSupplyType.Emulators)
 					{
@@ -3891,7 +3891,7 @@ namespace RaltaLia.GarmeTec.Acq
 				{
 					// The irradiance poll runs only for solar emulation in emulation mode with the
 					// source side selected.
-					if (_8960ControlMode == (int)ControlMode.EmulationMode)
+					if (_8960ControlMode == (int)KnobControl.CommandInput)
 					{
 						stateIrr = true;
 					}

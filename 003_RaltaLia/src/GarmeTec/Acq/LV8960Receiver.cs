@@ -677,27 +677,27 @@ namespace RaltaLia.GarmeTec.Acq
 
             switch (commandNo)
             {
-                case (byte)LVEmsGlobal.Commands.Get8960Data:
+                case (byte)LVEmsGlobal.Commands.Ask8960Data:
                     ok = Process8960Data(ref waitingBytes);
                     break;
 
-                case (byte)LVEmsGlobal.Commands.Get8960Switch:
+                case (byte)LVEmsGlobal.Commands.Ask8960Switch:
                     ok = Process8960Switch(ref waitingBytes);
                     break;
 
-                case (byte)LVEmsGlobal.Commands.GetSpeedCalib:
+                case (byte)LVEmsGlobal.Commands.Ask8960Speed:
                     ok = Process8960Speed(ref waitingBytes);
                     break;
 
-                case (byte)LVEmsGlobal.Commands.Get8960Irradiance:
+                case (byte)LVEmsGlobal.Commands.Ask8960Irradiance:
                     ok = Process8960Irradiance(ref waitingBytes);
                     break;
 
-                case (byte)LVEmsGlobal.Commands.Get8960ValuesForInertia:
+                case (byte)LVEmsGlobal.Commands.Ask8960SpeedsForInertia:
                     ok = Process8960ValuesForInertia(ref waitingBytes);
                     break;
 
-                case (byte)LVEmsGlobal.Commands.Get8960ValuesForkVrpmFactor:
+                case (byte)LVEmsGlobal.Commands.Ask8960kVrpm:
                     ok = Process8960ValuesForkVrpmFactor(ref waitingBytes);
                     break;
 

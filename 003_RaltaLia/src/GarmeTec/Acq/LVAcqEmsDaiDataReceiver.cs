@@ -879,28 +879,28 @@ namespace RaltaLia.GarmeTec.Acq
 
             switch (commandNo)
             {
-                case (int)LVEmsGlobal.Commands.AskScopeInterrupt:
+                case (int)LVEmsGlobal.Commands.AskScopeData:
                     process = ProcessScopeData(ref waitingBytes, false);
                     break;
-                case (int)LVEmsGlobal.Commands.AskScopeHardInterrupt:
+                case (int)LVEmsGlobal.Commands.AskScopeHardData:
                     process = ProcessScopeData(ref waitingBytes, true);
                     break;
-                case (int)LVEmsGlobal.Commands.AskScopeManual:
+                case (int)LVEmsGlobal.Commands.WaitingScopeData:
                     process = ProcessScopeData(ref waitingBytes, true);
                     break;                
-                case (int)LVEmsGlobal.Commands.AskHarmonicManual:
+                case (int)LVEmsGlobal.Commands.AskHarmonicData:
                     process = ProcessHarmonicData(ref waitingBytes);
                     break;
-                case (int)LVEmsGlobal.Commands.AskHarmonicAutomatic:
+                case (int)LVEmsGlobal.Commands.AskHarmonicDataAutomatic:
                     process = ProcessHarmonicDataAutomatic(ref waitingBytes);
                     break;
                 case (int)LVEmsGlobal.Commands.AskPhasorRef:
                     process = ProcessPhasorRef(ref waitingBytes);
                     break;
-                case (int)LVEmsGlobal.Commands.AskPhasorManual:
+                case (int)LVEmsGlobal.Commands.AskPhasorData:
                     process = ProcessPhasorData(ref waitingBytes);
                     break;
-                case (int)LVEmsGlobal.Commands.AskMeteringInterrupt:
+                case (int)LVEmsGlobal.Commands.AskMeteringData:
                     process = ProcessMeteringData(ref waitingBytes);
                     break;
                 case (int)LVEmsGlobal.Commands.WaitingMeteringData:

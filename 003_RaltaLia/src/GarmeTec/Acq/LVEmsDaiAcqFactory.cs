@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Net;
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -34,7 +35,12 @@ namespace RaltaLia.GarmeTec.Acq
             {
                 try
                 {
-                    TcpChannel chan = new TcpChannel(serverPort);
+                    // The service is for the programs of this machine, so the channel listens on
+                    // the loopback address only (a bare port listens on every interface).
+                    Hashtable channelProperties = new Hashtable();
+                    channelProperties["port"] = serverPort;
+                    channelProperties["bindTo"] = IPAddress.Loopback.ToString();
+                    TcpChannel chan = new TcpChannel(channelProperties, null, null);
                     ChannelServices.RegisterChannel(chan, false);
                     RemotingConfiguration.RegisterWellKnownServiceType(
                     typeof(LVEmsDaiAcqFactory),

@@ -1,6 +1,6 @@
 using System;
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.PrivoTia.LVEmsHomeEnergy;
+using static RaltaLia.GarmeTec.PrivoTia.LVEmsHomeEnergy;
 
 namespace RaltaLia.GarmeTec.Acq
 {
@@ -96,7 +96,7 @@ namespace RaltaLia.GarmeTec.Acq
                         {
                             meteringInputError = LVEmsGlobal.ErrorType.PMSM_I4;
                         }
-                        if (pmsmController.GetPmsmCommandInput() != LVEmsPmsm.CommandInputEnum.Off)
+                        if (pmsmController.GetPmsmCommandInput() != LVEmsPmsm.CommandInputEnum.Knob)
                         {
                             if (meteringInput[(int)LVEmsPmsm.PmsmMeteringVirtualOuputEnum.AI4] == true)
                             {
@@ -189,7 +189,7 @@ namespace RaltaLia.GarmeTec.Acq
 
             // For these five types, AI1 is only claimed when the reference input is AI1 or
             // CompAI1. The error code comes from GetThyristorAI1Error rather than a fixed value.
-            if ((thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.ThreePhaseRectifier) ||
+            if ((thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseRectifier) ||
                  (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseBridge) ||
                 (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.ThreePhaseBridge) ||
                 (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseACPower) ||
@@ -275,7 +275,7 @@ namespace RaltaLia.GarmeTec.Acq
             bool[] meteringInput = new bool[(int)PrivoTia.LVEmsGlobal.VirtualInputEnum.MaxVirtualInput];
             meteringInput = meteringController.GetInputEnabled();
 
-            if (svcController.GetSvcType() == LVEmsSvc.FunctionType.SVC)
+            if (svcController.GetSvcType() == LVEmsSvc.FunctionType.StaticVarCompensator)
             {
                 if (meteringInput[(int)LVEmsSvc.SvcMeteringVirtualOuputEnum.E4] == true)
                 {
@@ -333,7 +333,7 @@ namespace RaltaLia.GarmeTec.Acq
             bool[] meteringInput = new bool[(int)LVEmsGlobal.VirtualInputEnum.MaxVirtualInput];
             meteringInput = meteringController.GetInputEnabled();
 
-            if (generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.Generator)
+            if (generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.HydropowerDeadBus)
             {
                 if (meteringInput[(int)LVEmsGeneratorCtrl.GeneratorCtrlMeteringVirtualOuputEnum.E2] == true)
                 {

@@ -396,9 +396,9 @@ namespace RaltaLia.GarmeTec.Acq
                             error = PrivoTia.LVEmsGlobal.ErrorType.PMSM_SYNC;
                         }
                         // Channel 16 is checked only when the command input is anything other than
-                        // Keypad. Because this is the last check, PMSM_AI4 wins over every earlier
+                        // Knob. Because this is the last check, PMSM_AI4 wins over every earlier
                         // result, including PMSM_SYNC.
-                        if (pmsmController.GetPmsmCommandInput() != PrivoTia.LVEmsPmsm.CommandInputEnum.Keypad)
+                        if (pmsmController.GetPmsmCommandInput() != PrivoTia.LVEmsPmsm.CommandInputEnum.Knob)
                         {
                             // Get the filter that should be applicable if Command Input is not set to keypad. 
                             for (int i = 0; i < 8; i++)
@@ -560,7 +560,7 @@ namespace RaltaLia.GarmeTec.Acq
                 }
             }
             // Second condition, dependent on the thyristor type.
-            if (thyristorType == PrivoTia.LVEmsThyristor.FunctionType.FiringControl ||
+            if (thyristorType == PrivoTia.LVEmsThyristor.FunctionType.SinglePhaseRectifier ||
                 thyristorType == PrivoTia.LVEmsThyristor.FunctionType.SinglePhaseBridge ||
                 thyristorType == PrivoTia.LVEmsThyristor.FunctionType.ThreePhaseBridge ||
                 thyristorType == PrivoTia.LVEmsThyristor.FunctionType.SinglePhaseACPower ||
@@ -698,7 +698,7 @@ namespace RaltaLia.GarmeTec.Acq
             currentChannels = scopeController.GetScopeChInput();
 
             // Check only if fucntion type is SVC.
-            if (svcController.GetSvcType() == RaltaLia.GarmeTec.PrivoTia.LVEmsSvc.FunctionType.SVC)
+            if (svcController.GetSvcType() == RaltaLia.GarmeTec.PrivoTia.LVEmsSvc.FunctionType.StaticVarCompensator)
             {
                 // Three conditions to check.
                 // First one.
@@ -794,9 +794,9 @@ namespace RaltaLia.GarmeTec.Acq
             currentChannels = scopeController.GetScopeChInput();
 
             RaltaLia.GarmeTec.PrivoTia.LVEmsGeneratorCtrl.FunctionType ctrlType = generatorController.GetGeneratorCtrlType();
-            // Synchronous3PhaseGenerator and HydropowerGenParalleling check E2, which is channels
+            // HydropowerDeadBus and HydropowerGenParalleling check E2, which is channels
             // 2 and 10. The two infinite bus modes skip E2.
-            if (ctrlType == PrivoTia.LVEmsGeneratorCtrl.FunctionType.Synchronous3PhaseGenerator)
+            if (ctrlType == PrivoTia.LVEmsGeneratorCtrl.FunctionType.HydropowerDeadBus)
             {
                 // Several conditions to check..
                 // Validate E2.

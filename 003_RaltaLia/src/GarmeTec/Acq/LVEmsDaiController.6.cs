@@ -29,7 +29,7 @@ namespace RaltaLia.GarmeTec.Acq
             var retValue = LVEmsGlobal.ErrorType.NO_ERROR;
             
             // Validation for a 2 module generator
-            if (generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.GeneratorCtrl)
+            if (generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.HydropowerDeadBus)
             {
                 if (phasorController.GetPhasorInput(6) == LVEmsPhasor.OnOffEnumPhasor.On
                     || phasorController.GetPhasorRef() == 5)
@@ -43,7 +43,7 @@ namespace RaltaLia.GarmeTec.Acq
                     retValue = LVEmsGlobal.ErrorType.GENERATOR_I4;
                 }
 
-                // The E2 check (input 1, reference 2) applies only to GeneratorCtrl and
+                // The E2 check (input 1, reference 2) applies only to HydropowerDeadBus and
                 // HydropowerGenParalleling. The two infinite-bus types leave E2 free.
                 if (phasorController.GetPhasorInput(1) == LVEmsPhasor.OnOffEnumPhasor.On
                     || phasorController.GetPhasorRef() == 2)

@@ -1,9 +1,7 @@
 using System;
 using System.IO.Ports;
 using RaltaLia.Acq;
-using RaltaLia.GarmeTec.Driver;
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.PrivoTia.Harmonic;
 
 
 namespace RaltaLia.GarmeTec.Acq
@@ -89,7 +87,7 @@ namespace RaltaLia.GarmeTec.Acq
                         }
                         // With the keypad as command source, AI4 is not read, so input 12 stays
                         // free. Any other command source claims AI4.
-                        if((pmsmController.GetPmsmCommandInput() != LVEmsPmsm.CommandInputEnum.Keypad) && 
+                        if((pmsmController.GetPmsmCommandInput() != LVEmsPmsm.CommandInputEnum.Knob) && 
                             (harmonicController.GetHarmonicInput() == 12))
                         {
                             errorResult = LVEmsGlobal.ErrorType.PMSM_AI4;                        
@@ -178,7 +176,7 @@ namespace RaltaLia.GarmeTec.Acq
 
             // These six functions can take their reference from AI1, either directly or through
             // the compensated AI1 option. Either choice blocks input 9.
-            if((thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseAcControl) ||
+            if((thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseRectifier) ||
                 (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.SinglePhaseBridge) ||
                 (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.ThreePhaseBridge) ||
                 (thyristorController.GetThyristorType() == LVEmsThyristor.FunctionType.ThreePhaseBridgeFeedback) ||
@@ -269,7 +267,7 @@ namespace RaltaLia.GarmeTec.Acq
         private LVEmsGlobal.ErrorType ValidateHarmonicInputForSvc()
         {
             LVEmsGlobal.ErrorType errorResult= LVEmsGlobal.ErrorType.NO_ERROR;
-            if(svcController.GetSvcType() == LVEmsSvc.ControlTypeSVC.ThreePhaseSVC)
+            if(svcController.GetSvcType() == LVEmsSvc.FunctionType.StaticVarCompensator)
             {
                 // E4 is reserved in every SVC mode. This test sits before the mode switch, but the
                 // mode cases use other inputs, so they never replace this error.
@@ -321,7 +319,7 @@ namespace RaltaLia.GarmeTec.Acq
         private LVEmsGlobal.ErrorType ValidateHarmonicInputForGenerator()
         {
             LVEmsGlobal.ErrorType errorResult= LVEmsGlobal.ErrorType.NO_ERROR;
-            if(generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.HydropowerStandAlone)
+            if(generatorController.GetGeneratorCtrlType() == LVEmsGeneratorCtrl.FunctionType.HydropowerDeadBus)
             {
                 if(harmonicController.GetHarmonicInput() == 7)
                 {

@@ -548,7 +548,7 @@ namespace RaltaLia.GarmeTec.Acq
 
             // E4 is reserved in every SVC mode; the mode checks after it run later and so override
             // SVC_E4 on a combined clash.
-            if(svcController.GetSvcType() == LVEmsSvc.FunctionType.SVC)
+            if(svcController.GetSvcType() == LVEmsSvc.FunctionType.StaticVarCompensator)
             {
                 if (phasorController.GetPhasorInput(3) == LVEmsPhasor.OnOffEnumPhasor.On || phasorController.GetPhasorRef() == 6)
                     ret = LVEmsGlobal.ErrorType.SVC_E4;

@@ -38,8 +38,8 @@ namespace RaltaLia.GarmeTec.Acq
         private LVEmsHomeEnergy.QState homeEnergyCh3P = LVEmsHomeEnergy.QState.Off;
         private LVEmsHomeEnergy.QState homeEnergyCh3N = LVEmsHomeEnergy.QState.Off;
         // Control
-        private LVEmsHomeEnergy.ActiveCurrentControlEnum homeEnergyActiveCurrentControl = LVEmsHomeEnergy.ActiveCurrentControlEnum.Command;
-        private LVEmsHomeEnergy.ReactiveCurrentControlEnum homeEnergyReactiveCurrentControl = LVEmsHomeEnergy.ReactiveCurrentControlEnum.Command;
+        private LVEmsHomeEnergy.ActiveCurrentControlEnum homeEnergyActiveCurrentControl = LVEmsHomeEnergy.ActiveCurrentControlEnum.Knob;
+        private LVEmsHomeEnergy.ReactiveCurrentControlEnum homeEnergyReactiveCurrentControl = LVEmsHomeEnergy.ReactiveCurrentControlEnum.Knob;
         private float homeEnergyReactiveCurrentCommand = 0;
         private float homeEnergyFfCoeffCosCommand = 0;
         private float homeEnergyFfCoeffSinCommand = 0;
@@ -402,7 +402,7 @@ namespace RaltaLia.GarmeTec.Acq
                     tempFloat = homeEnergyDCBusVoltageCmd * 10;
                     break;
                 case LVEmsHomeEnergy.FunctionType.SolarPowerInverterLF: // Solar power interface
-                case LVEmsHomeEnergy.FunctionType.SolarPowerInverterHF: // Solar power interface + HF
+                case LVEmsHomeEnergy.FunctionType.SolarWindPowerInverterHF: // Solar power interface + HF
                     tempFloat = homeEnergyOutputPowerLimit;
                     break;
                 default:
@@ -510,7 +510,7 @@ namespace RaltaLia.GarmeTec.Acq
             switch (homeEnergyType)
             {
                 case LVEmsHomeEnergy.FunctionType.SolarPowerInverterLF: // Solar power interface
-                case LVEmsHomeEnergy.FunctionType.SolarPowerInverterHF: // Solar power interface + HF
+                case LVEmsHomeEnergy.FunctionType.SolarWindPowerInverterHF: // Solar power interface + HF
                     // Byte 31 is only written in solar modes; in the others it keeps its earlier
                     // contents.
                     initCtrl[31] = GetMPPTState(this.homeEnergyMPPT);

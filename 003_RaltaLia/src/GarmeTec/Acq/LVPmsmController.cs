@@ -562,7 +562,7 @@ namespace RaltaLia.GarmeTec.Acq
             switch (pmsmType)
             {
                 case PrivoTia.LVEmsPmsm.FunctionType.ThreePhase:
-                    if (pmsmFrequencyControl != PrivoTia.LVEmsPmsm.FrequencyControlEnum.Internal)
+                    if (pmsmFrequencyControl != PrivoTia.LVEmsPmsm.FrequencyControlEnum.Knob)
                     {
                         initCtrl[3] += 2;
                     }
@@ -571,14 +571,14 @@ namespace RaltaLia.GarmeTec.Acq
                 case PrivoTia.LVEmsPmsm.FunctionType.PmsmController:
                     if (pmsmControlMode == PrivoTia.LVEmsPmsm.ControlModeEnum.ConstantVfRatio)
                     {
-                        if (pmsmFrequencyControl != PrivoTia.LVEmsPmsm.FrequencyControlEnum.Internal)
+                        if (pmsmFrequencyControl != PrivoTia.LVEmsPmsm.FrequencyControlEnum.Knob)
                         {
                             initCtrl[3] += 2;
                         }
                     }
                     else
                     {
-                        if (pmsmCommandInput != PrivoTia.LVEmsPmsm.CommandInputEnum.InternalPotentiometer)
+                        if (pmsmCommandInput != PrivoTia.LVEmsPmsm.CommandInputEnum.Knob)
                         {
                             initCtrl[3] += 6;
                         }

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Management;
 
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.Tran;
 
 namespace RaltaLia.GarmeTec.Acq
 {

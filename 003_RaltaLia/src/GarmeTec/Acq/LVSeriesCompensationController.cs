@@ -5,7 +5,6 @@ using System.Windows;
 using System.Collections;
 
 using RaltaLia.GarmeTec.PrivoTia;
-using RaltaLia.GarmeTec.Tran;
 
 
 namespace RaltaLia.GarmeTec.Acq

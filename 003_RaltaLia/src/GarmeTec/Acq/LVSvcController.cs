@@ -16,13 +16,13 @@ namespace RaltaLia.GarmeTec.Acq
         /// 
         /// The Svc instrument is a Thyristor Controlled Reactor and a Fixed Ceapcitor Bank
         /// </summary>
-        private LVEmsSvc.FunctionType svcType = LVEmsSvc.FunctionType.SVC;
+        private LVEmsSvc.FunctionType svcType = LVEmsSvc.FunctionType.StaticVarCompensator;
         private bool svcOpened = false;
         private bool svcPower = false;
-        private LVEmsSvc.FiringAngleControlEnum svcFiringAngleControl = LVEmsSvc.FiringAngleControlEnum.Manual;
+        private LVEmsSvc.FiringAngleControlEnum svcFiringAngleControl = LVEmsSvc.FiringAngleControlEnum.Knob;
         private float svcFiringAngle = 0.0f;
         private LVEmsSvc.CtrlModeSVC svcModeSVC;
-        private LVEmsSvc.TscControlEnum svcTscControl = LVEmsSvc.TscControlEnum.Manual;
+        private LVEmsSvc.TscControlEnum svcTscControl = LVEmsSvc.TscControlEnum.Button;
         private LVEmsSvc.TscState svcTsc1;
         private LVEmsSvc.TscState svcTsc2;
         /// <summary>
@@ -240,7 +240,7 @@ namespace RaltaLia.GarmeTec.Acq
             // Byte 0 is reset first because the lines below add to it. When the type is not SVC,
             // it stays 0.
             this.initCtrl[0] = 0; // 3 - 75, 3 - 76, 5 - 77
-            if (svcType == LVEmsSvc.FunctionType.SVC)
+            if (svcType == LVEmsSvc.FunctionType.StaticVarCompensator)
                 if (svcModeSVC == LVEmsSvc.CtrlModeSVC.Manual)
                     this.initCtrl[0] += Convert.ToByte(LVEmsInstrumentCommand._3PhaseControl1); // 78
                 else
@@ -262,12 +262,12 @@ namespace RaltaLia.GarmeTec.Acq
             // Byte 4 is reset because the TSC bits and mode bits below are added to it. Manual
             // mode adds no mode bits.
             this.initCtrl[4] = 0;
-            if (svcTsc1 == LVEmsSvc.TscState.On)
+            if (svcTsc1 == LVEmsSvc.TscState.SwitchedIn)
                 this.initCtrl[4] += 0x04;
-            if (svcTsc2 == LVEmsSvc.TscState.On)
+            if (svcTsc2 == LVEmsSvc.TscState.SwitchedIn)
                 this.initCtrl[4] += 0x08;
 
-            if (svcType == LVEmsSvc.FunctionType.SVC)
+            if (svcType == LVEmsSvc.FunctionType.StaticVarCompensator)
                 switch (svcModeSVC)
                 {
                     case LVEmsSvc.CtrlModeSVC.AutomaticReactivePower:
@@ -280,7 +280,7 @@ namespace RaltaLia.GarmeTec.Acq
 
             // In an automatic SVC mode the reference is sent. Otherwise the firing angle is scaled
             // so that 180 degrees maps to 4095; for example, 90 degrees gives 2047.5.
-            if (svcType == LVEmsSvc.FunctionType.SVC && svcModeSVC != LVEmsSvc.CtrlModeSVC.Manual)
+            if (svcType == LVEmsSvc.FunctionType.StaticVarCompensator && svcModeSVC != LVEmsSvc.CtrlModeSVC.Manual)
                 Utils.ConvertFloatInTwoBytes(svcReference, ref this.initCtrl[5], ref this.initCtrl[6]);
             else
                 Utils.ConvertFloatInTwoBytes((svcFiringAngle * 4095 / 180), ref this.initCtrl[5], ref this.initCtrl[6]);

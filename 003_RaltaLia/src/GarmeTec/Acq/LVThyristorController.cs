@@ -475,7 +475,7 @@ namespace RaltaLia.GarmeTec.Acq
             }
             else if (thyristorType == LVEmsThyristor.FunctionType.SoftStarter)
             {
-                if (thyristorStarterMode == LVEmsThyristor.StarterModeEnum.InitialTorque)
+                if (thyristorStarterMode == LVEmsThyristor.StarterModeEnum.SoftStart)
                     initCtrl[0] = 81;                                                     //Torque mode
                 else //thyristorStarterMode == LVEmsThyristor.StarterModeEnum.CurrentLimit
                     initCtrl[0] = 82;                                                     //Current mode
@@ -488,14 +488,14 @@ namespace RaltaLia.GarmeTec.Acq
                 ch1N = GetQState(thyristorCh1N);
                 // For a solid-state relay, the shared state value 2 (phase or relay control)
                 // becomes a plain off or on, depending on the relay control setting.
-                if (thyristorRelayControl == LVEmsThyristor.RelayControlState.Off)
+                if (thyristorRelayControl == LVEmsThyristor.RelayControlState.Open)
                 {
                     if (ch1P == 2)
                         ch1P = 0;
                     if (ch1N == 2)
                         ch1N = 0;
                 }
-                else //thyristorRelayControl == LVEmsThyristor.RelayControlState.On
+                else //thyristorRelayControl == LVEmsThyristor.RelayControlState.Close
                 {
                     if (ch1P == 2)
                         ch1P = 1;
@@ -596,7 +596,7 @@ namespace RaltaLia.GarmeTec.Acq
                 // torque value or the current-limit value.
                 initCtrl[9] = (byte)((int)thyristorSoftStop << 6);
                 initCtrl[9] = (byte)(initCtrl[9]|(byte)((int)thyristorKickStartTime << 4));
-                if (thyristorStarterMode == LVEmsThyristor.StarterModeEnum.InitialTorque)
+                if (thyristorStarterMode == LVEmsThyristor.StarterModeEnum.SoftStart)
                     initCtrl[9] = (byte)(initCtrl[9] | (byte)thyristorInitialTorque);
                 else
                     initCtrl[9] = (byte)(initCtrl[9] | (byte)thyristorCurrentLimit);

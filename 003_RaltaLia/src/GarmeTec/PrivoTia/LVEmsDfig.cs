@@ -85,5 +85,23 @@ namespace RaltaLia.GarmeTec.PrivoTia
 
 		public const int NB_DFIG_DATA = 7;
 		public const int NB_DFIG_DATA_BYTES = 13;		
+
+		/// <summary>
+		/// Metering inputs of the one-converter DFIG function: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum OneConvMeteringVirtualOutputEnum { I3 = 5, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9, AI3 = 10 }
+
+		/// <summary>
+		/// Metering inputs of the two-converter DFIG function: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum TwoConvMeteringVirtualOutputEnum { I3 = 5, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9, AI3 = 10 }
+
+		/// <summary>
+		/// Metering inputs of the DFIG vector control: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum VectorCtrlMeteringVirtualOuputEnum { AI1 = 8 }
 	}
 }

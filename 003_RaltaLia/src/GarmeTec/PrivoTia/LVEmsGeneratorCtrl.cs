@@ -80,5 +80,29 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		public const int NB_GENERATOR_CTRL_DATA = 7;
 		public const int NB_GENERATOR_CTRL_SCADA_DATA = 32770;
 		public const int NB_GENERATOR_CTRL_DATA_BYTES = 13;		
+
+		/// <summary>
+		/// Metering inputs of the stand-alone generator: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum GeneratorCtrlMeteringVirtualOuputEnum { E2 = 2, E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
+
+		/// <summary>
+		/// Metering inputs of the generator paralleling: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum HydropowerGenParaMeteringVirtualOuputEnum { E2 = 2, E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
+
+		/// <summary>
+		/// Metering inputs of the generator on an infinite bus: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum HydropowerInfiniteMeteringVirtualOuputEnum { E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
+
+		/// <summary>
+		/// Metering inputs of the balanced generator on an infinite bus: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum HydropowerInfiniteBalMeteringVirtualOuputEnum { E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
 	}
 }

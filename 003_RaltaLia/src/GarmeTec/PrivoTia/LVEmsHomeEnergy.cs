@@ -90,5 +90,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		
 		public const int NB_HOME_ENERGY_DATA = 7;
 		public const int NB_HOME_ENERGY_DATA_BYTES = 13;		
+
+		/// <summary>
+		/// Metering inputs of the home energy function: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum HomeEnergyMeteringVirtualOuputEnum { E2 = 2, I2 = 3, E3 = 4, I3 = 5, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9 }
 	}
 }

@@ -190,6 +190,23 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		}
 		#endregion
 
+		/// <summary>
+		/// Metering inputs of the PMSM controller: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum PmsmMeteringVirtualOuputEnum { I3 = 5, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9, AI3 = 10, AI4 = 11 }
+
+		/// <summary>
+		/// Metering inputs of the PMSG controller: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum PmsgMeteringVirtualOuputEnum { I3 = 5, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9, AI3 = 10, AI4 = 11 }
+
+		/// <summary>
+		/// Metering inputs of the brushless DC motor: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum BPmsmMeteringVirtualInputEnum { AI1 = 8, AI2 = 9, AI3 = 10 }
 	}
 
 }

@@ -45,5 +45,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
         public const int NB_PWM_RECTIFIER_DATA_BYTES = 13;
 
         #endregion Constants
+
+        /// <summary>
+        /// Metering inputs of the PWM rectifier: indexes of the enabled metering inputs, in
+        /// acquisition order (LVEmsGlobal.VirtualInputEnum).
+        /// </summary>
+        public enum PwmRectifierMeteringVirtualOuputEnum { E1 = 0, I1 = 1, E2 = 2, I2 = 3, E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
     }
 }

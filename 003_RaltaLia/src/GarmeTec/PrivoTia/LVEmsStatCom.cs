@@ -63,5 +63,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Metering inputs of the STATCOM: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum StatComMeteringVirtualOuputEnum { E1 = 0, I1 = 1, E2 = 2, I2 = 3, E3 = 4, I3 = 5, E4 = 6, I4 = 7 }
 	}
 }

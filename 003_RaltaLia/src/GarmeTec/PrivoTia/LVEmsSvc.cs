@@ -83,5 +83,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Metering inputs of the SVC: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum SvcMeteringVirtualOuputEnum { E3 = 4, I3 = 5, E4 = 6, I4 = 7, AI1 = 8 }
 	}
 }

@@ -30,6 +30,12 @@ namespace RaltaLia.GarmeTec.PrivoTia
 		}
 
 		#endregion
+
+		/// <summary>
+		/// Metering inputs of the synchroscope: indexes of the enabled metering inputs, in
+		/// acquisition order (LVEmsGlobal.VirtualInputEnum).
+		/// </summary>
+		public enum SynchroscopeVirtualOuputEnum { E3 = 4, E4 = 6 }
 	}
 
 }

@@ -187,6 +187,12 @@ namespace RaltaLia.GarmeTec.PrivoTia
         public enum ZeroCrossingState { [Translation("RaltaLia.GarmeTec.PrivoTia.Resources.Translation.Strings", "ZeroCrossingOff")] Off = 0, [Translation("RaltaLia.GarmeTec.PrivoTia.Resources.Translation.Strings", "ZeroCrossingOn")] On = 1 };
 
         #endregion
+
+        /// <summary>
+        /// Metering inputs of the thyristor function: indexes of the enabled metering inputs, in
+        /// acquisition order (LVEmsGlobal.VirtualInputEnum).
+        /// </summary>
+        public enum BidirectionalMeteringVirtualOutputEnum { E3 = 4, E4 = 6, I4 = 7, AI1 = 8, AI2 = 9 }
     }
 
     #endregion
