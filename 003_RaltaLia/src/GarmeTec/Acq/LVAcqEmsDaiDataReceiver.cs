@@ -648,10 +648,14 @@ namespace RaltaLia.GarmeTec.Acq
                 }
                 catch { }
 
-                for (int i = 0; i < 4; i++)
+                // A driver that fails to open leaves no module (Acq9063 null), as in InitModule8960.
+                if (Acq9063 != null)
                 {
-                    _9063Controller.inputMax[i] = Acq9063.GetInputHighMax(i);
-                    _9063Controller.inputMin[i] = Acq9063.GetInputHighMin(i);
+                    for (int i = 0; i < 4; i++)
+                    {
+                        _9063Controller.inputMax[i] = Acq9063.GetInputHighMax(i);
+                        _9063Controller.inputMin[i] = Acq9063.GetInputHighMin(i);
+                    }
                 }
             }
             return true;

@@ -28,6 +28,12 @@ namespace RaltaLia.GarmeTec.PrivoTia
         /// </summary>
         [ComVisible(true)]
         bool InitModules();
+        /// <summary>
+        /// The port the 8540's serial link opens (COM n), from the module's settings; before the 8540
+        /// is started.
+        /// </summary>
+        [ComVisible(true)]
+        void SetPortCom8540(int value);
         [ComVisible(true)]
         void StartThread9063();
         [ComVisible(true)]

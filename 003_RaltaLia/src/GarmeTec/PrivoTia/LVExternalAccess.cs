@@ -29,6 +29,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
 {
 	class LVAppSettings:RaltaLia.LVCommonSettings
 	{
+		/// <summary>
+		/// The settings the module's settings panel shows.
+		/// </summary>
+		public static readonly LVSettingCategory Category = new LVSettingCategory("Module");
+
 		public LVAppSettings():base()
 		{
 			mSettings.Add(new LVSetting("en", (int)LVAppSettings.Setting.Language, typeof(string), null));
@@ -36,6 +41,8 @@ namespace RaltaLia.GarmeTec.PrivoTia
 			mSettings.Add(new LVSetting(fileVersionInfo.ProductVersion, (int)LVAppSettings.Setting.Version, typeof(string)));
 			mSettings.Add(new LVSetting(2009, (int)LVAppSettings.Setting.FromYear, typeof(int)));
 			mSettings.Add(new LVSetting(DateTime.Now.Year,  (int)LVAppSettings.Setting.ToYear, typeof(int)));
+			// The serial port (COM n) of the 8540 inverter, which the module hands to its controller.
+			mSettings.Add(new LVSetting(1, (int)LVAppSettings.Setting.Port8540, "Port8540", "Category8540", "Port8540Description", typeof(int), new LVSettingCategory[] { Category }, null, null));
 		}
 
 		protected override void OnSettingsChanged(object sender, EventArgs args)
@@ -55,7 +62,8 @@ namespace RaltaLia.GarmeTec.PrivoTia
 			Language,
 			Version,
 			FromYear,
-			ToYear
+			ToYear,
+			Port8540
 		}
 	}
 
