@@ -53,6 +53,12 @@ namespace RaltaLia.GarmeTec.Acq
         private bool trigDetected;
         private ActiveControlEnum activeControl;
 
+        // Simulated 8540: its mode, set-points (rpm, N.m) and running direction (0 stopped).
+        private bool torqueMode8540;
+        private int speed8540;
+        private int torque8540;
+        private int direction8540;
+
         public GarmeTecPtsSimulator(int sn)
         {
             this.serialNumber = sn.ToString();
@@ -183,10 +189,46 @@ namespace RaltaLia.GarmeTec.Acq
             return true;
         }
 
+        /// <summary>
+        /// The 8540's speed and torque as the inverter link reads them (GarmeTecPtsAcq): the
+        /// running drive holds the set-point of its mode, the other value is 0.
+        /// </summary>
+        public override bool ReadAcq(byte[] data)
+        {
+            int speed = torqueMode8540 ? 0 : direction8540 * speed8540;
+            int torque = torqueMode8540 ? direction8540 * torque8540 * 100 : 0;
+            data[0] = (byte)(speed >> 8);
+            data[1] = (byte)speed;
+            data[2] = (byte)(torque >> 8);
+            data[3] = (byte)torque;
+            return true;
+        }
+
         public override bool WriteAcq(LVEmsCommand cmd)
         {
             switch (cmd.name)
             {
+                case LVEmsGlobal.Commands.SetSpeedMode8540:
+                case LVEmsGlobal.Commands.SetTorqueMode8540:
+                    torqueMode8540 = (cmd.name == LVEmsGlobal.Commands.SetTorqueMode8540);
+                    break;
+                case LVEmsGlobal.Commands.StartSpeedForward8540:
+                case LVEmsGlobal.Commands.StartTorque8540:
+                    direction8540 = 1;
+                    break;
+                case LVEmsGlobal.Commands.StartSpeedReverse8540:
+                    direction8540 = -1;
+                    break;
+                case LVEmsGlobal.Commands.StopSpeed8540:
+                case LVEmsGlobal.Commands.StopTorque8540:
+                    direction8540 = 0;
+                    break;
+                case LVEmsGlobal.Commands.Set8540Speed:
+                    speed8540 = cmd.command[0] * 256 + cmd.command[1];
+                    break;
+                case LVEmsGlobal.Commands.Set8540Torque:
+                    torque8540 = cmd.command[0] * 256 + cmd.command[1];
+                    break;
                 case LVEmsGlobal.Commands.SetInitTable:
                     // The decimation word is stored minus one, hence the +1. Example: bytes
                     // 0,0,0,100 give decimation 1, periodCounter 100 and samplingFreq 72e6/99.5,

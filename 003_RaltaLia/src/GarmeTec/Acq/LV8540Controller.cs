@@ -194,17 +194,16 @@ namespace RaltaLia.GarmeTec.Acq
         #region Private methods
         private bool Ask8540data()
         {
-            byte[] Command8540Data = null;
+            byte[] Command8540Data = new byte[0];
             LVEmsCommand cmd = new LVEmsCommand();
             cmd.name = LVEmsGlobal.Commands.Ask8540Data;
             cmd.command = Command8540Data;
-            // Length 4 makes the worker wait for a 4-byte reply. The null payload matches other
+            // Length 4 makes the worker wait for a 4-byte reply. The empty payload matches other
             // queued Ask8540Data entries when IsEqual compares them.
             cmd.length = 4;
             cmd.module = LVEmsGlobal.Module.Module8540;
 
-            // IfNotAdded stops repeated refreshes from piling up data requests. In practice it
-            // never matches, because IsEqual returns false when either payload is null.
+            // IfNotAdded stops repeated refreshes from piling up data requests.
             return data8540Receiver.AddCommand8540(cmd, LVEmsGlobal.PoolAdding.IfNotAdded);
         }
         #endregion

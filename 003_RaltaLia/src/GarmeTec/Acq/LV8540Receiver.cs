@@ -154,10 +154,11 @@ namespace RaltaLia.GarmeTec.Acq
         {
             set
             {
-                // Throws if InitModule8540 has not created acq8540, or if simulation mode created
-                // a simulator, since the cast would fail.
+                // Kept for the link InitModule8540 creates, and handed to the one already made;
+                // a simulator has no port.
                 portCom8540 = value;
-                ((GarmeTecPtsAcq)acq8540).SetPortCom8540(value);
+                if (acq8540 is GarmeTecPtsAcq)
+                    ((GarmeTecPtsAcq)acq8540).SetPortCom8540(value);
             }
         }
 
@@ -194,6 +195,7 @@ namespace RaltaLia.GarmeTec.Acq
             {
                 //=> Create corresponding GarmeTecPtsAcq 
                 acq8540 = new GarmeTecPtsAcq(LVEmsGlobal.Module.Module8540, Module8540Index);
+                ((GarmeTecPtsAcq)acq8540).SetPortCom8540(portCom8540);
             }
         }
 

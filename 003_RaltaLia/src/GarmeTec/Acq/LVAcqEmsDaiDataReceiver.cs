@@ -370,7 +370,7 @@ namespace RaltaLia.GarmeTec.Acq
 
         public void UpdateFirmwareAuto9063()
         {
-            if (Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
+            if (Acq9063 != null && Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
             {
                 ((GarmeTecPtsAcq)Acq9063).UpdateFirmwareAuto9063();
             }
@@ -380,7 +380,7 @@ namespace RaltaLia.GarmeTec.Acq
         {
             byte version = 0;
 
-            if (Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
+            if (Acq9063 != null && Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
             {
                 version = ((GarmeTecPtsAcq)Acq9063).Get9063FormFactor();
             }
@@ -392,7 +392,7 @@ namespace RaltaLia.GarmeTec.Acq
         {
             int revisionBoard = 0;
 
-            if (Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
+            if (Acq9063 != null && Acq9063.GetType() != typeof(GarmeTecPtsSimulator))
             {
                 revisionBoard = ((GarmeTecPtsAcq)Acq9063).Get9063RevisionBoard();
             }
@@ -419,7 +419,8 @@ namespace RaltaLia.GarmeTec.Acq
             _9063Controller.inputRangeI[index] = value;
             ControllerTestInputRange();
 
-            Acq9063.SetInputRangeI(index, value);
+            if (Acq9063 != null)
+                Acq9063.SetInputRangeI(index, value);
         }
 
         public void SetAIInputRange(int index, float rangeMin, float rangeMax)
@@ -1066,6 +1067,9 @@ namespace RaltaLia.GarmeTec.Acq
         private void ControllerTestInputRange()
         {
             _9063Controller.TestInputRange();
+            // Without a 9063 (none found outside simulation) only the conversion ranges change.
+            if (Acq9063 == null)
+                return;
 
             for (int index = 0; index < _9063Controller.inputRangeE.Length; index++)
             {

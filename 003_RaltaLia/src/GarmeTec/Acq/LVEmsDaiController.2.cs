@@ -914,6 +914,15 @@ namespace RaltaLia.GarmeTec.Acq
                 }
             }
 
+            if (dfigController.DfigOpened && validation)
+            {
+                retVal = ValidateMeteringInputForDfig();
+                if (retVal != LVEmsGlobal.ErrorType.NO_ERROR)
+                {
+                    return retVal;
+                }
+            }
+
             // The total sample count across all inputs must fit in 16384. For example, 4 inputs ×
             // 4096 samples = 16384 is accepted, while 5 × 4096 = 20480 returns
             // METERING_TOO_MANY_INPUTS.
@@ -1091,6 +1100,15 @@ namespace RaltaLia.GarmeTec.Acq
             if (generatorController.GeneratorCtrlOpened)
             {
                 retVal = ValidateHarmonicInputForGenerator();
+                if (retVal != LVEmsGlobal.ErrorType.NO_ERROR)
+                {
+                    return retVal;
+                }
+            }
+
+            if (dfigController.DfigOpened)
+            {
+                retVal = ValidateHarmonicInputForDfig();
                 if (retVal != LVEmsGlobal.ErrorType.NO_ERROR)
                 {
                     return retVal;

@@ -581,9 +581,14 @@ namespace RaltaLia.GarmeTec.Acq
 			if (this.generatorController.GeneratorCtrlOpened)
 			{
 				errorType = ValidatePhasorInputForGenerator();
-				// Returning here gives the same result as falling through, because the generator
-				// is the last check in this method.
-				return errorType;
+				if (errorType != LVEmsGlobal.ErrorType.NO_ERROR) return errorType;
+			}
+
+			// Dfig
+			if (this.dfigController.DfigOpened)
+			{
+				errorType = ValidatePhasorInputForDfig();
+				if (errorType != LVEmsGlobal.ErrorType.NO_ERROR) return errorType;
 			}
 
 			return errorType;
