@@ -32,12 +32,11 @@ namespace RaltaLia.GarmeTec
 			mController.SetConnectionMode(mConnectionMode == ModuleConnectionMode.StandAlone ? ModuleConnectionMode.Simulation : ModuleConnectionMode.Connect);
 			mController.SetModule9063Index(0);
 			mController.SetModule8960Index(0);
+			// The 8540's serial link (COM n); a simulator has no port.
+			mController.SetPortCom8540(((LVAppSettings)mSettings)[LVAppSettings.Setting.Port8540].ToInt());
 			// A module that refuses its device id has said so in its own message.
 			if (mController.InitModules())
 			{
-				// The 8540's serial link (a simulator has no port).
-				if (mConnectionMode == ModuleConnectionMode.Connect)
-					mController.SetPortCom8540(((LVAppSettings)mSettings)[LVAppSettings.Setting.Port8540].ToInt());
 				mController.StartThread9063();
 				mController.StartThread8960();
 				mController.StartThread8540();
