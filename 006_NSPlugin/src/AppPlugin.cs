@@ -346,6 +346,7 @@ namespace NSPlugin
 
                                 // Wait a little bit before trying again
                                 Thread.Sleep( 3000 );
+                                break;
                             }
                         }
 
