@@ -463,11 +463,12 @@ namespace RaltaLia.LorvaNo
                     buffer[0] = 2;
                 }
 
-                // The same buffer carries the command and the replies, so after the first pass
-                // buffer[0] holds the first reply byte. Later passes send that byte rather than
-                // the original command.
+                // The same buffer carries the command and the replies, so each pass puts the
+                // command back into buffer[0] before sending it.
+                byte command = buffer[0];
                 for (int index = 0; index < 5; index++)
                 {
+                    buffer[0] = command;
                     retVal = WriteToDevice2(mIndex, mMemberIndex, buffer, 1, ref bytesWritten, pipeId1);
                     retVal = ReadFromDevice2(mIndex, mMemberIndex, buffer, 64, ref bytesRead, pipeId2);
                     for (int i = 0; i < 16; i++)

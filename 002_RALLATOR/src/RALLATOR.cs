@@ -162,6 +162,9 @@ namespace RALLATOR
                     // The line settings are 38400 baud, 8 data bits, even parity and two stop
                     // bits.
                     RS232 = new SerialPort("COM" + System.Convert.ToString(nPort), 38400, Parity.Even, 8, StopBits.Two);
+                    // Under Mono ReadExisting waits up to ReadTimeout for data (by default for ever), then
+                    // throws; on Windows it returns at once, "" when nothing has arrived.
+                    RS232.ReadTimeout = 200;
                     RS232.Open();
                 }
                 catch (System.Exception)
@@ -325,7 +328,14 @@ namespace RALLATOR
             double Timeout = 0;
             bool bEnd = false;
 
-            strBytes = strBytes + RS232.ReadExisting();
+            try
+            {
+                strBytes = strBytes + RS232.ReadExisting();
+            }
+            catch (TimeoutException)
+            {
+                return "";
+            }
 
             // This polls up to 50001 times for the first bytes of a reply. The count is of loop
             // passes, not of a fixed time.
