@@ -13,7 +13,7 @@ namespace RaltaLia.Tests.Hardware
     public class RallatorTests
     {
         /// <summary>Runs the simulated inverter, linked as COMn in the working directory; Requests holds what it got.</summary>
-        private sealed class Inverter : IDisposable
+        internal sealed class Inverter : IDisposable
         {
             private readonly Process process;
             private readonly string log = Path.GetTempFileName();
