@@ -61,10 +61,10 @@ namespace RaltaLia
             [ComVisible (true)]
             set
             {
-                // The setting found under this category and name is replaced; with none found,
-                // the value is stored under its own Id.
+                // The setting found under this category and name is replaced.
                 LVSetting old = GetSetting(category, name);
-                mSettings[old != null ? old.Id : value.Id] = value;
+                if (old != null)
+                    mSettings[old.Id] = value;
             }
         }
 

@@ -172,6 +172,13 @@ namespace RaltaLia.Tests.Acq
                 clash.off();
             }
 
+            // The scope's inputs are checked too, and without validation the metering starts anyway.
+            cases[0].on();
+            c.SetScopeChInput(0, 13);
+            Assert.Equal(LVEmsGlobal.ErrorType.CHOPPER_AI1, c.SetStartScopeAcq(true, 0));
+            Assert.Equal(LVEmsGlobal.ErrorType.NO_ERROR, c.SetStartMeteringAcq(false));
+            cases[0].off();
+
             // The DFIG's phasor and harmonic inputs are checked as its scope inputs are.
             c.OpenDfig();
             c.SetPhasorInput(6, LVEmsPhasor.OnOffEnumPhasor.On);

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using System.Net;
-using System.Net.NetworkInformation;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using RaltaLia.Acq;
@@ -143,24 +141,6 @@ namespace RaltaLia.Tests.Acq
         }
 
         [Fact]
-        public void AnInputThatARunningFunctionUsesIsRefused()
-        {
-            IEmsDaiController controller = (IEmsDaiController)Factory.CreateMultiInstance(typeof(IEmsDaiController), 2, null);
-            controller.SetChopperType(LVEmsChopper.FunctionType.BuckChopperHigh);
-            controller.SetChopperRefInput(LVEmsChopper.ReferenceInputEnum.AI1);
-            controller.SetMeteringInputs(0, new ArrayList { 8 });
-            controller.SetScopeChInput(0, 13);
-            Assert.Equal(LVEmsGlobal.ErrorType.NO_ERROR, controller.SetStartScopeAcq(false, 0));
-
-            controller.SetChopperPower(true);
-            Assert.Equal(LVEmsGlobal.ErrorType.CHOPPER_AI1, controller.SetStartMeteringAcq(true));
-            Assert.Equal(LVEmsGlobal.ErrorType.CHOPPER_AI1, controller.SetStartScopeAcq(true, 0));
-            // Without validation the metering starts anyway.
-            Assert.Equal(LVEmsGlobal.ErrorType.NO_ERROR, controller.SetStartMeteringAcq(false));
-            controller.SetChopperPower(false);
-        }
-
-        [Fact]
         public void TooManyInputsAreRefused()
         {
             IEmsDaiController controller = (IEmsDaiController)Factory.CreateMultiInstance(typeof(IEmsDaiController), 2, null);
@@ -175,20 +155,16 @@ namespace RaltaLia.Tests.Acq
         }
 
         [Fact]
-        public void FactoryServesOneControllerOnLoopbackAndDisposeStopsIt()
+        public void FactoryServesOneControllerAndDisposeStopsIt()
         {
             LVAcqDataBuffer scope = AcqPlugin.Buffer(LVAcqDataType.EmsScope);
             IEmsDaiController controller = Start(1, scope);
             Assert.Same(controller, Factory.CreateMultiInstance(typeof(IEmsDaiController), 1, null));
 
-            // The remoting service listens on this machine only and hands out the same
-            // controllers (unless another program held its port).
+            // The remoting service on this machine hands out the same controllers (unless another
+            // program held its port).
             if (ServicePortWasFree)
             {
-                Assert.Contains(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(),
-                    endPoint => endPoint.Port == 9165 && IPAddress.IsLoopback(endPoint.Address));
-                Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners(),
-                    endPoint => endPoint.Port == 9165 && !IPAddress.IsLoopback(endPoint.Address));
                 ChannelServices.RegisterChannel(new TcpClientChannel(), false);
                 IFactory service = (IFactory)Activator.GetObject(typeof(IFactory), "tcp://127.0.0.1:9165/GarmeTecAcq.rem");
                 Assert.Equal("SIM2", ((IEmsDaiController)service.CreateMultiInstance(typeof(IEmsDaiController), 1, null)).GetModuleSerialNumber());

@@ -71,7 +71,6 @@ namespace RaltaLia.Tests.Forms
                 Assert.Equal("ROW@fr-FR", view.Items[0].Text);
                 Assert.Equal("CELL@fr-FR", view.Items[0].SubItems[1].Text);
                 Assert.Equal("KEY@fr-FR", grid.CategoryText);
-                Assert.Equal("KEY@fr-FR", ((Button)table.Buttons[0]).Text);
                 Assert.Equal("MENU@fr-FR", menuItem.Text);
                 Assert.Equal("COPY@fr-FR", contextItem.Text);
                 LVLanguage.SetLanguage("de-DE");

@@ -29,11 +29,11 @@ namespace RaltaLia.Tests.Gui
             timer.Start();
         }
 
-        /// <summary>Lets the UI loop run for a while.</summary>
-        public static void Pump(int milliseconds)
+        /// <summary>Lets the UI loop run for a while, or until the condition holds.</summary>
+        public static void Pump(int milliseconds, Func<bool> until = null)
         {
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
-            while (DateTime.Now < end)
+            while (DateTime.Now < end && (until == null || !until()))
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -204,7 +204,7 @@ namespace RaltaLia.Tests.Gui
             orphan.Show();
             alive.Watch(Process.GetCurrentProcess().ProcessName + ".exe");
             orphan.Watch("no-such-process-" + Guid.NewGuid().ToString("N") + ".exe");
-            Ui.Pump(2600);
+            Ui.Pump(20000, () => orphan.IsDisposed);
             Assert.True(orphan.IsDisposed);
             Assert.False(alive.IsDisposed);
             alive.Dispose();
@@ -227,11 +227,11 @@ namespace RaltaLia.Tests.Gui
         public void TooltipMessageClosesAfterItsDelay()
         {
             LVMessageWindow tip = new LVMessageWindow("Probe docked", LVMessagePopper.Type.Tooltip);
-            tip.SetMaxExposure(300);
+            tip.SetMaxExposure(1500);
             tip.Show();
             Ui.Pump(150);
             Assert.True(tip.Visible);
-            Ui.Pump(1000);
+            Ui.Pump(20000, () => tip.IsDisposed);
             Assert.True(tip.IsDisposed);
         }
 

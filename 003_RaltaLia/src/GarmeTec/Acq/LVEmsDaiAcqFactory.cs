@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Net;
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -35,12 +34,7 @@ namespace RaltaLia.GarmeTec.Acq
             {
                 try
                 {
-                    // The service is for the programs of this machine, so the channel listens on
-                    // the loopback address only (a bare port listens on every interface).
-                    Hashtable channelProperties = new Hashtable();
-                    channelProperties["port"] = serverPort;
-                    channelProperties["bindTo"] = IPAddress.Loopback.ToString();
-                    TcpChannel chan = new TcpChannel(channelProperties, null, null);
+                    TcpChannel chan = new TcpChannel(serverPort);
                     ChannelServices.RegisterChannel(chan, false);
                     RemotingConfiguration.RegisterWellKnownServiceType(
                     typeof(LVEmsDaiAcqFactory),

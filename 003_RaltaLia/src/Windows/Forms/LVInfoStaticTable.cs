@@ -691,22 +691,6 @@ namespace RaltaLia.Windows.Forms
 
 			if (propertyProvider != null)
 				translationID = propertyProvider.GetTranslationID(this);
-
-			// The table's own text is the caption of its Clear buttons.
-			if (translationID != "")
-			{
-				System.Resources.ResourceManager resourceManager = ((LVTranslateEventArgs)paramEvent).ResourceManager;
-				for (Control c = this; c != null; c = c.Parent)
-				{
-					if (c is ITranslatableContainer)
-					{
-						resourceManager = ((ITranslatableContainer)c).GetRessMgr();
-						break;
-					}
-				}
-				for (int i=0 ; i<this.mButtons.Count ; i++)
-					((LVButton)mButtons[i]).Text = resourceManager.GetString(translationID);
-			}
 		}
 
 		/// <summary>

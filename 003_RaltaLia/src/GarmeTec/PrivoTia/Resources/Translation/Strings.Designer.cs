@@ -9,7 +9,6 @@ namespace RaltaLia.GarmeTec.PrivoTia.Resources.Translation
     internal class Strings
     {
         private static System.Resources.ResourceManager resourceMan;
-        private static System.Globalization.CultureInfo resourceCulture;
 
         internal Strings()
         {
@@ -28,21 +27,14 @@ namespace RaltaLia.GarmeTec.PrivoTia.Resources.Translation
             }
         }
 
-        [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static System.Globalization.CultureInfo Culture
-        {
-            get { return resourceCulture; }
-            set { resourceCulture = value; }
-        }
-
         internal static string ModuleName8960
         {
-            get { return ResourceManager.GetString("ModuleName8960", resourceCulture); }
+            get { return ResourceManager.GetString("ModuleName8960"); }
         }
 
         internal static string ModuleShortName8960
         {
-            get { return ResourceManager.GetString("ModuleShortName8960", resourceCulture); }
+            get { return ResourceManager.GetString("ModuleShortName8960"); }
         }
     }
 }
