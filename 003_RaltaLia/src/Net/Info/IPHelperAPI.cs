@@ -90,32 +90,15 @@ namespace RaltaLia.Net.Info
 
 		public static int GetNetworkParams(ref FIXED_INFO info)
 		{
-			IntPtr buffer = IntPtr.Zero;
-			try
+			FIXED_INFO found = info;
+			int result = Query(NativeGetNetworkParams, delegate(IntPtr buffer)
 			{
-				int size = 0;
-				int result = NativeGetNetworkParams(IntPtr.Zero, ref size);
-				if (result != ERROR_BUFFER_OVERFLOW)
-					return result;
-				buffer = Marshal.AllocHGlobal(size);
-				result = NativeGetNetworkParams(buffer, ref size);
-				if (result == 0)
-				{
-					NativeFixedInfo fixedInfo = (NativeFixedInfo)Marshal.PtrToStructure(buffer, typeof(NativeFixedInfo));
-					info.domainName = fixedInfo.DomainName;
-					info.dnsServers = Addresses(fixedInfo.DnsServerList);
-				}
-				return result;
-			}
-			catch (TypeLoadException)
-			{
-				return ERROR_NOT_SUPPORTED;
-			}
-			finally
-			{
-				if (buffer != IntPtr.Zero)
-					Marshal.FreeHGlobal(buffer);
-			}
+				NativeFixedInfo fixedInfo = (NativeFixedInfo)Marshal.PtrToStructure(buffer, typeof(NativeFixedInfo));
+				found.domainName = fixedInfo.DomainName;
+				found.dnsServers = Addresses(fixedInfo.DnsServerList);
+			});
+			info = found;
+			return result;
 		}
 
 		/// <summary>
@@ -123,16 +106,9 @@ namespace RaltaLia.Net.Info
 		/// </summary>
 		public static int GetAdaptersInfo(ref ArrayList adapters)
 		{
-			IntPtr buffer = IntPtr.Zero;
-			try
+			ArrayList list = adapters;
+			return Query(NativeGetAdaptersInfo, delegate(IntPtr next)
 			{
-				int size = 0;
-				int result = NativeGetAdaptersInfo(IntPtr.Zero, ref size);
-				if (result != ERROR_BUFFER_OVERFLOW)
-					return result;
-				buffer = Marshal.AllocHGlobal(size);
-				result = NativeGetAdaptersInfo(buffer, ref size);
-				IntPtr next = result == 0 ? buffer : IntPtr.Zero;
 				while (next != IntPtr.Zero)
 				{
 					NativeAdapterInfo native = (NativeAdapterInfo)Marshal.PtrToStructure(next, typeof(NativeAdapterInfo));
@@ -144,9 +120,31 @@ namespace RaltaLia.Net.Info
 					adapter.dhcpEnabled = native.DhcpEnabled != 0;
 					adapter.ipAddressList = Addresses(native.IpAddressList);
 					adapter.gatewayList = Addresses(native.GatewayList);
-					adapters.Add(adapter);
+					list.Add(adapter);
 					next = native.Next;
 				}
+			});
+		}
+
+		private delegate int NativeCall(IntPtr buffer, ref int size);
+
+		/// <summary>
+		/// Asks the call for the buffer size it needs, calls it again with such a buffer and,
+		/// when that succeeds, hands the buffer to read.
+		/// </summary>
+		private static int Query(NativeCall call, Action<IntPtr> read)
+		{
+			IntPtr buffer = IntPtr.Zero;
+			try
+			{
+				int size = 0;
+				int result = call(IntPtr.Zero, ref size);
+				if (result != ERROR_BUFFER_OVERFLOW)
+					return result;
+				buffer = Marshal.AllocHGlobal(size);
+				result = call(buffer, ref size);
+				if (result == 0)
+					read(buffer);
 				return result;
 			}
 			catch (TypeLoadException)
