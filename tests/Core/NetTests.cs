@@ -19,12 +19,15 @@ namespace RaltaLia.Tests.Core
         {
             int port = LVTcpBase.FindAvailablePort();
             string serverGot = null, clientGot = null;
-            Exception serverError = null, clientError = null;
+            Exception serverError = null, clientError = null, unhandled = null;
+            List<Exception> serverErrors = new List<Exception>();
+            UnhandledExceptionEventHandler watch = (s, e) => unhandled = (Exception)e.ExceptionObject;
+            AppDomain.CurrentDomain.UnhandledException += watch;
             AutoResetEvent serverEvent = new AutoResetEvent(false), clientEvent = new AutoResetEvent(false);
             LVTcpServer server = new LVTcpServer(1,
                 (s, e) => { serverGot = Encoding.ASCII.GetString(e.DataBuffer, 0, e.ByteCount); serverEvent.Set(); },
                 socket => serverEvent.Set(),
-                (s, e) => { serverError = e; serverEvent.Set(); });
+                (s, e) => { lock (serverErrors) serverErrors.Add(serverError = e); serverEvent.Set(); });
             server.Start("127.0.0.1", port);
 
             LVTcpClient client = new LVTcpClient(256,
@@ -49,6 +52,12 @@ namespace RaltaLia.Tests.Core
             Assert.False(server.IsRunning);
             Assert.True(clientEvent.WaitOne(Wait));
             Assert.NotNull(clientError);
+            // Stop ends the pending accept and the client's read: their errors reach the handler,
+            // the client is dropped and nothing escapes to end the process.
+            Assert.True(SpinWait.SpinUntil(() => server.ClientCount == 0 && serverErrors.Exists(e => e is ObjectDisposedException), Wait));
+            Thread.Sleep(200);
+            AppDomain.CurrentDomain.UnhandledException -= watch;
+            Assert.Null(unhandled);
         }
 
         [Fact]

@@ -113,7 +113,17 @@ namespace RaltaLia.Net
         protected override void OnReceiveData(IAsyncResult ar)
         {
             Client client = (Client)ar.AsyncState;
-            byte[] receivedData = client.GetReceivedData(ar);
+            byte[] receivedData = new byte[0];
+            try
+            {
+                receivedData = client.GetReceivedData(ar);
+            }
+            catch (Exception e)
+            {
+                // A read that fails, as the pending one does after Stop, must not crash the
+                // application: the handler is notified and the client is dropped as a closed one.
+                mErrorHandler.Invoke(this, e);
+            }
             // A zero-length read means the client closed; that client is not read again.
             if (receivedData.Length != 0)
             {
@@ -158,10 +168,18 @@ namespace RaltaLia.Net
         private void OnConnectRequest(IAsyncResult ar)
         {
             Socket serverSocket = (Socket)ar.AsyncState;
-            // EndAccept throws after Stop closes the server socket, which ends the accept loop.
-            NewConnection(serverSocket.EndAccept(ar));
-            // Start new callback
-            serverSocket.BeginAccept(new AsyncCallback(OnConnectRequest), serverSocket);
+            try
+            {
+                NewConnection(serverSocket.EndAccept(ar));
+                // Start new callback
+                serverSocket.BeginAccept(new AsyncCallback(OnConnectRequest), serverSocket);
+            }
+            catch (Exception e)
+            {
+                // EndAccept throws after Stop closes the server socket. We don't want to crash the
+                // application: the accept loop ends here and the handler is notified.
+                mErrorHandler.Invoke(this, e);
+            }
         }
 
         // This method is called when a message has been sent. It signals the end of
