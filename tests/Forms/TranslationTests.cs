@@ -104,7 +104,20 @@ namespace RaltaLia.Tests.Forms
             Assert.Equal(6, boxes.GetComboBox(1).Items.Count);
             Assert.Contains("Monday", Array.ConvertAll(ToArray(boxes.GetComboBox(1).Items), o => o.ToString()));
             Assert.DoesNotContain("Tuesday", Array.ConvertAll(ToArray(boxes.GetComboBox(1).Items), o => o.ToString()));
+            // A pick in the second box keeps the first box's value, and each value is offered in one box only.
+            boxes.GetComboBox(1).SelectedIndex = 0;
+            Assert.Equal(DayOfWeek.Tuesday, boxes.GetSelectedObject(0));
+            Assert.Equal(DayOfWeek.Sunday, boxes.GetSelectedObject(1));
+            Assert.Equal("Friday Monday Saturday Thursday Tuesday Wednesday", Sorted(boxes.GetComboBox(0).Items));
+            Assert.Equal("Friday Monday Saturday Sunday Thursday Wednesday", Sorted(boxes.GetComboBox(1).Items));
             form.Dispose();
+        }
+
+        private static string Sorted(ComboBox.ObjectCollection items)
+        {
+            string[] names = Array.ConvertAll(ToArray(items), o => o.ToString());
+            Array.Sort(names, StringComparer.Ordinal);
+            return string.Join(" ", names);
         }
 
         private static object[] ToArray(ComboBox.ObjectCollection items)

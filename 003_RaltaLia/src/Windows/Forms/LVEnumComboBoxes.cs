@@ -34,6 +34,10 @@ namespace RaltaLia.Windows.Forms
         /// </summary>
         protected ArrayList mSelectedItemsIndex;
         protected bool mSort;
+        /// <summary>
+        /// True while SelectedIndexChanged changes the items of the other boxes.
+        /// </summary>
+        protected bool mUpdatingItems;
         #endregion
 
         #region Constructors
@@ -436,6 +440,13 @@ namespace RaltaLia.Windows.Forms
 		/// <param name="e">The EventArgs</param>
 		protected void SelectedIndexChanged(object sender, EventArgs e)
 		{
+			// Entered again for another box while AddItem and DeleteItem change its items: its
+			// selection stays what it was, so there is nothing to do.
+			if (mUpdatingItems)
+			{
+				return;
+			}
+
 			// Retrieve the selected item's index
 			int lSelectedItemIndex = GetEnumIndex(((LVTransEnumContent) ((LVComboBox) sender).SelectedItem).Object);
 
@@ -451,10 +462,12 @@ namespace RaltaLia.Windows.Forms
             if (mAutoExcludeSelection)
             {
                 // Restore the old selected item and delete the new one in all combo boxes except lComboBoxIndex th one
+			    mUpdatingItems = true;
 			    AddItem(lComboBoxIndex, lOldSelectedItemIndex);
 			    // Removing items from other boxes can change their selection and fire this handler
 			    // again for those boxes.
 			    DeleteItem(lComboBoxIndex, lSelectedItemIndex);
+			    mUpdatingItems = false;
             }
 
 			// Set the index of the item as selected item's index in combo box
