@@ -45,6 +45,8 @@ namespace RaltaLia.Tests.Core
             int idB = manager.Open(b);
             Assert.IsType<Doc>(manager.CurrentFile);
             Assert.Equal("b", manager.CurrentFile.Name);
+            // The indexer answers the name written in the file; SaveAs names the document after writing it.
+            Assert.Equal("", manager.CurrentFile[(int)LVFile.ParamId.Name]);
             Assert.Equal(new[] { b, a }, manager.MRUFiles);
             manager.Export(idA, Path.Combine(dir, "a.txt"), typeof(Doc));
             Assert.Equal("a", File.ReadAllText(Path.Combine(dir, "a.txt")));
