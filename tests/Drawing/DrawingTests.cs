@@ -205,8 +205,6 @@ namespace RaltaLia.Tests.Drawing
         public void SavedDrawingReadsBackTheSame()
         {
             ArrayList layers = Load();
-            // Composites are not written back (LVCommonComposite.Export2Xml gives no node).
-            Layer(layers, 1).RemoveAt(1);
             XmlDocument doc = LVVectorObjects2Xml.Export2Xml(layers);
             Assert.Equal(doc.OuterXml, LVVectorObjects2Xml.Export2Xml(layers).OuterXml);
             Assert.Equal("NONE", doc.SelectSingleNode("//TESTPOINT/LineStyle/@value").Value);
@@ -226,7 +224,9 @@ namespace RaltaLia.Tests.Drawing
             {
                 LVGraphicLayer read = Layer(again, l.LayerId);
                 Assert.Equal(l.MinVisibleZoom, read.MinVisibleZoom);
-                Assert.Equal(l.Cast<LVVectorObject>().Select(Desc), read.Cast<LVVectorObject>().Select(Desc));
+                // A composite's members come back as shapes of their own.
+                Assert.Equal(l.Cast<LVVectorObject>().SelectMany(o => o is LVCommonComposite ? ((LVComposite)o).VectorObjectArray : new[] { o }).Select(Desc),
+                    read.Cast<LVVectorObject>().Select(Desc));
             }
         }
     }

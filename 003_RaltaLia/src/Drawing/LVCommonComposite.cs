@@ -128,7 +128,13 @@ namespace RaltaLia.Drawing
 		[ComVisible(true)]
 		public override XmlNode Export2Xml(XmlDocument aXmlDoc)
 		{
-			return null;
+			// Each member is written as its own node; appending the fragment appends them all.
+			XmlDocumentFragment fragment = aXmlDoc.CreateDocumentFragment();
+			for(int i=0; i<mLVVectorObjectArray.Length; i++)
+			{
+				fragment.AppendChild(((LVVectorObject)mLVVectorObjectArray.GetValue(i)).Export2Xml(aXmlDoc));
+			}
+			return fragment;
 		}
 	}
 }
