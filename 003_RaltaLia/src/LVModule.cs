@@ -178,8 +178,8 @@ namespace RaltaLia
 				[ComVisible(true)]
 				get
 				{
-					// The name GetModuleInfo found, or its fallback for a module without translation.
-					return mName;
+					// Return the english name of the module regardless of its instance settings.
+					return LVLanguage.GetTranslateResManager(Type.Assembly).GetString(Type.FullName);
 				}
 			}
 
