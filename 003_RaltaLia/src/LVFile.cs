@@ -89,7 +89,7 @@ namespace RaltaLia
 
 
 		/// Constructor to deserialize the file (See ISerializable interface)
-		public LVFile(SerializationInfo info, StreamingContext ctxt)
+		public LVFile(SerializationInfo info, StreamingContext ctxt) : this()
 		{
 			// Path, name and extension.
 			path = "";
@@ -101,13 +101,6 @@ namespace RaltaLia
 			path = (string)info.GetValue("path",typeof(System.String));
 			name = (string)info.GetValue("name",typeof(System.String));
 			extension = (string)info.GetValue("extension",typeof(System.String));
-			// Hashtable to access each parameter of the file.
-			members = new Hashtable();
-			members.Add(ParamId.Path,path);
-			members.Add(ParamId.Name,name);
-			members.Add(ParamId.Extension,extension);
-			// Redirect the FileChanged event to the internal OnFileChanged handler (can be redefined in derived classes)
-			FileChanged += new FileEventHandler(OnFileChanged);
 		}
 		/// Serialize the class into file via the SerializationInfo class (See ISerializable interface)
 		[ComVisible(true)]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 
@@ -12,22 +13,6 @@ namespace RaltaLia
 	/// </summary>
 	internal class PropertyBag : ICustomTypeDescriptor
 	{
-		/// <summary>
-		/// The specs of the bag, in the order the grid gets them.
-		/// </summary>
-		internal class PropertySpecCollection : CollectionBase
-		{
-			public PropertySpec this[int index]
-			{
-				get { return (PropertySpec)List[index]; }
-			}
-
-			public int Add(PropertySpec value)
-			{
-				return List.Add(value);
-			}
-		}
-
 		/// <summary>
 		/// Grid descriptor of one spec. The component it is handed is ignored: the value always
 		/// goes through the events of its bag.
@@ -92,12 +77,13 @@ namespace RaltaLia
 			}
 		}
 
-		private PropertySpecCollection mProperties = new PropertySpecCollection();
+		// The specs of the bag, in the order the grid gets them.
+		private List<PropertySpec> mProperties = new List<PropertySpec>();
 
 		public event PropertySpecEventHandler GetValue;
 		public event PropertySpecEventHandler SetValue;
 
-		public PropertySpecCollection Properties
+		public List<PropertySpec> Properties
 		{
 			get { return mProperties; }
 		}

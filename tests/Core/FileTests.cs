@@ -45,7 +45,7 @@ namespace RaltaLia.Tests.Core
             int idB = manager.Open(b);
             Assert.IsType<Doc>(manager.CurrentFile);
             Assert.Equal("b", manager.CurrentFile.Name);
-            // The indexer answers the name written in the file; SaveAs names the document after writing it.
+            // A reopened document answers its indexer as a new one does, with the values it was built with.
             Assert.Equal("", manager.CurrentFile[(int)LVFile.ParamId.Name]);
             Assert.Equal(new[] { b, a }, manager.MRUFiles);
             manager.Export(idA, Path.Combine(dir, "a.txt"), typeof(Doc));

@@ -20,15 +20,23 @@ namespace RaltaLia.Windows.Forms
 
 		public void OnTranslate(object paramSender, EventArgs paramEvent)
 		{
+			TranslateText(this, paramEvent);
+		}
+
+		/// <summary>
+		/// Gives the control the text of its TranslationID; LVTextBox translates the same way.
+		/// </summary>
+		internal static void TranslateText(Control aControl, EventArgs paramEvent)
+		{
 			LVLanguagePropertyProvider lProvider = null;
-			if (this.TopLevelControl != null)
-				lProvider = (LVLanguagePropertyProvider)((LVTranslateEventArgs)paramEvent).LanguagePropertyProviderHashtable[this.TopLevelControl];
-			string lId = lProvider != null ? lProvider.GetTranslationID(this) : "";
+			if (aControl.TopLevelControl != null)
+				lProvider = (LVLanguagePropertyProvider)((LVTranslateEventArgs)paramEvent).LanguagePropertyProviderHashtable[aControl.TopLevelControl];
+			string lId = lProvider != null ? lProvider.GetTranslationID(aControl) : "";
 			if (lId == "")
 				return;
 
 			ResourceManager lResourceManager = ((LVTranslateEventArgs)paramEvent).ResourceManager;
-			for (Control c = this; c != null; c = c.Parent)
+			for (Control c = aControl; c != null; c = c.Parent)
 			{
 				if (c is ITranslatableContainer)
 				{
@@ -36,7 +44,7 @@ namespace RaltaLia.Windows.Forms
 					break;
 				}
 			}
-			this.Text = lResourceManager.GetString(lId);
+			aControl.Text = lResourceManager.GetString(lId);
 		}
 
 		protected override void Dispose(bool disposing)

@@ -1,5 +1,4 @@
 using System;
-using System.Resources;
 using System.Windows.Forms;
 using RaltaLia.Localization;
 
@@ -20,23 +19,7 @@ namespace RaltaLia.Windows.Forms
 
 		public void OnTranslate(object paramSender, EventArgs paramEvent)
 		{
-			LVLanguagePropertyProvider lProvider = null;
-			if (this.TopLevelControl != null)
-				lProvider = (LVLanguagePropertyProvider)((LVTranslateEventArgs)paramEvent).LanguagePropertyProviderHashtable[this.TopLevelControl];
-			string lId = lProvider != null ? lProvider.GetTranslationID(this) : "";
-			if (lId == "")
-				return;
-
-			ResourceManager lResourceManager = ((LVTranslateEventArgs)paramEvent).ResourceManager;
-			for (Control c = this; c != null; c = c.Parent)
-			{
-				if (c is ITranslatableContainer)
-				{
-					lResourceManager = ((ITranslatableContainer)c).GetRessMgr();
-					break;
-				}
-			}
-			this.Text = lResourceManager.GetString(lId);
+			LVGroupBox.TranslateText(this, paramEvent);
 		}
 
 		protected override void Dispose(bool disposing)
