@@ -131,6 +131,7 @@ namespace RaltaLia.Drawing
             RectangleF rectangleF = new RectangleF(mPoints[0], new SizeF(mPoints[1].X - mPoints[0].X, mPoints[1].Y - mPoints[0].Y));
 
             mIsVisible = true;
+            mIsFilled = true;
             this.mWidth = rectangleF.Size.Width;
             this.mHeight = rectangleF.Size.Height;
 
@@ -725,7 +726,7 @@ namespace RaltaLia.Drawing
                 "SOLID",
                 shadowExists,
                 Layer.ToString(),
-                DrawingOrder.ToString());
+                DrawingOrder.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
     }
