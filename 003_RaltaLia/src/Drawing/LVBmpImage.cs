@@ -231,9 +231,8 @@ namespace RaltaLia.Drawing
 			}
 			mWidth = mPoints[1].X - mPoints[0].X;
 			mHeight = mPoints[1].Y - mPoints[0].Y;
-			// With no Path node mPath stays null, which is not equal to "", so new Bitmap is still
-			// called.
-			if(mPath != "")
+			// With no Path node mPath stays null, so no bitmap is loaded.
+			if(!String.IsNullOrEmpty(mPath))
 				mBmp = new Bitmap(mPath);
 		}
 		
@@ -288,7 +287,7 @@ namespace RaltaLia.Drawing
 			return LVVectorObjects2Xml.CreateImageObjectNode(aXmlDoc,this.Name.Substring(0,this.Name.IndexOf("_")),
 															 this.Id.ToString(),exportPointFArray,mPath,
                                                              this.Layer.ToString(),
-                                                             this.DrawingOrder.ToString());
+                                                             this.DrawingOrder.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 	}
 }
