@@ -24,8 +24,8 @@ namespace RaltaLia.Drawing
 		}
 
 		/// <summary>
-		/// Each node's name picks the shape type. An unknown name leaves a null entry, which Draw,
-		/// IsPointOver and GetBoundingBox then dereference. The zoom factor is not used.
+		/// Each node's name picks the shape type; an unknown name is skipped. The zoom factor is
+		/// not used.
 		/// </summary>
 		public LVCommonComposite(XmlNode[] paramXmlNode, float paramZoomFactor)
 		{
@@ -91,7 +91,7 @@ namespace RaltaLia.Drawing
 					aLVVectorObjectArray.SetValue(new LVPolygon((XmlNode)paramXmlNode.GetValue(i)), i);
 				}
 			}
-			mLVVectorObjectArray = aLVVectorObjectArray;
+			mLVVectorObjectArray = Array.FindAll(aLVVectorObjectArray, o => o != null);
 			this.mIsEnabled = true;
 		}
 
