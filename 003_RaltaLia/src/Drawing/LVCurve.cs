@@ -311,7 +311,7 @@ namespace RaltaLia.Drawing
 															this.tension,
 															this.DisplayInfo.PenColor.Name.ToString().ToUpper(), shadow,
                                                             this.Layer.ToString(),
-                                                            this.DrawingOrder.ToString());
+                                                            this.DrawingOrder.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		[ComVisible(true)]
