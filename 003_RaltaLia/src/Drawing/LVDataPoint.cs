@@ -523,7 +523,7 @@ namespace RaltaLia.Drawing
 
             // The tag is the part of Name before the first "_". A name with no underscore makes
             // IndexOf return -1, and Substring then throws.
-            return LVVectorObjects2Xml.CreateVariousObjectNode(aXmlDoc, Name.Substring(0, Name.IndexOf("_")), Id.ToString(), mPoints_temp, sLineStyle_temp, sBorderLineWidth_temp, sObjectStyle_temp, BorderColor.Name.ToString().ToUpper(), FillColor.Name.ToString().ToUpper(), "SOLID", isShadowed_temp, Layer.ToString(), DrawingOrder.ToString());
+            return LVVectorObjects2Xml.CreateVariousObjectNode(aXmlDoc, Name.Substring(0, Name.IndexOf("_")), Id.ToString(), mPoints_temp, sLineStyle_temp, sBorderLineWidth_temp, sObjectStyle_temp, BorderColor.Name.ToString().ToUpper(), FillColor.Name.ToString().ToUpper(), "SOLID", isShadowed_temp, Layer.ToString(), DrawingOrder.ToString(CultureInfo.InvariantCulture));
         }
     }
 }
