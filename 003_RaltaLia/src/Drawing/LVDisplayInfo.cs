@@ -110,9 +110,8 @@ namespace RaltaLia.Drawing
             [ComVisible(true)]
             set
             {
-                // The lock is taken on the current pen, which is then replaced, so a null current
-                // pen throws here.
-                lock (mPen)
+                // The lock is taken on this object, since the current pen may be null.
+                lock (this)
                 {
                     mPen = value;
                 }
@@ -130,8 +129,8 @@ namespace RaltaLia.Drawing
             [ComVisible(true)]
             set
             {
-                // Same as Pen: a null current brush throws before the new one is set.
-                lock (mBrush)
+                // Same as Pen: the lock is taken on this object, since the current brush may be null.
+                lock (this)
                 {
                     mBrush = value;
                 }
@@ -306,7 +305,7 @@ namespace RaltaLia.Drawing
             [ComVisible(true)]
             set
             {
-                lock (mFont)
+                lock (this)
                 {
                     mFont = value;
                 }
