@@ -346,9 +346,9 @@ namespace RaltaLia.Drawing
 				LVDisplayInfo infos = (LVDisplayInfo) mLVDisplayInfo.Clone();
 				infos.PenColor = LVDisplayInfo.DEFAULTSHADOWCOLOR;
 				infos.BrushColor = LVDisplayInfo.DEFAULTSHADOWCOLOR;
-				// The rectangle overload makes a full-ellipse shadow, so a pie from this
-				// constructor is shadowed by a whole ellipse.
-				mLVVectorObject = new LVEllipse( rect, infos, true );
+				// The shadow keeps the same angles, so a pie from this constructor is shadowed by
+				// a pie.
+				mLVVectorObject = new LVEllipse( rect, infos, mStartAngle, mSweepAngle, true );
 			}
 
 		}
@@ -710,37 +710,14 @@ namespace RaltaLia.Drawing
 			{
 				penSize = DisplayInfo.PenWidth;
 			}
-			
-			// Créer la liste utilisée à partir du XML.
-			PointF[] points = new PointF[mPoints.Length];
-
-			int p = 0;
-			for(; p < points.Length; p++)
-			{
-				// Both offsets use half the width, so the exported point is the centre only for
-				// circles; the export assumes a circle whose radius is half the width.
-				points.SetValue(new PointF(((PointF)mPoints.GetValue(p)).X+(float)(Width/2),((PointF)mPoints.GetValue(p)).Y+(float)(Width/2)), p);
-			}
-
-			// Restores the corner order found on import, so a round trip keeps the original order.
-			if(XIsModified)
-			{
-				float tempFloat = points[0].X;
-				points[0].X = points[1].X;
-				points[1].X = tempFloat;
-			}
-			if(YIsModified)
-			{
-				float tempFloat = points[0].Y;
-				points[0].Y = points[1].Y;
-				points[1].Y = tempFloat;
-			}
 
 			// The node type comes from the name before its first "_", which the XML constructor
 			// builds as node name plus "_" plus id; a name with no "_" throws.
 			return LVVectorObjects2Xml.CreateCircleObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")),
 				this.Id.ToString(),
-				points[0],
+				// The centre is the first corner plus half the width; the export assumes a circle
+				// whose radius is half the width.
+				new PointF(mPoints[0].X+(float)(Width/2), mPoints[0].Y+(float)(Width/2)),
 				penStyle,
 				1.0F,
 				objectStyle,
@@ -751,7 +728,7 @@ namespace RaltaLia.Drawing
 				"SOLID",
 				createShadow,
 				this.Layer.ToString(),
-				this.DrawingOrder.ToString());
+				this.DrawingOrder.ToString(CultureInfo.InvariantCulture));
 		}
     }
 }
