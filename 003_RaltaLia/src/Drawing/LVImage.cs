@@ -93,7 +93,7 @@ namespace RaltaLia.Drawing
 		public override void Draw ( IDrawingEngine paramDrawingEngine )
 		{
 			
-			if (mIsVisible)
+			if (mIsVisible && mMetafile != null)
 			{
 				paramDrawingEngine.GetGraphics().DrawImage (mMetafile, new RectangleF (new PointF (mPoints[0].X, mPoints[0].Y), new SizeF (mWidth, mHeight)));
 			}
@@ -355,9 +355,9 @@ namespace RaltaLia.Drawing
 			}
 
 			// The shape type is the name up to the first "_"; a name without "_" makes Substring
-			// throw. DrawingOrder is written with the current culture, while reading uses ".", so
-			// the two can differ.
-			return LVVectorObjects2Xml.CreateImageObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")), this.Id.ToString(), points, this.mPath, this.Layer.ToString(), this.DrawingOrder.ToString());
+			// throw. DrawingOrder is written with the invariant culture, matching the "." that
+			// reading uses.
+			return LVVectorObjects2Xml.CreateImageObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")), this.Id.ToString(), points, this.mPath, this.Layer.ToString(), this.DrawingOrder.ToString(CultureInfo.InvariantCulture));
 		}
 
 		#endregion
