@@ -332,7 +332,7 @@ namespace RaltaLia.Drawing{
 			}
 			// Newlines go back to \P, and the font name and colour name are upper-cased to match
 			// what the constructor reads.
-			return LVVectorObjects2Xml.CreateTextObjectNode(aXmlDoc, this.Name.Substring(0, Name.IndexOf("_")), this.Id.ToString(), this.mPoints, Text.Replace("\n", "\\P"), justification, this.DisplayInfo.FontFamily.Name.ToString().ToUpper(), this.DisplayInfo.FontSize, this.DisplayInfo.ActiveBrushColor.Name.ToString().ToUpper(), style, hasVectorObject, this.Layer.ToString(), this.DrawingOrder.ToString(), this.TranslationId, null, null);
+			return LVVectorObjects2Xml.CreateTextObjectNode(aXmlDoc, this.Name.Substring(0, Name.IndexOf("_")), this.Id.ToString(), this.mPoints, Text.Replace("\n", "\\P"), justification, this.DisplayInfo.FontFamily.Name.ToString().ToUpper(), this.DisplayInfo.FontSize, this.DisplayInfo.ActiveBrushColor.Name.ToString().ToUpper(), style, hasVectorObject, this.Layer.ToString(), this.DrawingOrder.ToString(CultureInfo.InvariantCulture), this.TranslationId, null, null);
         }
         
 		/// <summary>
@@ -551,6 +551,10 @@ namespace RaltaLia.Drawing{
 			if (int.TryParse(hexColor, NumberStyles.AllowHexSpecifier, null, out dummy))
 			{ //C'est une couleur en code hexa 6 caractères
 				penColor = Color.FromArgb(System.Convert.ToInt32(hexColor, 16));
+				if (hexColor.Length <= 6)
+				{
+					penColor = Color.FromArgb(255, penColor);
+				}
 			}
 			else
 			{
