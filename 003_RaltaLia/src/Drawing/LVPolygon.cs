@@ -229,11 +229,13 @@ namespace RaltaLia.Drawing{
 			ColorConverter colorConverter = new ColorConverter();
 			int dummy = 0;
 			Color penColor;
-			// Values made only of hex digits are read as packed ARGB, and other text goes through
-			// ColorConverter as a colour name.
+			// Values made only of hex digits are read as packed ARGB (six digits or fewer as opaque
+			// RGB), and other text goes through ColorConverter as a colour name.
 			if (int.TryParse(hexPenColor, NumberStyles.AllowHexSpecifier, null, out dummy))
 			{ //C'est une couleur en code hexa 6 caractères
 				penColor = Color.FromArgb(System.Convert.ToInt32(hexPenColor, 16));
+				if (hexPenColor.Length <= 6)
+					penColor = Color.FromArgb(255, penColor);
 			}
 			else
 			{
@@ -243,6 +245,8 @@ namespace RaltaLia.Drawing{
 			if (int.TryParse(hexBrushColor, NumberStyles.AllowHexSpecifier, null, out dummy))
 			{ //C'est une couleur en code hexa 6 caractères
 				brushColor = Color.FromArgb(System.Convert.ToInt32(hexBrushColor, 16));
+				if (hexBrushColor.Length <= 6)
+					brushColor = Color.FromArgb(255, brushColor);
 			}
 			else
 			{
@@ -415,7 +419,7 @@ namespace RaltaLia.Drawing{
             
 			// FillColor is written even for empty polygons, so the stored fill survives a round
 			// trip. The brush type is always SOLID.
-			return LVVectorObjects2Xml.CreateVariousObjectNode(aXmlDoc, this.Name.Substring(0, Name.IndexOf("_")), this.Id.ToString(), this.mPoints, lineStyle, this.DisplayInfo.PenWidth, objectstyle, this.DisplayInfo.PenColor.Name.ToString().ToUpper(), this.FillColor.Name.ToString().ToUpper(), "SOLID", isShadowed, this.Layer.ToString(), this.DrawingOrder.ToString());
+			return LVVectorObjects2Xml.CreateVariousObjectNode(aXmlDoc, this.Name.Substring(0, Name.IndexOf("_")), this.Id.ToString(), this.mPoints, lineStyle, this.DisplayInfo.PenWidth, objectstyle, this.DisplayInfo.PenColor.Name.ToString().ToUpper(), this.FillColor.Name.ToString().ToUpper(), "SOLID", isShadowed, this.Layer.ToString(), this.DrawingOrder.ToString(CultureInfo.InvariantCulture));
         }
         
 		/// <summary>
