@@ -582,7 +582,7 @@ namespace RaltaLia.Drawing
             return LVVectorObjects2Xml.CreateVariousObjectNode(aXmlDoc, Name.Substring(0, Name.IndexOf("_")),
                 Id.ToString(), arrayPoints, linestyle,
                 penWidth, objectStyle, this.BorderColor.Name.ToString().ToUpper(), this.FillColor.Name.ToString().ToUpper(),
-                "SOLID", shadow, Layer.ToString(), DrawingOrder.ToString());
+                "SOLID", shadow, Layer.ToString(), DrawingOrder.ToString(CultureInfo.InvariantCulture));
         }
         #endregion
     }
