@@ -58,7 +58,7 @@ namespace RaltaLia.Drawing {
 						if ( !lGraphicCompositeHashset.Contains( lGraphicObject.CompositeId ) ) {
 							// The first member met builds the whole composite, with members sorted
 							// by their order attribute.
-							XmlNode[] llXmlNodeArray = GetComposite( lGraphicObject.ObjectNodeList, i, lGraphicObject.CompositeId );
+							XmlNode[] llXmlNodeArray = GetComposite( lGraphicObject.ObjectNodeList, 0, lGraphicObject.CompositeId );
 							lLayer.Add(new LVCommonComposite( llXmlNodeArray, paramZoomFactor ));
 							lGraphicCompositeHashset.Add(lGraphicObject.CompositeId);
 						}
