@@ -356,9 +356,10 @@ namespace RaltaLia.Drawing
 				if(((LVEllipse)mLVVectorObjectArray.GetValue(0)).VectorObject!=null)
 					bIsShadowed=true;
 
-				mLVVectorObjectArray.SetValue(new LVEllipse(mPoints[0],mPoints[1],mLVDisplayInfo,true,bIsShadowed), 0);
+				mLVVectorObjectArray.SetValue(new LVEllipse(mPoints[0],mPoints[1],((LVEllipse)mLVVectorObjectArray.GetValue(0)).DisplayInfo,true,bIsShadowed), 0);
 
-				LVDisplayInfo tempDI = new LVDisplayInfo(System.Drawing.Color.Black,System.Drawing.Color.White);
+				// The banana keeps no display info of its own; its parts hold the pin's colours.
+				LVDisplayInfo tempDI = ((LVComposite)mLVVectorObjectArray[1]).VectorObjectArray[0].DisplayInfo;
 
 				mLVVectorObjectArray.SetValue(new LVBanana(new PointF(mPoints[0].X+(mRadius*BIG_SIDE),mPoints[0].Y+(mRadius*SMALL_SIDE)),
 					new PointF(mPoints[1].X-(mRadius*BIG_SIDE),mPoints[1].Y-(mRadius*SMALL_SIDE)),tempDI,false), 1);
