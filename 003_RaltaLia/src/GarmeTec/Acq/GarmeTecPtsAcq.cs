@@ -46,6 +46,16 @@ namespace RaltaLia.GarmeTec.Acq
             deviceId[0] = 0u;
             deviceId[1] = 0u;
             deviceId[2] = 0u;
+            if (acqWrapped != null)
+            {
+                acqWrapped.Dispose();
+                acqWrapped = null;
+            }
+            if (dll8540 != null)
+            {
+                dll8540.Close();
+                dll8540 = null;
+            }
             module = moduleType;
             switch (module)
             {
