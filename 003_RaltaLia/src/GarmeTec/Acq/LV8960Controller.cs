@@ -133,6 +133,7 @@ namespace RaltaLia.GarmeTec.Acq
 		private float instantInertia = 1.0f;
 		private float tGen = 0.0f;
 		private float instantSpeed = 0.0f;
+		private float wtScaledSpeed = 0.0f;
 		private float instantTorque = 0.0f;
 		private float sum = 0f;
 
@@ -3011,7 +3012,7 @@ namespace RaltaLia.GarmeTec.Acq
 							break;
 						case LVEms8960.EmulatorType.WindTurbine:
 							this.ApplyPulleyRatioToWtSpeed();
-							this.instantTorque = this.CalculWTTorqueFromSpeed(this.instantSpeed);
+							this.instantTorque = this.CalculWTTorqueFromSpeed(this.wtScaledSpeed);
 							this.ApplyPulleyRatioToWtTorque();
 							break;
 						case LVEms8960.EmulatorType.HydraulicTurbine:
@@ -3026,7 +3027,7 @@ namespace RaltaLia.GarmeTec.Acq
 				//********** Wind Turbine ***********
 				case (int)LVEms8960.LoadType.WindTurbine:
 					this.ApplyPulleyRatioToWtSpeed();
-					this.instantTorque = this.CalculWTTorqueFromSpeed(this.instantSpeed);
+					this.instantTorque = this.CalculWTTorqueFromSpeed(this.wtScaledSpeed);
 					this.ApplyPulleyRatioToWtTorque();
 					break;
 				//********** Hydraulic Turbine ***********
@@ -3043,17 +3044,18 @@ namespace RaltaLia.GarmeTec.Acq
 
 		private void ApplyPulleyRatioToWtSpeed()
 		{
+			this.wtScaledSpeed = this.instantSpeed;
 			switch (wtType)
 			{
 				case LVEms8960.WindTurbineType.Typical:
 					// Dividing by 1/ratio is the same as multiplying by pulleyRatio.
-					this.instantSpeed = this.instantSpeed / (1.0f/this.pulleyRatio);
+					this.wtScaledSpeed = this.instantSpeed / (1.0f/this.pulleyRatio);
 					break;
 				case LVEms8960.WindTurbineType.Typical2:
-					this.instantSpeed = this.instantSpeed / (this.wtGearRatio);
+					this.wtScaledSpeed = this.instantSpeed / (this.wtGearRatio);
 					break;
 				case LVEms8960.WindTurbineType.Typical3:
-					this.instantSpeed = this.instantSpeed / (this.wtGearRatio);
+					this.wtScaledSpeed = this.instantSpeed / (this.wtGearRatio);
 					break;
 			}
 		}
@@ -3275,8 +3277,8 @@ namespace RaltaLia.GarmeTec.Acq
 		private float CalculBiTorqueFromSpeed(float s)
 		{
 			// Wheel ground speed in m/s: diameter is in mm, VOLTAGE_LIMIT_LOW is 60 for rpm to
-			// rev/s, divided by the gear ratio, with 2π·d taken as the circumference.
-			float wheelSpeed = (2*(float)Math.PI*s*this.biWheelDiam/1000/VOLTAGE_LIMIT_LOW/this.biGearRatio);
+			// rev/s, divided by the gear ratio, with π·d taken as the circumference.
+			float wheelSpeed = ((float)Math.PI*s*this.biWheelDiam/1000/VOLTAGE_LIMIT_LOW/this.biGearRatio);
 			float tr;
 			if (wheelSpeed > 0)
 			{
