@@ -647,7 +647,7 @@ namespace RaltaLia.GarmeTec.Acq
                     }
                     watchDogTimer.Start();
                 }
-                catch { }
+                catch { Acq9063 = null; }
 
                 // A driver that fails to open leaves no module (Acq9063 null), as in InitModule8960.
                 if (Acq9063 != null)
@@ -1662,7 +1662,7 @@ namespace RaltaLia.GarmeTec.Acq
                         ControllerTestInputRange();
                         seriesCompensationController.ConvertData(treatedData, tempbuffer);
 
-                        treatedData[nbBytes / 2 - 1] = module9063Index;
+                        tempbuffer[tempbuffer.Length - 1] = module9063Index;
                         TransferMetering(tempbuffer, LVAcqDataType.EmsSeriesCompensation);
 
                         nbBytes = 0;
