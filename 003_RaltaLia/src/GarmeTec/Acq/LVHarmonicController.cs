@@ -204,8 +204,9 @@ namespace RaltaLia.GarmeTec.Acq
 		#region Private Methods
 		/// <summary>
 		/// The method chooses a cycle count (1-15) and a power-of-two sample count (512-16384)
-		/// whose rate, samples × f / cycles, best matches a divisor of 12 MHz. The rate must lie
-		/// between 100 kHz and 512 kHz, or between 16 kHz and 512 kHz when f is below 7 Hz. Ties go
+		/// whose rate, samples × f / cycles, best matches a divisor of 72 MHz, the 9063 sampling clock
+		/// that SetTimer divides. The rate must lie between
+		/// 100 kHz and 512 kHz, or between 16 kHz and 512 kHz when f is below 7 Hz. Ties go
 		/// to the later candidate. If nothing fits, the defaults are 512 samples at 512 kHz with
 		/// one cycle.
 		/// </summary>
@@ -226,8 +227,8 @@ namespace RaltaLia.GarmeTec.Acq
 					{
 						if (ech < 512000f && ech > 100000f)
 						{
-							float num = Math.Abs(12000000f / ech + 0.5f);
-							epsilon2 = Math.Abs(ech - (12000000f / num)) / ech;
+							float num = (float)Math.Floor(72000000f / ech + 0.5f);
+							epsilon2 = Math.Abs(ech - (72000000f / num)) / ech;
 							if (epsilon2 <= epsilon1)
 							{
 								epsilon1 = epsilon2;
@@ -241,8 +242,8 @@ namespace RaltaLia.GarmeTec.Acq
 					{
 						if (ech < 512000f && ech > 16000f)
 						{
-							float num = Math.Abs(12000000f / ech + 0.5f);
-							epsilon2 = Math.Abs(ech - (12000000f / num)) / ech;
+							float num = (float)Math.Floor(72000000f / ech + 0.5f);
+							epsilon2 = Math.Abs(ech - (72000000f / num)) / ech;
 							if (epsilon2 <= epsilon1)
 							{
 								epsilon1 = epsilon2;
