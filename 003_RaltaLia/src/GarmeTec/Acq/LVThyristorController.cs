@@ -668,9 +668,9 @@ namespace RaltaLia.GarmeTec.Acq
 
             LVEmsCommand cmd = new LVEmsCommand();
             cmd.name = LVEmsGlobal.Commands.SetInitThyristor;
-            // The shared initCtrl buffer is queued by reference. A later call rewrites it,
-            // possibly before this command has been sent.
-            cmd.command = initCtrl;
+            // A copy of the initCtrl buffer is queued, so a later call that rewrites it does not
+            // change this command before it has been sent.
+            cmd.command = (byte[])initCtrl.Clone();
             cmd.length = 0;
             cmd.module = LVEmsGlobal.Module.Module9063;
             return dataReceiver.AddCommand9063(cmd, LVEmsGlobal.PoolAdding.Always);
