@@ -237,10 +237,10 @@ namespace RaltaLia.GarmeTec.PrivoTia
                 for (int i = 0; i < this.nbPeriods; i++)
                 {
                     int cour = this.startIndex + (i * nbEl);
-                    // Both values are reset to 0, so a period lying entirely above or below zero
-                    // still counts zero as its min or max.
-                    max = 0.0;
-                    min = 0.0;
+                    // Both values are reset to the first sample of the period, so only samples of
+                    // that period can become its min or max.
+                    max = this.points[cour];
+                    min = this.points[cour];
                     for (int j = cour; j < cour + nbEl; j++)
                     {
                         if (this.points[j] > max)
