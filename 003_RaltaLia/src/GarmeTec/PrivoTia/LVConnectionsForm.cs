@@ -51,8 +51,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
         /// </summary>
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            e.Cancel = true;
-            Hide();
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                Hide();
+            }
         }
 
         protected LVSmoothImage PictureDiagram
