@@ -9,6 +9,7 @@ namespace RaltaLia.GarmeTec.PrivoTia
     {
         protected bool opcValid = true;
         System.Timers.Timer validationTimer;
+        readonly object validationLock = new object();
 
         public OpcInstrumentModuleForm()
             : base()
@@ -34,8 +35,12 @@ namespace RaltaLia.GarmeTec.PrivoTia
         /// </summary>
         public void DelayOpcValidation()
         {
-            opcValid = false;
-            validationTimer.Start();
+            lock (validationLock)
+            {
+                opcValid = false;
+                validationTimer.Stop();
+                validationTimer.Start();
+            }
         }
 
         /// <summary>
@@ -44,8 +49,11 @@ namespace RaltaLia.GarmeTec.PrivoTia
         /// </summary>
         void OnValidationTimerTick(object sender, ElapsedEventArgs e)
         {
-            opcValid = true;
-            validationTimer.Stop();
+            lock (validationLock)
+            {
+                validationTimer.Stop();
+                opcValid = true;
+            }
         }
     }
 }
