@@ -264,7 +264,7 @@ namespace RaltaLia
 				ValidateValue(value);
 				mValue = value;
 				if (SettingChanged != null)
-					SettingChanged(this, new LVSettingEventArgs(oldValue.ToString(), value.ToString()));
+					SettingChanged(this, new LVSettingEventArgs(oldValue == null ? String.Empty : oldValue.ToString(), value == null ? String.Empty : value.ToString()));
 			}
 		}
 
