@@ -170,8 +170,8 @@ namespace RaltaLia.Net.Info
 				if (mSettings == null) RefreshTCPIPSettingCache();
 
 				ArrayList output = new ArrayList();
-				// This throws if the cache came back null, which happens when both WMI and
-				// IPHLPAPI fail on the first read.
+				// This throws if the cache came back null, which happens whenever both WMI and
+				// IPHLPAPI fail.
 				foreach (AdapterTCPIPSettings tcp in mSettings)
 				{
 					// Adapters without DNS servers are skipped. A server shared by several
@@ -198,8 +198,10 @@ namespace RaltaLia.Net.Info
 			Monitor.Enter(mThreadLock);
 			try
 			{
-				// Because the WMI and IPHLPAPI readers cache their own results, this refresh
-				// returns the same lists as before rather than rereading the adapters.
+				// The WMI and IPHLPAPI readers cache their own results, so those caches are
+				// cleared first to make this refresh reread the adapters.
+				networkCardsWMI = null;
+				networkCardsIphlApi = null;
 				mSettings = GetTCPIPSettings();
 			}
 			finally
@@ -331,7 +333,8 @@ namespace RaltaLia.Net.Info
 
 
 		// These fields are static and are filled once; later calls return the
-		// collected NIC settings without querying Windows again.
+		// collected NIC settings without querying Windows again, until
+		// RefreshTCPIPSettingCache clears them.
 		static System.Collections.ArrayList networkCardsWMI;
 		static System.Collections.ArrayList networkCardsIphlApi;
 
@@ -339,13 +342,13 @@ namespace RaltaLia.Net.Info
 
 		private static ArrayList GetTCPIPSettings_WMI()
 		{
-			// Once filled, this list is returned as-is on every later call, so adapter changes
-			// after the first read are not seen.
+			// Once filled, this list is returned as-is on every later call until
+			// RefreshTCPIPSettingCache clears it.
 			if (networkCardsWMI == null)
 			{
-				// The list is assigned before the query runs. If WMI throws part way through,
-				// later calls return whatever was added so far instead of querying again.
-				networkCardsWMI = new ArrayList();
+				// The list is assigned only after the query completes. If WMI throws part way
+				// through, the cache stays null and later calls query again.
+				ArrayList cards = new ArrayList();
 				// Select all network cards that have IP address enabled.
 				ManagementObjectSearcher mos = new ManagementObjectSearcher(
 					new SelectQuery("SELECT * FROM Win32_NetworkAdapterConfiguration WHERE IPEnabled = true"));
@@ -386,10 +389,11 @@ namespace RaltaLia.Net.Info
 							settings.DNSDomain = (string)nic["DNSDomain"];
 							settings.DNSDomainSuffixSearchOrder = (string[])nic["DNSDomainSuffixSearchOrder"];
 
-							networkCardsWMI.Add(settings);
+							cards.Add(settings);
 						}
 					}
 				}
+				networkCardsWMI = cards;
 			}
 
 			return networkCardsWMI;
@@ -410,7 +414,7 @@ namespace RaltaLia.Net.Info
 
 				// Only for reference, look into help on IPHelperAPI.IP_ADAPTER_INFO to see what
 				// kind of information is available.
-				networkCardsIphlApi = new ArrayList();
+				ArrayList cards = new ArrayList();
 				foreach (IPHelperAPI.IP_ADAPTER_INFO nic in ipAllAdapters)
 				{
 					AdapterTCPIPSettings settings = new AdapterTCPIPSettings();
@@ -425,8 +429,9 @@ namespace RaltaLia.Net.Info
 					settings.MacAddress = ConvertMACAddressBytesToString(nic.address);
 					settings.SubnetMasks = null;	// not retrieved, not available
 
-					networkCardsIphlApi.Add(settings);
+					cards.Add(settings);
 				}
+				networkCardsIphlApi = cards;
 			}
 
 			return networkCardsIphlApi;
