@@ -45,7 +45,7 @@ namespace RaltaLia.Net
             // The port should be preceded by a colon and followed by a forward slash.
             int semicolonPos = uri.LastIndexOf(':');
             int forwardSlashPos = semicolonPos != -1 ? uri.IndexOf('/', semicolonPos) : -1;
-            if (semicolonPos != -1 && forwardSlashPos != -1 && semicolonPos < forwardSlashPos)
+            if (semicolonPos != -1 && forwardSlashPos != -1 && semicolonPos + 1 < forwardSlashPos)
             {
                 return System.Int32.Parse(uri.Substring(semicolonPos + 1, forwardSlashPos - semicolonPos - 1));
             }
