@@ -30,6 +30,8 @@ namespace RaltaLia.Net
 
         // EndReceive and the handlers' call fix
         bool mRcvHdlrReady;
+        // Set when the current buffer is full while the handler is busy; receiving resumes when it ends.
+        bool mRcvStalled;
 
         #region Public properties
 
@@ -121,9 +123,18 @@ namespace RaltaLia.Net
         {
             Socket sck = (Socket)ar.AsyncState;
 
-            // A connect that failed returns silently, without calling the error handler.
+            // A connect that failed is reported to the error handler and the socket is closed.
             if (!sck.Connected)
             {
+                try
+                {
+                    sck.EndConnect(ar);
+                }
+                catch (Exception e)
+                {
+                    mErrorHandler.Invoke(this, e);
+                }
+                sck.Close();
                 return;
             }
 
@@ -167,6 +178,12 @@ namespace RaltaLia.Net
                         {
                             // Then it is safe to enter.
                             bAllowNextReceive = true;
+                        }
+                        else if (mCwOffset + byteCount >= mReceiveBuffer[mCbu].Length)
+                        {
+                            // Buffer full: the next receive starts when the handler has finished.
+                            mRcvStalled = true;
+                            return;
                         }
                     }
 
@@ -231,10 +248,25 @@ namespace RaltaLia.Net
         /// <param name="ar"></param>
         private void OnEndHandleReceive(IAsyncResult ar)
         {
+            bool bResume = false;
             lock (this)
             {
-                // A new receive cycle can be processed.
-                mRcvHdlrReady = true;
+                if (mRcvStalled)
+                {
+                    // The handler stays busy with the full buffer handed over below.
+                    mRcvStalled = false;
+                    bResume = true;
+                }
+                else
+                {
+                    // A new receive cycle can be processed.
+                    mRcvHdlrReady = true;
+                }
+            }
+            if (bResume)
+            {
+                mReceiveHandler.BeginInvoke(this, mArgs[SwapBuffers()], OnEndHandleReceive, mReceiveHandler);
+                ReceiveCallback(mSocket, 0);
             }
         }
         #endregion
