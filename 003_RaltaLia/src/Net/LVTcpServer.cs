@@ -41,14 +41,17 @@ namespace RaltaLia.Net
         {
             get
             {
-                IPEndPoint[] clients = new IPEndPoint[mClients.Count];
-
-                for (int i = 0; i < mClients.Count; i++)
+                lock (mClients)
                 {
-                    clients[i] = (IPEndPoint)((Client)mClients[i]).Socket.RemoteEndPoint;
-                }
+                    IPEndPoint[] clients = new IPEndPoint[mClients.Count];
 
-                return clients;
+                    for (int i = 0; i < mClients.Count; i++)
+                    {
+                        clients[i] = (IPEndPoint)((Client)mClients[i]).Socket.RemoteEndPoint;
+                    }
+
+                    return clients;
+                }
             }
         }
 
@@ -65,13 +68,16 @@ namespace RaltaLia.Net
         {
             foreach (IPEndPoint c in clients)
             {
-                foreach (Client cl in mClients)
+                lock (mClients)
                 {
-                    // Clients are matched by remote end point, so an address with no matching
-                    // client is skipped without an error.
-                    if (cl.Socket.RemoteEndPoint.Equals(c))
+                    foreach (Client cl in mClients)
                     {
-                        cl.Socket.BeginSendTo(message, 0, message.Length, SocketFlags.None, c, OnEndSend, cl.Socket);
+                        // Clients are matched by remote end point, so an address with no matching
+                        // client is skipped without an error.
+                        if (cl.Socket.RemoteEndPoint.Equals(c))
+                        {
+                            cl.Socket.BeginSendTo(message, 0, message.Length, SocketFlags.None, c, OnEndSend, cl.Socket);
+                        }
                     }
                 }
             }
@@ -96,10 +102,13 @@ namespace RaltaLia.Net
         public void Stop()
         {
             // close clients
-            foreach (Client c in mClients)
+            lock (mClients)
             {
-                // Shut down client sockets individually
-                c.Socket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+                foreach (Client c in mClients)
+                {
+                    // Shut down client sockets individually
+                    c.Socket.Shutdown(System.Net.Sockets.SocketShutdown.Both);
+                }
             }
 
             // Shut down the server socket as well.
@@ -139,7 +148,10 @@ namespace RaltaLia.Net
                 // When a client is closed, we get an empty array.  Close the socket and 
                 // remove it from the list when this happens.
                 client.Socket.Close();
-                mClients.Remove(client);
+                lock (mClients)
+                {
+                    mClients.Remove(client);
+                }
             }
         }
 
@@ -147,12 +159,15 @@ namespace RaltaLia.Net
         {
             Client client = new Client(clientSocket);
 
-            // A connection over the limit is reported, but its socket is not added to the list or
-            // closed here.
+            // A connection over the limit is reported, and its socket is closed without being
+            // added to the list.
             if (mClients.Count < mMaxClients)
             {
                 // Add the new client to the list and start the receive callback.
-                mClients.Add(client);
+                lock (mClients)
+                {
+                    mClients.Add(client);
+                }
                 // Receiving starts before the connection handler is called, so data can arrive
                 // before that handler has run.
                 client.ReceiveCallback(this);
@@ -161,6 +176,7 @@ namespace RaltaLia.Net
             }
             else
             {
+                clientSocket.Close();
                 mErrorHandler.Invoke(this, new Exception("Maximum clients count exceeded!"));
             }
         }
@@ -187,8 +203,15 @@ namespace RaltaLia.Net
         private void OnEndSend(IAsyncResult ar)
         {
             Socket sck = (Socket)ar.AsyncState;
-            // wait for last send to finish
-            sck.EndSend(ar);
+            try
+            {
+                // wait for last send to finish
+                sck.EndSend(ar);
+            }
+            catch (Exception e)
+            {
+                mErrorHandler.Invoke(this, e);
+            }
         }
 
         #endregion
