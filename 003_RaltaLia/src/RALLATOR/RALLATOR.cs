@@ -263,10 +263,11 @@ namespace RALLATOR
         /// </summary>
         public void Close()
         {
-            // bInit is never cleared, so calling Initialize after Close will not reopen the port.
+            // bInit is cleared, so calling Initialize after Close reopens the port.
             if (bInit == true)
             {
                 RS232.Close();
+                bInit = false;
             }
         }
         /// <summary>
@@ -527,9 +528,11 @@ namespace RALLATOR
                 return -9999;
             }
 
-            // An empty reply (a timeout) makes index 0 throw IndexOutOfRangeException. Only one
+            // An empty reply (a timeout) returns -9999. Only one
             // resend is tried after a NAK.
-            if (ReadCommPort()[0] == 0x15)
+            string strReply = ReadCommPort();
+            if (strReply.Length == 0) return -9999;
+            if (strReply[0] == 0x15)
             {
                 try
                 {
@@ -540,7 +543,8 @@ namespace RALLATOR
                     return -9999;
                 }
 
-                if (ReadCommPort()[0] == 0x15)
+                strReply = ReadCommPort();
+                if (strReply.Length == 0 || strReply[0] == 0x15)
                 {
                     return -9999;
                 }
