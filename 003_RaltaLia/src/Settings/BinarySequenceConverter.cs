@@ -218,8 +218,8 @@ namespace RaltaLia.Settings
                     }
                 }
 
-                // Fails on an empty result because Substring needs at least one character.
-                if (valS.Substring(0, 1) == " ")
+                // An empty result is skipped because Substring needs at least one character.
+                if (valS != "" && valS.Substring(0, 1) == " ")
                 {
                     valS = valS.Remove(0, 1);
                 }
@@ -280,7 +280,7 @@ namespace RaltaLia.Settings
                 v = v.Trim();
 
                 string format = (string)modifier.Format;
-                if (format.Length > v.Length)
+                if (format != null && format.Length > v.Length)
                 {
                     v = v.Insert(0, format.Substring(0, format.Length - v.Length));
                 }
