@@ -67,8 +67,8 @@ namespace RaltaLia.Settings
 
                 // Values up to 64 bits are read as long so the difference below can be clamped
                 // into int without overflow.
-                long iA = Convert.ToInt64(valA, 2);
-                long iB = Convert.ToInt64(valB, 2);
+                long iA = valA == "" ? 0 : Convert.ToInt64(valA, 2);
+                long iB = valB == "" ? 0 : Convert.ToInt64(valB, 2);
 
                 if ((iA - iB) < int.MinValue)
                 {
@@ -126,7 +126,7 @@ namespace RaltaLia.Settings
                 if (valS != "")
                 {
                     // The result loses leading zeros, so "0011" stepped by 1 gives "100".
-                    valS = Convert.ToString((Convert.ToInt32(valS, 2) + ((int)step) * nbSteps), 2);
+                    valS = Convert.ToString(Math.Max(0, Convert.ToInt32(valS, 2) + ((int)step) * nbSteps), 2);
                 }
 
                 // Walking from the right, a space goes in before every fourth digit: "101101"
@@ -200,7 +200,7 @@ namespace RaltaLia.Settings
                 string format = (string)modifier.Format;
                 // The first characters of Format fill the value out to Format's length, for
                 // example Format "0000 0000" and "1 0101" give "0001 0101".
-                if (format.Length > v.Length)
+                if (format != null && format.Length > v.Length)
                 {
                     v = v.Insert(0, format.Substring(0, format.Length - v.Length));
                 }
