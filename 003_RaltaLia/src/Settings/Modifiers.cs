@@ -580,8 +580,8 @@ namespace RaltaLia.Settings
                             && b_[k] != '8' && b_[k] != '9' && b_[k] != 'A'
                             && b_[k] != 'B' && b_[k] != 'C' && b_[k] != 'D'
                             && b_[k] != 'E' && b_[k] != 'F') b_ = b_.Remove(k, 1);
-                uint val = Convert.ToUInt32(a_, 16);
-                uint val2 = Convert.ToUInt32(b_, 16);
+                uint val = a_ == "" ? 0 : Convert.ToUInt32(a_, 16);
+                uint val2 = b_ == "" ? 0 : Convert.ToUInt32(b_, 16);
                 uint res;
                 // The unsigned difference saturates to the int range instead of wrapping, so the
                 // sign of the result is always correct.
@@ -669,9 +669,8 @@ namespace RaltaLia.Settings
                 val = val.Trim();
                 string existingFormat = modifier.Format;
 
-                // Left-pads with the leading characters of Format to reach its length. A null
-                // Format throws here.
-                if(existingFormat.Length > val.Length)
+                // Left-pads with the leading characters of Format to reach its length.
+                if(existingFormat != null && existingFormat.Length > val.Length)
                 {
                     val = val.Insert(0, existingFormat.Substring(0, existingFormat.Length - val.Length));
                 }
