@@ -227,6 +227,13 @@ namespace RaltaLia.Settings
             SendDeepRefreshNotification();
         }
 
+        protected override void OnSetComplete(int index, object oldValue, object newValue)
+        {
+            OnRemoveComplete(index, oldValue);
+            OnInsertComplete(index, newValue);
+            base.OnSetComplete(index, oldValue, newValue);
+        }
+
         /// <summary>
         /// Only raises RemoveElement; the item itself stays in the list.
         /// </summary>
