@@ -192,7 +192,7 @@ namespace RaltaLia {
                 return ("");
             }
             // Convert the string to a byte array
-            bytIn = System.Text.ASCIIEncoding.ASCII.GetBytes(Source);
+            bytIn = System.Text.Encoding.UTF8.GetBytes(Source);
             
             // then we need to turn the byte array into an encrypted
 			// stream.
