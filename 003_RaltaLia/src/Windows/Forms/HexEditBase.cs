@@ -246,9 +246,9 @@ namespace RaltaLia.Windows.Forms
 		
 		protected char GetDisplayChar(char data)
 		{
-			// Values below 20 are shown as a middle dot, so each value still takes exactly one
+			// Values below 0x20 are shown as a middle dot, so each value still takes exactly one
 			// glyph.
-			if (20 > data)
+			if (0x20 > data)
 				data = '·';
 
 			return data;
