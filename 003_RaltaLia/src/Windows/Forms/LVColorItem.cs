@@ -119,8 +119,10 @@ namespace RaltaLia.Windows.Forms
         public override void Dispose()
         {
             // The labels are released before the base item is disposed.
-            colorLabel.Dispose();
-            txtColorLabel.Dispose();
+            if (colorLabel != null)
+                colorLabel.Dispose();
+            if (txtColorLabel != null)
+                txtColorLabel.Dispose();
 
             base.Dispose();
         }
