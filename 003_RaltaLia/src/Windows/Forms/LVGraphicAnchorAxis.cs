@@ -272,8 +272,8 @@ namespace RaltaLia.Windows.Forms
                         {
                             lock (mPen)
                             {
-                                g.DrawLine(mPen, new Point(WindowSize.Width + mLocation.X, (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y),
-                                             new Point(WindowSize.Width - mLineLength + mLocation.X, (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y));
+                                g.DrawLine(mPen, new Point(WindowSize.Width + mLocation.X, WindowSize.Height - (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y),
+                                             new Point(WindowSize.Width - mLineLength + mLocation.X, WindowSize.Height - (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y));
                             }
 
                             float nn = i * mSpacing + mAnchor;
@@ -302,14 +302,14 @@ namespace RaltaLia.Windows.Forms
                                 }
                                 lock (mTextPen)
                                 {
-                                    g.DrawString(sn, f, mTextPen.Brush, WindowSize.Width - (mLineLength + sf.Width) + mLocation.X, WindowSize.Height - nSpacing * i - sf.Height / 2 + mLocation.Y);
+                                    g.DrawString(sn, f, mTextPen.Brush, WindowSize.Width - (mLineLength + sf.Width) + mLocation.X, WindowSize.Height * (1 - nAnchorFraction) - nSpacing * i - sf.Height / 2 + mLocation.Y);
                                 }
 
                                 // The header row skips the overlap check and does not move nRight.
                                 continue;
                             }
 
-                            nLeft = mLocation.Y + WindowSize.Height * nAnchorFraction - nSpacing * i - sf.Height / 2;
+                            nLeft = mLocation.Y + WindowSize.Height * (1 - nAnchorFraction) - nSpacing * i - sf.Height / 2;
 
                             // A label is drawn only when its bottom is at or above the top of the
                             // previous one.
@@ -399,8 +399,8 @@ namespace RaltaLia.Windows.Forms
                         {
                             lock (mPen)
                             {
-                                g.DrawLine(mPen, new Point(mLocation.X, (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y),
-                                                 new Point(mLineLength + mLocation.X, (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y));
+                                g.DrawLine(mPen, new Point(mLocation.X, WindowSize.Height - (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y),
+                                                 new Point(mLineLength + mLocation.X, WindowSize.Height - (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i) + mLocation.Y));
                             }
 
                             float nn = i * mSpacing + mAnchor;
@@ -410,7 +410,7 @@ namespace RaltaLia.Windows.Forms
 
                             // Same bottom-to-top overlap rule as West, with labels to the right of
                             // the ticks.
-                            nLeft = mLocation.Y + WindowSize.Height * nAnchorFraction - nSpacing * i - sf.Height / 2;
+                            nLeft = mLocation.Y + WindowSize.Height * (1 - nAnchorFraction) - nSpacing * i - sf.Height / 2;
 
                             if (nLeft + sf.Height <= nRight)
                             {
