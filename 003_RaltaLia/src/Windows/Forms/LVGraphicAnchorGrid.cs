@@ -65,9 +65,9 @@ namespace RaltaLia.Windows.Forms
 
             for (int i = -(int)Math.Floor(nOutDivisions); i < Math.Ceiling(nInDivisions); i++)
             {
-              // Same arithmetic as the West/East ticks of the axis, measured from the top of the
-              // grid window without a location offset.
-              int nx = (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i);
+              // Same arithmetic as the West/East ticks of the axis, measured up from the bottom of
+              // the grid window without a location offset.
+              int nx = WindowSize.Height - (int)(WindowSize.Height * nAnchorFraction) - (int)(nSpacing * i);
 
               lock (mPen)
               {
