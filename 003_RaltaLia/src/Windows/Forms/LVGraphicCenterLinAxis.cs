@@ -406,9 +406,8 @@ namespace RaltaLia.Windows.Forms
 				case 4:
 					axisStart   = mLocation.X + axisLinePos;
 					minorLineStart   = mLocation.X + axisLinePos;
-					// Under Right the minor tick runs left from the axis while the major tick runs
-					// right, so the two sides differ.
-					minorLineEnd   = mLocation.X + axisLinePos - mLineLength;
+					// Under Right both the minor tick and the major tick run right from the axis.
+					minorLineEnd   = mLocation.X + axisLinePos + mLineLength;
 					axisEnd   = mLocation.X + axisLinePos + 2 * mLineLength;
 					break;
 				case 5:
