@@ -209,9 +209,12 @@ namespace RaltaLia.Windows.Forms
       public ArrayList CloneData()
       {
          ArrayList Result = new ArrayList();
-         for(int i = 0; i < mData.Count; i++)
+         lock(mData)
          {
-            Result.Add(new PointF(((PointF)mData[i]).X, ((PointF)mData[i]).Y));
+            for(int i = 0; i < mData.Count; i++)
+            {
+               Result.Add(new PointF(((PointF)mData[i]).X, ((PointF)mData[i]).Y));
+            }
          }
          return Result;
       }
