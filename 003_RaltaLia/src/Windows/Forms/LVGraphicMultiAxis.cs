@@ -260,6 +260,7 @@ namespace RaltaLia.Windows.Forms
 					break;
 				case Orientation.West:
 					bool drawHeader = false;
+					int headerIndex = 0;
 					for (int i=0; i<Objects.Count; i++)
 					{
 						// The header band is shaded only if some linear axis is visible and has
@@ -269,6 +270,7 @@ namespace RaltaLia.Windows.Forms
 							if (((LVGraphicAxis)Objects[i]).UseHeader && ((LVGraphicAxis)Objects[i]).DoDraw)
 							{
 								drawHeader = true;
+								headerIndex = i;
 								break;
 							}
 						}
@@ -276,10 +278,9 @@ namespace RaltaLia.Windows.Forms
 
 					if (drawHeader)
 					{
-						// The division count is taken from the first object, whatever axis met the
-						// test above. That object must be an LVGraphicAxis with a non-zero
-						// Spacing.
-						float yDivNb = (((LVGraphicAxis)Objects[0]).Max - ((LVGraphicAxis)Objects[0]).Min)/((LVGraphicAxis)Objects[0]).Spacing;
+						// The division count is taken from the axis that met the test above.
+						// That axis must have a non-zero Spacing.
+						float yDivNb = (((LVGraphicAxis)Objects[headerIndex]).Max - ((LVGraphicAxis)Objects[headerIndex]).Min)/((LVGraphicAxis)Objects[headerIndex]).Spacing;
 						float divSize= ((float)WindowSize.Height)/((float)yDivNb);
 						System.Drawing.SolidBrush fillBrush = new System.Drawing.SolidBrush(System.Drawing.Color.Silver);
 						// The shaded height is Height minus 9.5 of the 10 divisions, about half a
