@@ -470,8 +470,12 @@ namespace RaltaLia.Windows.Forms
 						{
 							mWestObjectList.RemoveAt(i);
 							// Removes the matching order entry to keep both west lists
-							// index-aligned.
+							// index-aligned, and closes the gap in the order values.
+							int removedOrder = (int)mWestDrawOrder[i];
 							mWestDrawOrder.RemoveAt(i);
+							for (int k=0; k<mWestDrawOrder.Count; k++)
+								if ((int)mWestDrawOrder[k] > removedOrder)
+									mWestDrawOrder[k] = (int)mWestDrawOrder[k] - 1;
 						}
 					}
 					break;
@@ -576,7 +580,7 @@ namespace RaltaLia.Windows.Forms
 		public float GetScrollPosition()
 		{
 			// When the main panel fits in the view, the position reads as 100, the far end.
-			if (mMainPanel.Width <= mScrollPanel.Width-1)
+			if (mMainPanel.Width <= mScrollPanel.Width)
 				return 100;
 			// The position is the scrolled distance over the scrollable distance. For example,
 			// X=-100 with main 400 and view 200 gives 100/200*100 = 50.
