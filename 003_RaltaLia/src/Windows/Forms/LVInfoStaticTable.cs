@@ -134,7 +134,7 @@ namespace RaltaLia.Windows.Forms
 			LVLanguage.Translate -= new System.EventHandler(OnTranslate);
 
 			// Disposing des données
-			for(int i=0 ; i<this.mColumnCount ; i++)
+			for(int i=0 ; i<this.mColumns.Count ; i++)
 				for (int j=0 ; j<this[i].Count ; j++)
 					this[i][j].Dispose();
 

@@ -474,7 +474,7 @@ namespace RaltaLia.Windows.Forms {
 		protected override void Dispose( bool disposing )
 		{
             LVLanguage.Translate -= new EventHandler(OnTranslate);
-			for(int j=0;j<this.mColumnCount;j++){
+			for(int j=0;j<this.mColumns.Count;j++){
 				for(int i=0;i<this[j].Count;i++){
 					this[j][i].Dispose();
 				}
