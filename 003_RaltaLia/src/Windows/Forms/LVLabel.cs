@@ -109,8 +109,9 @@ namespace RaltaLia.Windows.Forms
             //if form is inherited
             if (c is ITranslatableHeritedContainer)
                 return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
-            // Only the control itself is tested here, with no walk up the parents, so a child
-            // control passed in always gets null.
+            else if (c.Parent != null)
+                return GetHeritedRessManager(c.Parent);
+            // Walks up the parents; null when no inherited container is found before the root.
             return null;
 
         }
