@@ -63,14 +63,16 @@ namespace RaltaLia.Windows.Forms
 			}
 
 			//we select index 0
-			SelectIndex(0);
+			if (this.Items.Count > 0)
+			{
+				SelectIndex(0);
+			}
 
 			//Idem for the default Language
 			for(int cptr=0;cptr<this.Items.Count;cptr++)
 			{
 				// Later matches overwrite earlier ones, so the last item whose two-letter code
-				// occurs in aDefaultLanguage stays selected. SelectIndex(0) above throws on an
-				// empty list.
+				// occurs in aDefaultLanguage stays selected. An empty list selects nothing.
 				if (aDefaultLanguage.Contains(((LVCultureInfo)Items[cptr]).CultureInfo.TwoLetterISOLanguageName))
 				{
 					//we select index cptr
@@ -106,7 +108,10 @@ namespace RaltaLia.Windows.Forms
 			}
 
 			//we select index 0
-			SelectIndex(0);
+			if (this.Items.Count > 0)
+			{
+				SelectIndex(0);
+			}
 
 			//Idem for the default Language
 			for(int cptr=0;cptr<Items.Count;cptr++)
@@ -163,7 +168,10 @@ namespace RaltaLia.Windows.Forms
 			}
 
 			//we select index 0
-			SelectIndex(0);
+			if (this.Items.Count > 0)
+			{
+				SelectIndex(0);
+			}
 
 			//Idem for the default Language
 			for(int cptr=0;cptr<Items.Count;cptr++)
