@@ -115,9 +115,9 @@ namespace RaltaLia.Windows.Forms
         {
             // lorsque tout est effac on laisse bien la possibilit d'crire un nombre
             double value;
-            // Any text that parses to zero, such as "0" or "0.0", is cleared so the user can type
+            // With AllowZero false, any text that parses to zero, such as "0" or "0.0", is cleared so the user can type
             // a fresh number.
-            if (this.Text == "" || (double.TryParse(this.Text, out value) && value == 0))
+            if (this.Text == "" || (!AllowZero && double.TryParse(this.Text, out value) && value == 0))
             {
                 Text = "";
             }
@@ -257,18 +257,19 @@ namespace RaltaLia.Windows.Forms
         protected override void OnValidated(EventArgs e)
         {
             base.OnValidated(e);
-            // An empty mask leaves the text as typed; otherwise it is reformatted on validation.
-            if (valueMask != "")
+            // An empty mask or base 16 leaves the text as typed; otherwise it is reformatted on validation.
+            if (valueMask != "" && baseMode == 10)
             {
-                if (Text != "")
+                float parsed;
+                if (float.TryParse(Text, out parsed))
                 {
                     // The text is parsed with the current culture; the float type limits precision
                     // to about 7 digits.
-                    Text = Convert.ToSingle(Text).ToString(this.valueMask);
+                    Text = parsed.ToString(this.valueMask);
                 }
                 else
                 {
-                    // An empty box shows a formatted zero, for example "0.00" with mask "0.00".
+                    // An empty or unparsable box shows a formatted zero, for example "0.00" with mask "0.00".
                     Text = 0.ToString(valueMask);
                 }
             }
@@ -406,8 +407,8 @@ namespace RaltaLia.Windows.Forms
                         {
                             s = s.Replace(".", ",");
                         }
-                        // A lone separator such as "." reads as 0 instead of failing to parse.
-                        if (s == decimalSeparator)
+                        // A lone separator or minus sign such as "." or "-" reads as 0 instead of failing to parse.
+                        if (s == decimalSeparator || s == "-" || s == "-" + decimalSeparator)
                         {
                             s = "0";
                         }
@@ -425,7 +426,11 @@ namespace RaltaLia.Windows.Forms
             [ComVisible(true)]
             set
             {
-                if (valueMask != "")
+                if (baseMode == 16)
+                {
+                    Text = ((int)value).ToString("X");
+                }
+                else if (valueMask != "")
                 {
                     // The value is formatted with the mask and then filtered again by the Text
                     // setter.
