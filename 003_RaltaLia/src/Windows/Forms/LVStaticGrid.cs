@@ -91,6 +91,10 @@ namespace RaltaLia.Windows.Forms {
 				this.Anchor=AnchorStyles.Top |AnchorStyles.Left |AnchorStyles.Right;
 				//calcul mItemType
 				ArrayList warrayItemType = new ArrayList();
+				if (aItemTypes.Length==0){
+					BuildControl();
+					return;
+				}
 				// Rows are padded up to mRowCount by repeating the last item type; with mRowCount
 				// 4 and {"A","B"} the rows are A,B,B,B. The row count only grows here and never
 				// shrinks below the array length.
@@ -106,14 +110,15 @@ namespace RaltaLia.Windows.Forms {
 					}
 				}
 
-				this.mItemTypes = (String[])(warrayItemType.ToArray(typeof(string)));
+				String[] wItemTypes = (String[])(warrayItemType.ToArray(typeof(string)));
+				this.mItemTypes = aItemTypes;
 				//Calcul arrayStringTable
 				ArrayList warrayStringTable = new ArrayList();
-				if(mItemTypes.Length!=0){
+				if(wItemTypes.Length!=0){
 					// The number of column strings comes from the first item type only. Each item
 					// type should split into at least this many entries, and it should be at least
 					// mColumnCount, since column i takes table entry i.
-					int wArrayLenght = this.GetStringTable( mItemTypes[0]).Length;
+					int wArrayLenght = this.GetStringTable( wItemTypes[0]).Length;
 
 					for(int j=0;j<wArrayLenght;j++){
 						// The table is transposed: entry j holds the j-th field of every row,
@@ -121,7 +126,7 @@ namespace RaltaLia.Windows.Forms {
 						warrayStringTable.Add( new String[this.mRowCount]);
 					}
 					for(int i=0;i<this.mRowCount;i++){
-						String[] wItemString = this.GetStringTable( mItemTypes[i]);
+						String[] wItemString = this.GetStringTable( wItemTypes[i]);
 						for(int j=0;j<wArrayLenght;j++){
 							((String[])warrayStringTable[j])[i]= wItemString[j];
 						}
