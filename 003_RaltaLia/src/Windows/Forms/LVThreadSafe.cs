@@ -455,8 +455,8 @@ namespace RaltaLia.Windows.Forms {
 					PropertyInfo pp = type.GetProperty(property);
 					// check whether there is an pproperty
 					if(pp == null) throw new Exception("Invalid property.");
-					// check the type of property and new value for same
-					if(pp.PropertyType != val.GetType()) throw new Exception("Invalid property type.");
+					// check that the new value is assignable to the type of property
+					if(!pp.PropertyType.IsInstanceOfType(val)) throw new Exception("Invalid property type.");
 					// set property
 					pp.SetValue(o, val, null);
 				}
