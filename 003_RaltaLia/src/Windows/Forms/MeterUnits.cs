@@ -239,16 +239,20 @@ namespace RaltaLia.Windows.Forms {
 			}
 			[ComVisible(true)]
 			set{  
-				// The value is a position among units of the current type, but it wraps against
-				// the full list count first.
+				// The value is a position among units of the current type, and it wraps against
+				// the count of units of that type first.
 				int indexSet = value;
 				int indCount = 0;
+				int typeCount = 0;
+				for(int i = 0; i < units.Count; i++){
+					if(((Unit)units[i]).DeviceType == currentType) typeCount++;
+				}
 
 				bool match = false;
-				if(indexSet >= units.Count) {
+				if(indexSet >= typeCount) {
 					indexSet = 0;
 				} else if(indexSet < 0) {
-					indexSet = units.Count - 1;
+					indexSet = typeCount - 1;
 				}
 				for(int i = 0; i < units.Count; i++){
 					if(((Unit)units[i]).DeviceType == currentType){
