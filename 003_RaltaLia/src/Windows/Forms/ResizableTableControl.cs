@@ -328,6 +328,8 @@ namespace RaltaLia.Windows.Forms
             // Never lay out more columns than there are items, so a short list stays on one row.
             if(tempCols > dataItems)
                 tempCols = dataItems;
+            if (tempCols < 0)
+                tempCols = 0;
 
             this.Columns = tempCols;
             int tempRows;
