@@ -490,7 +490,7 @@ namespace RaltaLia.Windows.GuiComponents.Debug
                                 }
                                 else
                                 {
-                                    realX = lRCtemp.Y;
+                                    realX = -lRCtemp.Y;
                                 }
                                 obj.Points[0] = new PointF(obj.Points[0].X, obj.Points[0].Y - realX);
                                 lowerRightCorner.X = lowerRightCorner.X + realX;
@@ -515,7 +515,7 @@ namespace RaltaLia.Windows.GuiComponents.Debug
                                 }
                                 else
                                 {
-                                    realX = lRCtemp.Y;
+                                    realX = -lRCtemp.Y;
                                 }
                                 obj.Points[0] = new PointF(obj.Points[0].X + realX, obj.Points[0].Y);
                                 lowerRightCorner.Y = lowerRightCorner.Y - realX;
