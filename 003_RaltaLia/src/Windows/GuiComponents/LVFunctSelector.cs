@@ -397,6 +397,7 @@ namespace RaltaLia.Windows.GuiComponents
 					mOKBtn.Enabled = false;
 				}
 				mCheckBox.Checked = false;
+				mOkButton = false;
 			}
 		}
 		#endregion
