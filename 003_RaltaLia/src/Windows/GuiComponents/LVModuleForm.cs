@@ -80,6 +80,8 @@ namespace RaltaLia.Windows.GuiComponents
 				{
 					components.Dispose();
 				}
+				watchDogTimer.Stop();
+				watchDogTimer.Dispose();
 			}
 			base.Dispose( disposing );
 		}
