@@ -340,8 +340,8 @@ namespace RaltaLia.Windows.GuiComponents {
             int x = 0;
             int y = 0;
             bool isControlKeyPressed = false;
-            // This assumes a grid item is selected; SelectedGridItem being null throws here.
-            if (!IsDisposed && (propertyGrid.SelectedGridItem.PropertyDescriptor != null)) {
+            // The wheel is ignored when no grid item is selected.
+            if (!IsDisposed && (propertyGrid.SelectedGridItem != null) && (propertyGrid.SelectedGridItem.PropertyDescriptor != null)) {
                 if (propertyGrid.SelectedGridItem.PropertyDescriptor.Converter is IPropertyEventReceiver) {
                     // 120 is the standard wheel delta per notch. Dividing gives whole notches, for
                     // example 240 gives 2 and -120 gives -1, and a partial notch from a
