@@ -290,7 +290,8 @@ namespace RaltaLia.GarmeTec.Acq
         {
             byte[] tempBuffer = new byte[4];
             float[] realData = new float[2];
-            if (acq8540.ReadAcq(tempBuffer))
+            GarmeTecPtsServer acq = acq8540;
+            if (acq != null && acq.ReadAcq(tempBuffer))
             {
                 _8540Controller.ConvertData(tempBuffer, realData);
                 Transfer8540(realData, LVAcqDataType.DataType_8540, false);
