@@ -58,7 +58,7 @@ namespace RaltaLia.GarmeTec.Acq
 
         private SpeShadingEnum speShading;
         private double speCosTeta;
-        private float speIrradiance = 1000;
+        private float speIrradiance = 1;
         private float speNbrInSeries = 6;
         private float speNbrInParallel = 30;
         private PanelCtrlEnum spePanelCtrl = PanelCtrlEnum.Normal;
@@ -2612,7 +2612,7 @@ namespace RaltaLia.GarmeTec.Acq
                                 if (!File.Exists(path))
                                 {
                                     string createText = DateTime.Now.ToString() + Environment.NewLine;
-                                    File.WriteAllText(path, createText);
+                                    AppendStandaloneLog(createText);
                                 }
                             }
                             // On Quad, the charge stops when the new mean falls more than dVdV
@@ -2629,10 +2629,10 @@ namespace RaltaLia.GarmeTec.Acq
                                     Int32 convertedMeanVoltage = (Int32)(meanVoltage * 1000);
                                     Int32 convertedmeanTemperature = (Int32)(meanTemperature);
                                     Int32 convertedlastMeanVoltage = (Int32)(this.lastmeanVoltageFordVdtNimhCharger * 1000);
-                                    File.AppendAllText(path, valIntervalTemps.ToString() + "," + convertedMeanVoltage.ToString() + "," + convertedmeanTemperature.ToString() + "," + (convertedMeanVoltage - convertedlastMeanVoltage).ToString() + Environment.NewLine);
+                                    AppendStandaloneLog(valIntervalTemps.ToString() + "," + convertedMeanVoltage.ToString() + "," + convertedmeanTemperature.ToString() + "," + (convertedMeanVoltage - convertedlastMeanVoltage).ToString() + Environment.NewLine);
                                     System.Console.Beep(1500, 1000);
                                     string otherText = (valIntervalTemps).ToString() + "0,0,0,0," + Environment.NewLine;
-                                    File.AppendAllText(path, otherText);
+                                    AppendStandaloneLog(otherText);
                                 }
                             }
                             else
@@ -2642,7 +2642,7 @@ namespace RaltaLia.GarmeTec.Acq
                                     Int32 convertedMeanVoltage = (Int32)(meanVoltage * 1000);
                                     Int32 convertedmeanTemperature = (Int32)(meanTemperature);
                                     Int32 convertedlastMeanVoltage = (Int32)(this.lastmeanVoltageFordVdtNimhCharger * 1000);
-                                    File.AppendAllText(path, valIntervalTemps.ToString() + "," + convertedMeanVoltage.ToString() + "," + convertedmeanTemperature.ToString() + "," + (convertedMeanVoltage - convertedlastMeanVoltage).ToString() + Environment.NewLine);
+                                    AppendStandaloneLog(valIntervalTemps.ToString() + "," + convertedMeanVoltage.ToString() + "," + convertedmeanTemperature.ToString() + "," + (convertedMeanVoltage - convertedlastMeanVoltage).ToString() + Environment.NewLine);
                                     System.Console.Beep(2500, 100);
                                 }
                             }
@@ -2722,6 +2722,20 @@ namespace RaltaLia.GarmeTec.Acq
             if (liveTemperature <= TEMP_MIN && reconnected == true && powerBtnState == Power.On)
             {
                 data8960Receiver?.SetErrorType8960(ErrorType.ErrThermistance);   // Erreur de thermistance avec message personalisé    
+            }
+        }
+
+        private void AppendStandaloneLog(string text)
+        {
+            try
+            {
+                File.AppendAllText(path, text);
+            }
+            catch (IOException)
+            {
+            }
+            catch (UnauthorizedAccessException)
+            {
             }
         }
 
@@ -3667,9 +3681,9 @@ namespace RaltaLia.GarmeTec.Acq
             // With no curve set, the ML torque is 0.
             if (mlTNCurve != null)
             {
-                // Speeds at or beyond the last curve point keep the first point's torque, because
+                // Speeds at or beyond the last curve point keep the last point's torque, because
                 // the loop finds no row to interpolate in.
-                float torque = mlTNCurve[0, 0];
+                float torque = mlTNCurve[mlTNCurve.GetLength(0) - 1, 1];
                 for (int i = 1; i < mlTNCurve.GetLength(0); i++)
                 {
                     // The speed is expressed as a percentage of 3000 rpm to match the curve's x
