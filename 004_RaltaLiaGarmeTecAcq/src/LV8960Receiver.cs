@@ -290,9 +290,9 @@ namespace RaltaLia.GarmeTec.Acq
 		/// <param name="control">Stores the 8960 control.</param>
 		public void Get8960LangAndUnits(ref byte language, ref byte units, ref byte nScale, ref byte control)
 		{
-			// No null check here: calling before InitModule8960 has created a server throws. The
-			// same holds for the other hardware queries below.
-			if (acq8960.GetType() != typeof(GarmeTecPtsSimulator))
+			// Nothing is read when no server exists. The other hardware queries below have no
+			// null check, so calling them before InitModule8960 has created a server throws.
+			if (acq8960 != null && acq8960.GetType() != typeof(GarmeTecPtsSimulator))
 			{
 				((GarmeTecPtsAcq)acq8960).Read8960LangAndUnits();
 
@@ -487,8 +487,7 @@ namespace RaltaLia.GarmeTec.Acq
 				if (module8960Index != -1)
 				{
 				
-					// Any exception while opening the hardware is swallowed, and the method still
-					// returns true. acq8960 may then be null or partly set up.
+					// Any exception while opening the hardware makes the method return false.
 					try
 					{
 						// Acquisition module in acquisition mode
@@ -501,7 +500,7 @@ namespace RaltaLia.GarmeTec.Acq
 
 
 
-						// This is the only path that returns false. The message box blocks the
+						// A rejected device id also returns false. The message box blocks the
 						// calling thread until the user closes it.
 						if (!((GarmeTecPtsAcq)acq8960).ValidateDeviceId())
 						{
@@ -511,6 +510,7 @@ namespace RaltaLia.GarmeTec.Acq
 					}
 					catch
 					{
+						return false;
 					
 					}
 
@@ -895,9 +895,9 @@ namespace RaltaLia.GarmeTec.Acq
 				
 					acq8960 = new GarmeTecPtsAcq(LVEmsGlobal.Module.Module8960, moduleIndex);
 
-					// A firmware version of 0 is taken as an incompatible device, and the
-					// reconnection is retried through CheckConnection8960. While acquisition stays
-					// on, this can recurse without limit.
+					// A firmware version of 0 is taken as an incompatible device and reported as a
+					// disconnection, so CheckConnection8960 retries the reconnection while
+					// acquisition stays on.
 					if (((GarmeTecPtsAcq)acq8960).GetFirmwareVersion() == 0)
 					{
 						incompatibleFirmware = true;
@@ -928,15 +928,16 @@ namespace RaltaLia.GarmeTec.Acq
 				}
 				if (incompatibleFirmware)
 				{
-					CheckConnection8960(moduleIndex);
+					return LVEmsGlobal.ErrorType.Disconnection8960EMS;
 				}
 			}
 			catch
 			{
+				return LVEmsGlobal.ErrorType.Disconnection8960EMS;
 			
 			}
 
-			// ModuleOk is reported even when the reconnection threw or the firmware was rejected.
+			// ModuleOk is reported only when the reconnection succeeded.
 			return LVEmsGlobal.ErrorType.ModuleOk;
 		}
 
@@ -954,7 +955,11 @@ namespace RaltaLia.GarmeTec.Acq
 				return;
 			}
 
-            errorType8960 = Reconnect8960(moduleIndex);
+            do
+            {
+                errorType8960 = Reconnect8960(moduleIndex);
+            }
+            while (acqOn && errorType8960 != LVEmsGlobal.ErrorType.ModuleOk);
 		}
 
 		/// <summary>
