@@ -707,6 +707,7 @@ namespace RaltaLia.GarmeTec.Acq
 
                     catch
                     {
+                        return false;
                     }
                     for (int i = 0; i < 4; i++)
                     {
@@ -828,7 +829,7 @@ namespace RaltaLia.GarmeTec.Acq
                             }
                         }
                     }
-                    // Reconnection is called outside the lock because it sleeps and may recurse,
+                    // Reconnection is called outside the lock because it sleeps and may retry for a long time,
                     // which would block AddCommand9063 callers.
                     if (done) CheckConnection9063(moduleIndex);
 
@@ -1674,7 +1675,7 @@ namespace RaltaLia.GarmeTec.Acq
                         _9063Controller.Convert9063Data(nbInput, inputSequence, nbSamples, seriesCompensationBuffer, data);
                         this.ControllerTestInputRange();
                         seriesCompensationController.ConvertData(data, data2);
-                        data[(nbBytes / 2) - 1] = module9063Index;
+                        data2[data2.Length - 1] = module9063Index;
                         TransferMetering(data2, LVAcqDataType.SeriesCompensation);
 
                         nbBytes = 0;
@@ -2195,20 +2196,22 @@ namespace RaltaLia.GarmeTec.Acq
         /// </summary>
         private void CheckConnection9063(int moduleIndex)
         {
-            if (!acqOn)
+            do
             {
+                if (!acqOn)
+                {
 
-                commands9063.Clear();
-                return;
-            }
-            errorType9063 = Reconnect9063(moduleIndex);
+                    commands9063.Clear();
+                    return;
+                }
+                errorType9063 = Reconnect9063(moduleIndex);
+            } while (errorType9063 == LVEmsGlobal.ErrorType.BadConnection);
 
             switch (errorType9063)
             {
                 case LVEmsGlobal.ErrorType.BadConnection:
-                    // A bad connection retries immediately and recursively with no limit or delay
+                    // A bad connection is retried by the loop above with no limit or delay
                     // beyond the 500 ms in Reconnect9063.
-                    CheckConnection9063(moduleIndex);
                     break;
                 case LVEmsGlobal.ErrorType.DeviceIdChanging:
                     this.errorType9063 = LVEmsGlobal.ErrorType.DeviceIdChanging;
