@@ -772,10 +772,9 @@ namespace RaltaLia.GarmeTec.Acq
             cmd.command[0] = 0;
             cmd.length = 0;
             cmd.module = LVEmsGlobal.Module.MODULE_8960;
-            // Because && short-circuits, the 8960 STOP_ALL command is never queued when the 9063
-            // command could not be added. It is also skipped if ok is already false for any other
-            // reason.
-            ok = ok && data8960Receiver.AddCommand8960(cmd, LVEmsGlobal.PoolAdding.NEW);
+            // The 8960 STOP_ALL command is queued even when the 9063 command could not be
+            // added.
+            ok = data8960Receiver.AddCommand8960(cmd, LVEmsGlobal.PoolAdding.NEW) && ok;
             dataReceiver.Ended = true;
 
             // The result is true only if both stop commands were accepted.
