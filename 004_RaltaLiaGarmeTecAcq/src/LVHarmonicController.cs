@@ -240,9 +240,9 @@ namespace RaltaLia.GarmeTec.Acq
 						if (fe < 512000f && fe > 100000f)
 						{
 							// Diviseur de l'horloge interne
-							diviseur = System.Math.Abs(12000000f / fe + 0.5f);
+							diviseur = (float)System.Math.Floor(System.Math.Abs(72000000f / fe + 0.5f));
 							// Ecart en % entre fe et la fréquence réelle obtenue
-							nouvEcart = System.Math.Abs(fe - 12000000f / diviseur) / fe;
+							nouvEcart = System.Math.Abs(fe - 72000000f / diviseur) / fe;
 							
 							if (nouvEcart <= ecart)
 							{
@@ -266,9 +266,9 @@ namespace RaltaLia.GarmeTec.Acq
 							if (fe > 16000f)
 							{
 								// Diviseur de l'horloge interne
-								diviseur = System.Math.Abs(12000000f / fe + 0.5f);
+								diviseur = (float)System.Math.Floor(System.Math.Abs(72000000f / fe + 0.5f));
 								// Ecart en % entre fe et la fréquence réelle obtenue
-								nouvEcart = System.Math.Abs(fe - 12000000f / diviseur) / fe;
+								nouvEcart = System.Math.Abs(fe - 72000000f / diviseur) / fe;
 							
 								if (nouvEcart <= ecart)
 								{
