@@ -53,6 +53,9 @@ namespace OpcUtil.ElectricPwrSubstation {
                 // AcquireData overwrites errorCode, so if this read fails, every later GetData
                 // call skips acquisition until InitDevice runs again.
                 errorCode = dll.AcquireData(data, true);
+                if (errorCode != LV9063EntryPoint.ErrorCode.Everything_is_OK) {
+                    return;
+                }
 
                 // from linear to matrix
                 float[] E1 = new float[NB_PACKETS * 32];
