@@ -50,11 +50,12 @@ namespace RaltaLia.Windows.Forms
 			this.ClearData();
 			// Tags and positions are copied only while origin has one at that index, so the copy
 			// may hold fewer tags than points.
-			for (int i=0;i<origin.Data.Count;i++)
+			ArrayList originData = origin.CloneData();
+			for (int i=0;i<originData.Count;i++)
 			{
 				lock(this.mData)
 				{
-					this.mData.Add(new PointF(((PointF)origin.Data[i]).X, ((PointF)origin.Data[i]).Y));
+					this.mData.Add(originData[i]);
 				}
 				lock(this.mTags)
 				{
