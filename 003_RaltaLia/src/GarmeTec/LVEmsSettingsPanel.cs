@@ -33,8 +33,11 @@ namespace RaltaLia.GarmeTec
 		/// </summary>
 		protected override void OnFormClosing(FormClosingEventArgs e)
 		{
-			e.Cancel = true;
-			Visible = false;
+			if (e.CloseReason == CloseReason.UserClosing)
+			{
+				e.Cancel = true;
+				Visible = false;
+			}
 		}
 	}
 }
