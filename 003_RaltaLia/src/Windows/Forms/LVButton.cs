@@ -94,12 +94,14 @@ namespace RaltaLia.Windows.Forms
 		}
 
 		/// <summary>
-		/// Unlike GetRessManager, only the given control is tested, not its parents.
+		/// Like GetRessManager, the given control and then its parents are tested.
 		/// </summary>
 		protected ResourceManager GetHeritedRessManager(Control c)
 		{
 			if(c is ITranslatableHeritedContainer)
 				return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
+			else if (c.Parent != null)
+				return GetHeritedRessManager(c.Parent);
 			else
 				return null;
 		}

@@ -91,12 +91,14 @@ namespace RaltaLia.Windows.Forms
 		}
 
 		/// <summary>
-		/// Checks only the control passed in, never its parents.
+		/// Checks the control passed in, then its parents.
 		/// </summary>
 		protected ResourceManager GetHeritedRessManager(Control c)
 		{
 			if(c is ITranslatableHeritedContainer)
 				return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
+			else if (c.Parent != null)
+				return GetHeritedRessManager(c.Parent);
 			else
 				return null;
 		}

@@ -132,6 +132,8 @@ namespace RaltaLia.Windows.Forms
 		{
 			if(c is ITranslatableHeritedContainer)
 				return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
+			else if (c.Parent != null)
+				return GetHeritedRessManager(c.Parent);
 			else
 				return null;
 		}

@@ -132,6 +132,10 @@ namespace RaltaLia.Windows.Forms
 			{
 				return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
 			}
+			else if (c.Parent != null)
+			{
+				return GetHeritedRessManager(c.Parent);
+			}
 			return null;
 		}
 

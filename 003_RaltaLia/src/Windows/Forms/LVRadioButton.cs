@@ -93,13 +93,13 @@ namespace RaltaLia.Windows.Forms
         }
 
         /// <summary> 
-        /// Returns the inherited ResourceManager stored by the control itself.
-        /// If the control does not provide one, return null.
+        /// Returns the inherited ResourceManager stored by the control or its nearest parent.
+        /// If none provides one, return null.
         /// </summary>
         protected ResourceManager GetHeritedRessManager(Control c)
         {
-            // Only the control itself is checked, not its parents.
             if (c is ITranslatableHeritedContainer) return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
+            if (c.Parent != null) return GetHeritedRessManager(c.Parent);
             return null;
         }
         #endregion

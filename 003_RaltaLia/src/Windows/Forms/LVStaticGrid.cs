@@ -716,8 +716,8 @@ namespace RaltaLia.Windows.Forms {
 
 		protected ResourceManager GetRessManager(Control c)
         {
-            // This walks up the parent chain to the first ITranslatableContainer;
-            // GetHeritedRessManager checks only the control itself.
+            // This walks up the parent chain to the first ITranslatableContainer, as
+            // GetHeritedRessManager does for ITranslatableHeritedContainer.
             if (c is ITranslatableContainer)            
                 return ((ITranslatableContainer)c).GetRessMgr();            
             else if (c.Parent!=null)            
@@ -730,6 +730,8 @@ namespace RaltaLia.Windows.Forms {
         {
             if (c is ITranslatableHeritedContainer)
                 return ((ITranslatableHeritedContainer)c).GetHeritedRessMgr();
+            else if (c.Parent != null)
+                return GetHeritedRessManager(c.Parent);
             else
                 return null;
         }
