@@ -94,8 +94,6 @@ namespace RaltaLia.Drawing
 			{
 				if(paramXmlNode[i].Name=="RECTANGLE") 
 				{
-					// An unrecognised node name leaves its slot null, which Draw and IsPointOver
-					// would then dereference.
 					temp.SetValue(new LVRectangle((XmlNode)paramXmlNode.GetValue(i)),i);
 				}
 				else if(paramXmlNode[i].Name=="CIRCLE") 
@@ -112,7 +110,8 @@ namespace RaltaLia.Drawing
 				}
 			}
 
-			mLVVectorObjectArray=temp;
+			// An unrecognised node name is skipped.
+			mLVVectorObjectArray=Array.FindAll(temp, o => o != null);
 			mIsEnabled = true;
 		}
 		
