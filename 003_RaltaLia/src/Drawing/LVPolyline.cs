@@ -545,7 +545,7 @@ namespace RaltaLia.Drawing
             // Name must contain '_', as set by the XML constructor. A name without one makes
             // IndexOf return -1, and Substring then throws. The colour is written by name; an
             // unnamed colour gives its hex ARGB text, which the reader's hex branch parses back.
-            return LVVectorObjects2Xml.CreateSegmentObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")), this.Id.ToString(), mPoints, lineStyle, DisplayInfo.PenWidth, HasStartArrow.ToString().ToUpper(), this.HasEndArrow.ToString().ToUpper(), DisplayInfo.PenColor.Name.ToString().ToUpper(), hasShadow, Layer.ToString(), DrawingOrder.ToString());
+            return LVVectorObjects2Xml.CreateSegmentObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")), this.Id.ToString(), mPoints, lineStyle, DisplayInfo.PenWidth, HasStartArrow.ToString().ToUpper(), this.HasEndArrow.ToString().ToUpper(), DisplayInfo.PenColor.Name.ToString().ToUpper(), hasShadow, Layer.ToString(), DrawingOrder.ToString(CultureInfo.InvariantCulture));
         }
 
         // partie pour check des clics

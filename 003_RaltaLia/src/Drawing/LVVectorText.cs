@@ -808,7 +808,7 @@ namespace RaltaLia.Drawing
             return LVVectorObjects2Xml.CreateTextObjectNode(aXmlDoc, this.Name.Substring(0, this.Name.IndexOf("_")),
                                  this.Id.ToString(), aPoints, this.Text, aJustification, this.DisplayInfo.FontFamily.Name.ToString().ToUpper(), DisplayInfo.FontSize,
                                  this.DisplayInfo.ActiveBrushColor.Name.ToString().ToUpper(),
-                                 aFontStyle, aShadow, this.Layer.ToString(), this.DrawingOrder.ToString(),
+                                 aFontStyle, aShadow, this.Layer.ToString(), this.DrawingOrder.ToString(CultureInfo.InvariantCulture),
                                  null, TextContainerId, Order.ToString());
         }
 

@@ -608,7 +608,7 @@ namespace RaltaLia.Drawing
 				tempPoints[0],strLineStyle,1,strFill,this.Radius,
 				this.BorderColor.Name.ToString().ToUpper(),fWidth,
 				this.FillColor.Name.ToString().ToUpper(),"SOLID",
-				bShadowed,Layer.ToString(),DrawingOrder.ToString());
+				bShadowed,Layer.ToString(),DrawingOrder.ToString(CultureInfo.InvariantCulture));
 		}
 
 		#endregion
