@@ -97,10 +97,10 @@ namespace RaltaLia.Drawing
 
             // The font size is also written as TextHeight, with exactly six decimals, e.g. 12
             // becomes "12.000000".
-            lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "TextHeight", paramFontSize.ToString("####0.000000")));
+            lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "TextHeight", paramFontSize.ToString("####0.000000", CultureInfo.InvariantCulture)));
 
             String[] nameArray = { "name", "size", "color", "style" };
-            String[] valueArray = { paramFontName, paramFontSize.ToString("####0.000000"), paramFontColor, paramFontStyle };
+            String[] valueArray = { paramFontName, paramFontSize.ToString("####0.000000", CultureInfo.InvariantCulture), paramFontColor, paramFontStyle };
 
             lvtextnode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Font", nameArray, valueArray));
 
@@ -152,7 +152,7 @@ namespace RaltaLia.Drawing
             }
 
             vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
-            vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000")));
+            vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture)));
 
             // SEGMENT objects built here always get both arrow flags set to FALSE. Use
             // CreateSegmentObjectNode to set arrows.
@@ -165,7 +165,7 @@ namespace RaltaLia.Drawing
             // The line width appears twice, as LineWidth and as the pen width. Both use the same
             // six-decimal format.
             String[] nameArray = { "color", "width" };
-            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000") };
+            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture) };
             vectorObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
 
             // Brush node
@@ -207,12 +207,12 @@ namespace RaltaLia.Drawing
             }
 
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
-            segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000")));
+            segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture)));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "StartArrow", paramHasStartArrow));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "EndArrow", paramHasEndArrow));
 
             String[] nameArray = { "color", "width" };
-            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000") };
+            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture) };
             segmentObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
@@ -245,13 +245,12 @@ namespace RaltaLia.Drawing
             }
 
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
-            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000")));
-            // Tension uses the current culture's default format. Only coordinate values have their
-            // commas replaced.
-            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "TENSION", paramTension.ToString()));
+            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture)));
+            // Tension is written with the invariant culture, as the reader expects.
+            curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "TENSION", paramTension.ToString(CultureInfo.InvariantCulture)));
 
             String[] nameArray = { "color", "width" };
-            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000") };
+            String[] valueArray = { paramPenColor, paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture) };
             curveObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "IsShadowed", paramIsShadowed.ToString().ToUpper()));
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Layer", paramLayer));
@@ -285,13 +284,13 @@ namespace RaltaLia.Drawing
             circleObjectNode.AppendChild(CreateCoordNode(paramDoc, paramCoord.X.ToString(), (-paramCoord.Y).ToString(), "0"));
 
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
-            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000")));
+            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture)));
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "ObjectStyle", paramObjectStyle));
-            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Radius", paramRadius.ToString("####0.######")));
+            circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Radius", paramRadius.ToString("####0.######", CultureInfo.InvariantCulture)));
 
             String[] nameArray = { "color", "width" };
             // The pen width here is its own parameter and can differ from LineWidth.
-            String[] valueArray = { paramPenColor, paramPenWidth.ToString("####0.######") };
+            String[] valueArray = { paramPenColor, paramPenWidth.ToString("####0.######", CultureInfo.InvariantCulture) };
             circleObjectNode.AppendChild(CreateNodeWithXAttributes(paramDoc, "Pen", nameArray, valueArray));
 
             String[] nameArray2 = { "color", "brushType" };
