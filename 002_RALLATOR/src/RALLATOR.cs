@@ -462,9 +462,11 @@ namespace RALLATOR
                 return -9999;
             }
 
-            // A NAK reply causes exactly one resend of the same frame. A second NAK returns -9999,
-            // and any other reply counts as success (0).
-            if (ReadCommPort()[0] == 0x15)	/*	0x15 = Not available	*/
+            // A NAK reply causes exactly one resend of the same frame. No reply (a timeout) or a
+            // second NAK returns -9999, and any other reply counts as success (0).
+            string strReply = ReadCommPort();
+            if (strReply.Length == 0) return -9999;
+            if (strReply[0] == 0x15)	/*	0x15 = Not available	*/
             {
                 try
                 {
@@ -475,7 +477,8 @@ namespace RALLATOR
                     return -9999;
                 }
 
-                if (ReadCommPort()[0] == 0x15) /*	0x15 = Not available	*/
+                strReply = ReadCommPort();
+                if (strReply.Length == 0 || strReply[0] == 0x15) /*	0x15 = Not available	*/
                 {
                     return -9999;
                 }
