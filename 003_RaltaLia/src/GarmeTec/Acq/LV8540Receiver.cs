@@ -278,7 +278,8 @@ namespace RaltaLia.GarmeTec.Acq
             byte[] bytes = new byte[4];
             float[] convertedValues = new float[2];
 
-            if (acq8540.ReadAcq(bytes))
+            GarmeTecPtsServer acq = acq8540;
+            if (acq != null && acq.ReadAcq(bytes))
             {
                 _8540Controller.ConvertData(bytes, convertedValues);
                 //Update 8540 value
