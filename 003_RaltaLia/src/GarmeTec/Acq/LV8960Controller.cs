@@ -67,7 +67,7 @@ namespace RaltaLia.GarmeTec.Acq
 		private float disCurrent = 1.0f;
 		private float disDuration = 60.0f;
 		private float disVoltageCutoff = 9.8f;
-		private float speIrradiance = 1000.0f;
+		private float speIrradiance = 1.0f;
 		private float speNbrInSeries = 6.0f;
 		private float speNbrInParallel = 30.0f;
 		// For load
@@ -3324,7 +3324,7 @@ namespace RaltaLia.GarmeTec.Acq
 		{
 			if(this.mlTNCurve != null)
 			{
-				float torque = mlTNCurve[0,0];
+				float torque = mlTNCurve[mlTNCurve.GetLength(0)-1,1];
 				for(int i=1;i<mlTNCurve.GetLength(0);i++)
 				{
 					// The speed is converted to percent of 3000 rpm (SP_RP is 100) and compared
@@ -3332,7 +3332,7 @@ namespace RaltaLia.GarmeTec.Acq
 					if(s/3000f*SP_RP < mlTNCurve[i,0])
 					{
 						// Linear interpolation between points i-1 and i. Speeds beyond the last
-						// point keep the first point's torque.
+						// point keep the last point's torque.
 						torque = (s/3000f*SP_RP-mlTNCurve[i,0])*(mlTNCurve[i,1]-mlTNCurve[i-1,1])/(mlTNCurve[i,0]-mlTNCurve[i-1,0])+mlTNCurve[i,1];
 						break;
 					}
