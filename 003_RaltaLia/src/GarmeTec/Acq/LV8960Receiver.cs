@@ -412,9 +412,9 @@ namespace RaltaLia.GarmeTec.Acq
         /// </summary>
         public void Get8960LangAndUnits(ref byte language, ref byte units, ref byte nScale, ref byte control)
         {
-            // acq8960 is dereferenced without a null check, so this and the methods below need a
-            // driver created by InitModule8960 or a reconnection.
-            if (acq8960.GetType() != typeof(GarmeTecPtsSimulator))
+            // Nothing is read when no driver exists. The methods below have no null check, so
+            // they need a driver created by InitModule8960 or a reconnection.
+            if (acq8960 != null && acq8960.GetType() != typeof(GarmeTecPtsSimulator))
             {
                 ((GarmeTecPtsAcq)acq8960).Read8960LangAndUnits();
                 language = (byte)((GarmeTecPtsAcq)acq8960).Get8960Language();
@@ -533,9 +533,9 @@ namespace RaltaLia.GarmeTec.Acq
                     // Then, start establishing connection (8960).
                     acq8960 = new GarmeTecPtsAcq(LVEmsGlobal.Module.Module8960, moduleIndex);
 
-                    // A firmware version of 0 is taken as a failed connection, and
-                    // CheckConnection8960 tries again. This recursion goes on for as long as
-                    // acquisition is on.
+                    // A firmware version of 0 is taken as a failed connection and reported as
+                    // DECONNECTION_8960, so CheckConnection8960 tries again while acquisition is
+                    // on.
                     if (((GarmeTecPtsAcq)acq8960).GetFirmwareVersion() == 0)
                     {
                         deconnect = true;
@@ -560,12 +560,14 @@ namespace RaltaLia.GarmeTec.Acq
                 }
 
                 if (deconnect)
-                    CheckConnection8960(moduleIndex);
+                    return LVEmsGlobal.ErrorType.DECONNECTION_8960;
             }
-            catch {}
+            catch
+            {
+                return LVEmsGlobal.ErrorType.DECONNECTION_8960;
+            }
 
-            // Always reports NO_ERROR. Exceptions are swallowed, and the next failed read or write
-            // brings the loop back here.
+            // NO_ERROR is reported only when the reconnection succeeded.
             return LVEmsGlobal.ErrorType.NO_ERROR;
         }
 
@@ -860,15 +862,18 @@ namespace RaltaLia.GarmeTec.Acq
         /// <param name="moduleIndex">The Index of the module conected to the PC.</param>
         private void CheckConnection8960(int moduleIndex)
         {
-            // When acquisition is off, no reconnection is attempted. The queue is cleared so the
-            // processing loop can exit.
-            if (!acqOn)
+            do
             {
-                commands8960.Clear();
-                return;
+                // When acquisition is off, no reconnection is attempted. The queue is cleared so
+                // the processing loop can exit.
+                if (!acqOn)
+                {
+                    commands8960.Clear();
+                    return;
+                }
+                errorType8960 = Reconnect8960(moduleIndex);
             }
-
-            errorType8960 = Reconnect8960(moduleIndex);
+            while (errorType8960 != LVEmsGlobal.ErrorType.NO_ERROR);
         }
 
         /// <summary>

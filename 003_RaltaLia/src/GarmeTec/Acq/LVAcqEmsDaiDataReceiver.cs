@@ -2205,9 +2205,9 @@ namespace RaltaLia.GarmeTec.Acq
         }
 
         /// <summary>
-        /// With acquisition off, the pool is simply dropped. Otherwise an invalid ID retries at
-        /// once, without limit; a different ID stops acquisition and the watchdog so nothing more
-        /// is sent to that device.
+        /// With acquisition off, the pool is simply dropped. Otherwise an invalid ID is retried
+        /// while acquisition is on; a different ID stops acquisition and the watchdog so nothing
+        /// more is sent to that device.
         /// </summary>
         private void CheckConnection9063(int moduleIndex)
         {
@@ -2215,12 +2215,16 @@ namespace RaltaLia.GarmeTec.Acq
                 commands9063.Clear();
             else
             {
-                errorType9063 = Reconnect9063(moduleIndex);
+                do
+                {
+                    errorType9063 = Reconnect9063(moduleIndex);
+                }
+                while (acqOn && errorType9063 == LVEmsGlobal.ErrorType.DAI_DEVICE_ID_INVALID);
                 switch (errorType9063)
                 {
                     case LVEmsGlobal.ErrorType.DAI_DEVICE_ID_INVALID:
-                        // Retry
-                        CheckConnection9063(moduleIndex);
+                        // Acquisition went off while retrying.
+                        commands9063.Clear();
                         break;
                     case LVEmsGlobal.ErrorType.DAI_DEVICE_ID_DIFFERENT:
                         errorType9063 = LVEmsGlobal.ErrorType.DAI_DEVICE_ID_DIFFERENT;
