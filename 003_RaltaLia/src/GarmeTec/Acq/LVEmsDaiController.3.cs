@@ -438,10 +438,9 @@ namespace RaltaLia.GarmeTec.Acq
 			command8960.command[0] = 0;
 			command8960.length = 0;
             command8960.module = LVEmsGlobal.Module.Module8960;
-            // Because of the && short-circuit, the 8960 close command is only queued when the 9063
-            // close was accepted; if the 9063 call returns false, nothing is sent to the 8960 and
-            // the result is false.
-            bool tempBool2 = tempBool && data8960Receiver.AddCommand8960(command8960, LVEmsGlobal.PoolAdding.Always);
+            // The 8960 close command is queued even when the 9063 close was refused; the result
+            // is false if either was refused.
+            bool tempBool2 = data8960Receiver.AddCommand8960(command8960, LVEmsGlobal.PoolAdding.Always) && tempBool;
 
             dataReceiver.Ended = true;
 			// True only when both close commands were accepted.
