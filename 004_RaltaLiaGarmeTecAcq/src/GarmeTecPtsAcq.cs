@@ -50,6 +50,16 @@ namespace RaltaLia.GarmeTec.Acq
             deviceId[0] = 0;
             deviceId[1] = 0;
             deviceId[2] = 0;
+            if (acqWrapped != null)
+            {
+                acqWrapped.Dispose();
+                acqWrapped = null;
+            }
+            if (dll8540 != null)
+            {
+                dll8540.Close();
+                dll8540 = null;
+            }
             module = moduleType;
             switch (module)
             {

@@ -3638,7 +3638,7 @@ namespace RaltaLia.GarmeTec.Acq
             float fRollRes, fAirRes, fSlope;
             // The motor rpm is converted to road speed via the wheel diameter in mm and the gear
             // ratio.
-            float angularspeed = (float)(2.0 * Math.PI * s * (biWheelDiam / 1000) / 60 / biGearRatio);
+            float angularspeed = (float)(Math.PI * s * (biWheelDiam / 1000) / 60 / biGearRatio);
             if (angularspeed > 0)    // Negative == in same direction
             {
                 fRollRes = -(biCoeffRoll * biMass * 9.81f);           // Calculate rolling resistance [N]

@@ -659,10 +659,11 @@ namespace RaltaLia.GarmeTec.Acq
 			LVEmsCommand	initLC;
 			initLC					=	new LVEmsCommand();
 			initLC.name				=	PrivoTia.LVEmsGlobal.Commands.SET_THYRISTOR;
-			initLC.command			=	initCtrl;
+			initLC.command			=	(byte[])initCtrl.Clone();
 			initLC.length			=	0x0000;
 			initLC.module			=	PrivoTia.LVEmsGlobal.Module.MODULE_9063;
-			// The command holds this controller's initCtrl array itself rather than a copy.
+			// The command holds a copy of this controller's initCtrl array, so a later setter
+			// cannot rewrite it before it is sent.
 			result					=	dataReceiver.AddCommand9063(initLC, PrivoTia.LVEmsGlobal.PoolAdding.NOT_IN_POOL);
 			return	result;
 		}
