@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -157,6 +158,16 @@ namespace RaltaLia.Tests.Drawing
         }
 
         [Fact]
+        public void TestPointDrawsAfterItsRadiusChanges()
+        {
+            LVTestPoint tp = new LVTestPoint(new PointF(0, 0), new LVDisplayInfo(Color.Red, Color.Lime), 5f);
+            tp.Radius = 6;
+            Bitmap bmp = new Bitmap(20, 20);
+            tp.Draw(new Engine { G = Graphics.FromImage(bmp) });
+            AssertColor(Color.Lime, bmp.GetPixel(2, 6));
+        }
+
+        [Fact]
         public void HitTestingFindsTheShapeAndTestPointsDockProbes()
         {
             ArrayList layers = Load();
@@ -227,6 +238,27 @@ namespace RaltaLia.Tests.Drawing
                 // A composite's members come back as shapes of their own.
                 Assert.Equal(l.Cast<LVVectorObject>().SelectMany(o => o is LVCommonComposite ? ((LVComposite)o).VectorObjectArray : new[] { o }).Select(Desc),
                     read.Cast<LVVectorObject>().Select(Desc));
+            }
+        }
+
+        [Fact]
+        public void SavedDrawingReadsBackUnderACommaCulture()
+        {
+            ArrayList layers = Load();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                Layer(layers, 0)[0].DrawingOrder = 1.5f;
+                XmlDocument doc = LVVectorObjects2Xml.Export2Xml(layers);
+                doc.DocumentElement.InnerXml += "<LAYER id='0'><MinVisibleZoom value='1'/><MaxVisibleZoom value='4'/></LAYER><LAYER id='1'><MinVisibleZoom value='1'/><MaxVisibleZoom value='2'/></LAYER>";
+                LVVectorObject read = Layer(LVXml2LVVectorObject.XmlExport(doc, 1f), 0)[0];
+                Assert.Equal(1.5f, read.DrawingOrder);
+                Assert.Equal(1f, read.DisplayInfo.PenWidth);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
     }
