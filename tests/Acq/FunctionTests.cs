@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Reflection;
 using RaltaLia.Acq;
+using RaltaLia.GarmeTec.Acq;
 using RaltaLia.GarmeTec.PrivoTia;
 using Xunit;
 using static RaltaLia.Tests.Acq.AcqPlugin;
@@ -73,6 +75,19 @@ namespace RaltaLia.Tests.Acq
         }
 
         [Fact]
+        public void AQueuedStartPulseKeepsItsStartBitWhenAnotherSettingFollows()
+        {
+            // The receiver's thread is not started, so the commands stay queued: type, start, amps.
+            LVAcqEmsDaiDataReceiver receiver = new LVAcqEmsDaiDataReceiver();
+            LVThyristorController thyristors = new LVThyristorController(receiver);
+            thyristors.SetThyristorType(LVEmsThyristor.FunctionType.DirectOnLineStarter);
+            thyristors.SetThyristorStart();
+            thyristors.SetThyristorMotorFullLoadAmps(1.2f);
+            ArrayList queued = (ArrayList)typeof(LVAcqEmsDaiDataReceiver).GetField("commands9063", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(receiver);
+            Assert.Equal(16, ((LVEmsCommand)queued[1]).command[4] & 16);
+        }
+
+        [Fact]
         public void The8960TakesItsModesAndSetPointsAndSendsItsValues()
         {
             LVAcqDataBuffer buffer = Buffer(LVAcqDataType.Ems8960);
@@ -103,6 +118,37 @@ namespace RaltaLia.Tests.Acq
             Assert.Equal(0, Next(buffer)[0]);
             c.StartInFirmware(LVEms8960.Power.Stop);
             Assert.True(((IController)c).Close8960());
+        }
+
+        [Fact]
+        public void AWindTurbineBehindAPulleyGivesTheSameTorqueOnEachTickBetweenFrames()
+        {
+            // 600 rpm in the 8960's frame, pulley ratio 2 (index 1), wind at 8 m/s: the 50 ms
+            // feedback loop steps twice before the next frame.
+            LV8960Controller c = new LV8960Controller(null, null) { LoadType = (int)LVEms8960.LoadType.WindTurbine };
+            c.SetLoadSwitch(true);
+            c.Set8960PulleyRatio(1);
+            c.Set8960WtWindSpeed(8);
+            byte[] frame = new byte[26];
+            frame[22] = 600 >> 8; frame[23] = 600 & 0xFF;
+            c.ConvertData(frame, new float[8]);
+            BindingFlags bf = BindingFlags.NonPublic | BindingFlags.Instance;
+            Func<float> tick = () =>
+            {
+                typeof(LV8960Controller).GetMethod("CalculForFeedbackLoop", bf).Invoke(c, null);
+                return (float)typeof(LV8960Controller).GetField("instantTorque", bf).GetValue(c);
+            };
+            Assert.Equal(tick(), tick());
+        }
+
+        [Fact]
+        public void SolarPanelCurrentsBuiltBeforeTheIrradianceIsSetAreThoseOf1000WPerM2()
+        {
+            // 30 strings in parallel, each about 0.106 A at short circuit.
+            LV8960Controller c = new LV8960Controller(null, new LV8960Receiver());
+            c.Set8960SpeNbrInParallel(30);
+            float[] ipv = (float[])typeof(LV8960Controller).GetField("ipv", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(c);
+            Assert.InRange(ipv[0], 3.0f, 3.4f);
         }
 
         [Fact]

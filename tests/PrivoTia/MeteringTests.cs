@@ -98,6 +98,14 @@ namespace RaltaLia.Tests.PrivoTia
         }
 
         [Fact]
+        public void ThePeakOfASineWhollyAboveZeroIsItsAmplitude()
+        {
+            // 1 V rms on 5 V DC over 8 periods.
+            BrireTroCalcul c = new BrireTroCalcul(Sine(1, 0, 8, 5)) { StartIndex = 0, LastIndex = N, NbPeriods = 8 };
+            Near(Math.Sqrt(2), c.CalculCrete(), 1e-3);
+        }
+
+        [Fact]
         public void SeriesCompensationFrameGivesLineValuesAndTheShiftOfE3()
         {
             SeriesCompensationData data = new SeriesCompensationData();
