@@ -103,5 +103,19 @@ namespace RaltaLia.Tests.Forms
             Assert.Equal("2", data[1]);
             form.Dispose();
         }
+
+        [Fact]
+        public void RegisterTableInAHostNarrowerThanOneCellKeepsOneRow()
+        {
+            // 10 - 2 * 8 - 26 leaves less than nothing for the columns.
+            Panel host = new Panel { Size = new Size(10, 100) };
+            ResizableTableControl registers = new ResizableTableControl { DataMaxLength = 2, Location = new Point(8, 0) };
+            host.Controls.Add(registers);
+            Form form = Ui.Show(host);
+            registers.StoreData(new ArrayList { "1F", "0A", "FF" });
+            registers.InitTable();
+            Assert.Equal(new[] { 0, 1 }, new[] { registers.Columns, registers.Rows });
+            form.Dispose();
+        }
     }
 }

@@ -167,6 +167,10 @@ namespace RaltaLia.Tests.Forms
             Ui.Raise(box, "OnKeyDown", new KeyEventArgs(Keys.A));
             Ui.Raise(box, "OnKeyPress", press);
             Assert.True(press.Handled);
+            // A minus sign alone, as when a negative number is being typed, reads as zero.
+            box.AllowNegative = true;
+            box.Text = "-";
+            Assert.Equal(0f, box.NumericValue);
 
             box.BaseMode = 16;
             box.Text = "1fz";

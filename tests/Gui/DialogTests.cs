@@ -211,5 +211,17 @@ namespace RaltaLia.Tests.Gui
             LVLanguage.LanguagePropertyProviderHashtable.Remove(panel);
             panel.Dispose();
         }
+
+        [Fact]
+        public void SettingsPanelIgnoresTheWheelWhenNoSettingIsSelected()
+        {
+            GridPanel panel = new GridPanel();
+            panel.Show();
+            panel.Grid.SelectedObject = null;
+            Assert.Null(panel.Grid.SelectedGridItem);
+            panel.Wheel(120);
+            Assert.Equal(9, panel.Settings[1].Value);
+            panel.Dispose();
+        }
     }
 }

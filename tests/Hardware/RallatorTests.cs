@@ -119,5 +119,17 @@ namespace RaltaLia.Tests.Hardware
                 drive.Close();
             }
         }
+
+        [Fact]
+        public void WritesGiveTheErrorValueWhenNoInverterAnswers()
+        {
+            using (Inverter inverter = new Inverter(off: true))
+            {
+                RALLATOR.RALLATOR drive = new RALLATOR.RALLATOR();
+                Assert.True(drive.Initialize(inverter.Port));
+                Assert.Equal(-9999, drive.Set_Speed(1500));
+                drive.Close();
+            }
+        }
     }
 }
