@@ -33,8 +33,11 @@ namespace RaltaLia.Tests.Core
             LVTcpClient client = new LVTcpClient(256,
                 (s, e) => { clientGot = Encoding.ASCII.GetString(e.DataBuffer, 0, e.ByteCount); clientEvent.Set(); },
                 (s, e) => { clientError = e; clientEvent.Set(); });
+            ManualResetEvent connected = new ManualResetEvent(false);
+            client.Connected += (s, e) => connected.Set();
             client.Connect("127.0.0.1", port);
             Assert.True(serverEvent.WaitOne(Wait));
+            Assert.True(connected.WaitOne(Wait));
             client.Send(Encoding.ASCII.GetBytes("ping"));
             Assert.True(serverEvent.WaitOne(Wait));
             Assert.Equal("ping", serverGot);
