@@ -64,6 +64,39 @@ namespace RaltaLia.Tests.Core
         }
 
         [Fact]
+        public void ClientKeepsItsConnectionWhenDataFillsTheBufferWhileItsHandlerIsBusy()
+        {
+            int port = LVTcpBase.FindAvailablePort();
+            Socket peer = null;
+            ManualResetEvent accepted = new ManualResetEvent(false), release = new ManualResetEvent(false);
+            LVTcpServer server = new LVTcpServer(1, (s, e) => { }, socket => { peer = socket; accepted.Set(); }, (s, e) => { });
+            server.Start("127.0.0.1", port);
+            StringBuilder got = new StringBuilder();
+            Exception clientError = null;
+            int calls = 0;
+            // The first handler call holds "abcd" until released; meanwhile "efgh" fills the other buffer
+            // and "ijkl" waits on the socket.
+            LVTcpClient client = new LVTcpClient(4,
+                (s, e) =>
+                {
+                    lock (got) got.Append(Encoding.ASCII.GetString(e.DataBuffer, 0, e.ByteCount));
+                    if (Interlocked.Increment(ref calls) == 1) release.WaitOne(Wait);
+                },
+                (s, e) => clientError = e);
+            client.Connect("127.0.0.1", port);
+            Assert.True(accepted.WaitOne(Wait));
+            peer.Send(Encoding.ASCII.GetBytes("abcdefghijkl"));
+            Thread.Sleep(1000);
+            release.Set();
+            Assert.True(SpinWait.SpinUntil(() => { lock (got) return got.Length == 12 || clientError != null; }, Wait));
+            Assert.Null(clientError);
+            Assert.Equal("abcdefghijkl", got.ToString());
+            server.Stop();
+            // Both ends see the stop before the next test starts.
+            SpinWait.SpinUntil(() => server.ClientCount == 0 && clientError != null, Wait);
+        }
+
+        [Fact]
         public void LocalAddressForAServerOnThisMachine()
         {
             // Here neither WMI nor the IP Helper library answers, so the loopback address is used.
