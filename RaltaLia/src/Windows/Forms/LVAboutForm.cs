@@ -162,14 +162,6 @@ namespace RaltaLia.Windows.Forms
 			this.Hide();
 		}
 
-		protected override void OnFormClosing(FormClosingEventArgs e)
-		{
-			base.OnFormClosing(e);
-			// Only a close by the user is turned into a hide; an exit or a shutdown closes the form.
-			if (e.CloseReason != CloseReason.UserClosing)
-				e.Cancel = false;
-		}
-
     private void mLink_LinkClicked(object sender, System.Windows.Forms.LinkLabelLinkClickedEventArgs e)
     {
       bool error = false;

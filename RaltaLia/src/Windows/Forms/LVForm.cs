@@ -193,6 +193,14 @@ namespace RaltaLia.Windows.Forms
 			UpdateHelpName();
 			base.OnLoad(e);
 		}
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			base.OnFormClosing(e);
+			// A form that cancels its close to hide instead does so for a close by the user only;
+			// an exit or a shutdown closes it.
+			if (e.CloseReason != CloseReason.UserClosing)
+				e.Cancel = false;
+		}
 		protected override void Dispose(bool disposing)
 		{
 			LVLanguage.Translate -= new EventHandler(SwitchThreadContext);

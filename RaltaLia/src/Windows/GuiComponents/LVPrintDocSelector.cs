@@ -328,14 +328,6 @@ namespace RaltaLia.Windows.GuiComponents
 			Hide();
 		}
 
-		protected override void OnFormClosing(FormClosingEventArgs e)
-		{
-			base.OnFormClosing(e);
-			// Only a close by the user is turned into a hide; an exit or a shutdown closes the form.
-			if (e.CloseReason != CloseReason.UserClosing)
-				e.Cancel = false;
-		}
-
 		#region Event handling.
 
 		///<summary>

@@ -94,13 +94,6 @@ namespace RaltaLia.Windows.GuiComponents
             e.Cancel = true;
             this.Hide();
         }
-        protected override void OnFormClosing(FormClosingEventArgs e)
-        {
-            base.OnFormClosing(e);
-            // Only a close by the user is turned into a hide; an exit or a shutdown closes the form.
-            if (e.CloseReason != CloseReason.UserClosing)
-                e.Cancel = false;
-        }
         private void On_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.KeyData == Keys.Escape || e.KeyData == Keys.Delete)
