@@ -1,5 +1,8 @@
 using System;
 using System.Collections;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using RaltaLia.Acq;
@@ -168,6 +171,9 @@ namespace RaltaLia.Tests.Acq
                 ChannelServices.RegisterChannel(new TcpClientChannel(), false);
                 IFactory service = (IFactory)Activator.GetObject(typeof(IFactory), "tcp://127.0.0.1:9165/GarmeTecAcq.rem");
                 Assert.Equal("SIM2", ((IEmsDaiController)service.CreateMultiInstance(typeof(IEmsDaiController), 1, null)).GetModuleSerialNumber());
+                // It listens on this machine's loopback alone.
+                Assert.All(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Where(endPoint => endPoint.Port == 9165),
+                    endPoint => Assert.True(IPAddress.IsLoopback(endPoint.Address)));
             }
 
             // Once disposed, its simulator back, it acquires nothing until its thread is started

@@ -34,7 +34,11 @@ namespace RaltaLia.GarmeTec.Acq
             {
                 try
                 {
-                    TcpChannel chan = new TcpChannel(serverPort);
+                    // The service answers this machine's programs alone.
+                    Hashtable properties = new Hashtable();
+                    properties["port"] = serverPort;
+                    properties["bindTo"] = "127.0.0.1";
+                    TcpChannel chan = new TcpChannel(properties, null, null);
                     ChannelServices.RegisterChannel(chan, false);
                     RemotingConfiguration.RegisterWellKnownServiceType(
                     typeof(LVEmsDaiAcqFactory),
