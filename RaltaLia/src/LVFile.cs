@@ -289,6 +289,7 @@ namespace RaltaLia
 		{
 			Stream stream = null;
 			BinaryFormatter bFormatter = new BinaryFormatter();
+			bFormatter.Binder = new FileTypeBinder();
 			LVFile file;
 
 			try
@@ -413,6 +414,20 @@ namespace RaltaLia
 			else
 			{
 				return false;
+			}
+		}
+
+		// Reads back file classes alone, so a file can create no other type.
+		private sealed class FileTypeBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !typeof(LVFile).IsAssignableFrom(type))
+				{
+					throw new SerializationException(typeName);
+				}
+				return type;
 			}
 		}
 
