@@ -199,6 +199,11 @@ namespace RaltaLia.Tests.Drawing
             // Its instrument is the probe category, captioned from the Drawing strings.
             Assert.Equal(0, (int)tp.Instruments);
             Assert.Equal("No instrument", LVDescGetter.GetTranslateDesc(tp.Instruments));
+
+            // A text without a StringFormat is drawn from its top left, and hit and saved so.
+            ((LVVectorText)layer[1]).DisplayInfo.StringFormat = null;
+            Assert.StartsWith("LVVectorText TEXT_2", Assert.Single(under(40, 80)));
+            Assert.Equal("TOPLEFT", LVVectorObjects2Xml.Export2Xml(layers).SelectSingleNode("//TEXT[@id='2']/Justification/@value").Value);
         }
 
         [Fact]
@@ -250,11 +255,15 @@ namespace RaltaLia.Tests.Drawing
             try
             {
                 Layer(layers, 0)[0].DrawingOrder = 1.5f;
+                Layer(layers, 0)[2].Points[0] = new PointF(80.5f, 25f);
                 XmlDocument doc = LVVectorObjects2Xml.Export2Xml(layers);
-                doc.DocumentElement.InnerXml += "<LAYER id='0'><MinVisibleZoom value='1'/><MaxVisibleZoom value='4'/></LAYER><LAYER id='1'><MinVisibleZoom value='1'/><MaxVisibleZoom value='2'/></LAYER>";
-                LVVectorObject read = Layer(LVXml2LVVectorObject.XmlExport(doc, 1f), 0)[0];
-                Assert.Equal(1.5f, read.DrawingOrder);
-                Assert.Equal(1f, read.DisplayInfo.PenWidth);
+                // The layers as the files hold them, with a fractional zoom.
+                doc.DocumentElement.InnerXml += "<LAYER id='0'><MinVisibleZoom value='0.5'/><MaxVisibleZoom value='4'/></LAYER><LAYER id='1'><MinVisibleZoom value='1'/><MaxVisibleZoom value='2'/></LAYER>";
+                LVGraphicLayer layer = Layer(LVXml2LVVectorObject.XmlExport(doc, 1f), 0);
+                Assert.Equal(0.5f, layer.MinVisibleZoom);
+                Assert.Equal(1.5f, layer[0].DrawingOrder);
+                Assert.Equal(1f, layer[0].DisplayInfo.PenWidth);
+                Assert.Equal(80.5f, layer[2].Points[0].X);
             }
             finally
             {

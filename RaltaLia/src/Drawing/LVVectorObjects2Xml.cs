@@ -89,7 +89,7 @@ namespace RaltaLia.Drawing
                 // Y is negated because the drawing description uses an upward Y axis. The format
                 // keeps at most six decimals and at least one integer digit: 2.5 gives "2.5",
                 // 0.1234567 gives "0.123457", -3 gives "-3".
-                lvtextnode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######"), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######"), i.ToString()));
+                lvtextnode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######", CultureInfo.InvariantCulture), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######", CultureInfo.InvariantCulture), i.ToString()));
             }
 
             lvtextnode.AppendChild(CreateNodeWithAttribute(paramDoc, "Text", paramText));
@@ -148,7 +148,7 @@ namespace RaltaLia.Drawing
             //We add a coordinate node
             for (int i = 0; i < paramCoordArray.Length; i++)
             {
-                vectorObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######"), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######"), i.ToString()));
+                vectorObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######", CultureInfo.InvariantCulture), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######", CultureInfo.InvariantCulture), i.ToString()));
             }
 
             vectorObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
@@ -203,7 +203,7 @@ namespace RaltaLia.Drawing
             //We add a coordinate node
             for (int i = 0; i < paramCoordArray.Length; i++)
             {
-                segmentObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######"), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######"), i.ToString()));
+                segmentObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######", CultureInfo.InvariantCulture), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######", CultureInfo.InvariantCulture), i.ToString()));
             }
 
             segmentObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
@@ -241,7 +241,7 @@ namespace RaltaLia.Drawing
             //We add a coordinate node
             for (int i = 0; i < paramCoordArray.Length; i++)
             {
-                curveObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######"), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######"), i.ToString()));
+                curveObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString("####0.######", CultureInfo.InvariantCulture), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString("####0.######", CultureInfo.InvariantCulture), i.ToString()));
             }
 
             curveObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
@@ -281,7 +281,7 @@ namespace RaltaLia.Drawing
             circleObjectNode.Attributes.Append(CreateAttribute(paramDoc, "id", paramId));
 
             //We add a coordinate node
-            circleObjectNode.AppendChild(CreateCoordNode(paramDoc, paramCoord.X.ToString(), (-paramCoord.Y).ToString(), "0"));
+            circleObjectNode.AppendChild(CreateCoordNode(paramDoc, paramCoord.X.ToString(CultureInfo.InvariantCulture), (-paramCoord.Y).ToString(CultureInfo.InvariantCulture), "0"));
 
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineStyle", paramLineStyle));
             circleObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "LineWidth", paramLineWidth.ToString("####0.000000", CultureInfo.InvariantCulture)));
@@ -323,7 +323,7 @@ namespace RaltaLia.Drawing
             {
                 // These coordinates have no fixed format. CreateCoordNode still turns a comma
                 // decimal mark into ".".
-                imageObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString(), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString(), i.ToString()));
+                imageObjectNode.AppendChild(CreateCoordNode(paramDoc, ((PointF)paramCoordArray.GetValue(i)).X.ToString(CultureInfo.InvariantCulture), (-((PointF)paramCoordArray.GetValue(i)).Y).ToString(CultureInfo.InvariantCulture), i.ToString()));
             }
 
             imageObjectNode.AppendChild(CreateNodeWithAttribute(paramDoc, "Path", paramPath));

@@ -641,6 +641,8 @@ namespace RaltaLia.Drawing
 
 
             StringFormat aFormat = new StringFormat(StringFormat.GenericTypographic);
+            // Without a StringFormat, Draw puts the text's top left at the point.
+            StringFormat aAlignment = DisplayInfo.StringFormat ?? new StringFormat();
             
             SizeF aStrSize;
 
@@ -657,7 +659,7 @@ namespace RaltaLia.Drawing
             float aStrWidth = aStrSize.Width * zoomFactor;
             float aStrHeight = aLineHeight * zoomFactor;
 
-            if ((int)DisplayInfo.StringFormat.Alignment == (int)StringAlignment.Near)
+            if ((int)aAlignment.Alignment == (int)StringAlignment.Near)
             {
                 if ((x - rect.Left) >= ((Points[0].X + currentX) * zoomFactor) && (x - rect.Left) <=
                     ((Points[0].X + currentX) * zoomFactor) + aStrWidth)
@@ -665,7 +667,7 @@ namespace RaltaLia.Drawing
                     aIsPointOverX = true;
                 }
             }
-            else if ((int)DisplayInfo.StringFormat.Alignment == (int)StringAlignment.Far)
+            else if ((int)aAlignment.Alignment == (int)StringAlignment.Far)
             {
                 if ((x - rect.Left) >= ((Points[0].X + currentX) * zoomFactor) - aStrWidth && (x - rect.Left) <=
                     (Points[0].X + currentX) * zoomFactor)
@@ -680,7 +682,7 @@ namespace RaltaLia.Drawing
                 aIsPointOverX = true;
             }
 
-            if ((int)DisplayInfo.StringFormat.LineAlignment == (int)StringAlignment.Near)
+            if ((int)aAlignment.LineAlignment == (int)StringAlignment.Near)
             {
                 if ((y - rect.Top) >= ((Points[0].Y + currentY) * zoomFactor) && (y - rect.Top) <=
                     ((Points[0].Y + currentY) * zoomFactor) + aStrHeight)
@@ -688,7 +690,7 @@ namespace RaltaLia.Drawing
                     aIsPointOverY = true;
                 }
             }
-            else if ((int)DisplayInfo.StringFormat.LineAlignment == (int)StringAlignment.Far)
+            else if ((int)aAlignment.LineAlignment == (int)StringAlignment.Far)
             {
                 if ((y - rect.Top) >= ((Points[0].Y + currentY) * zoomFactor) - aStrHeight && (y - rect.Top) <=
                     (Points[0].Y + currentY) * zoomFactor)
@@ -732,49 +734,50 @@ namespace RaltaLia.Drawing
                 aShadow = true;
             }
             string aJustification = "MIDDLECENTER";
+            StringFormat aAlignment = DisplayInfo.StringFormat ?? new StringFormat();
 
-            if(DisplayInfo.StringFormat.LineAlignment == StringAlignment.Near && 
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Near)
+            if(aAlignment.LineAlignment == StringAlignment.Near && 
+                aAlignment.Alignment == StringAlignment.Near)
             {
                 aJustification = "TOPLEFT";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Near && 
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Center)
+            else if (aAlignment.LineAlignment == StringAlignment.Near && 
+                aAlignment.Alignment == StringAlignment.Center)
             {
                 aJustification = "TOPCENTER";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Near &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Far)
+            else if (aAlignment.LineAlignment == StringAlignment.Near &&
+                aAlignment.Alignment == StringAlignment.Far)
             {
                 aJustification = "TOPRIGHT";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Center &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Near)
+            else if (aAlignment.LineAlignment == StringAlignment.Center &&
+                aAlignment.Alignment == StringAlignment.Near)
             {
                 aJustification = "MIDDLELEFT";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Center &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Center)
+            else if (aAlignment.LineAlignment == StringAlignment.Center &&
+                aAlignment.Alignment == StringAlignment.Center)
             {
                 aJustification = "MIDDLECENTER";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Center &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Far)
+            else if (aAlignment.LineAlignment == StringAlignment.Center &&
+                aAlignment.Alignment == StringAlignment.Far)
             {
                 aJustification = "MIDDLERIGHT";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Far &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Near)
+            else if (aAlignment.LineAlignment == StringAlignment.Far &&
+                aAlignment.Alignment == StringAlignment.Near)
             {
                 aJustification = "BOTTOMLEFT";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Far &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Center)
+            else if (aAlignment.LineAlignment == StringAlignment.Far &&
+                aAlignment.Alignment == StringAlignment.Center)
             {
                 aJustification = "BOTTOMCENTER";
             }
-            else if (DisplayInfo.StringFormat.LineAlignment == StringAlignment.Far &&
-                DisplayInfo.StringFormat.Alignment == StringAlignment.Far)
+            else if (aAlignment.LineAlignment == StringAlignment.Far &&
+                aAlignment.Alignment == StringAlignment.Far)
             {
                 aJustification = "BOTTOMRIGHT";
             }

@@ -29,10 +29,10 @@ namespace RaltaLia.Drawing {
 			for(int i=0;i<lXmlNodeList.Count;i++){	//We get the layers in the xml file
 				if(lXmlNodeList[i].Name=="LAYER"){
 					int lId=Int32.Parse(lXmlNodeList[i].Attributes["id"].Value);
-					// Size is taken from the first two child elements by position. Single.Parse
-					// follows the current culture's number format.
-					float lWidth=System.Single.Parse(lXmlNodeList[i].ChildNodes[0].Attributes["value"].Value);
-					float lHeight=System.Single.Parse(lXmlNodeList[i].ChildNodes[1].Attributes["value"].Value);
+					// Size is taken from the first two child elements by position, read with the
+					// invariant culture like the objects' own numbers.
+					float lWidth=System.Single.Parse(lXmlNodeList[i].ChildNodes[0].Attributes["value"].Value, System.Globalization.CultureInfo.InvariantCulture);
+					float lHeight=System.Single.Parse(lXmlNodeList[i].ChildNodes[1].Attributes["value"].Value, System.Globalization.CultureInfo.InvariantCulture);
 					LVGraphicLayer lGraphicLayer=new LVGraphicLayer(lWidth,lHeight,lId);
 					ArrayList lGraphicObjectArrayList= new ArrayList();
 					lGraphicLayerDictionnary.Add(lGraphicLayer,lGraphicObjectArrayList);
@@ -133,7 +133,7 @@ namespace RaltaLia.Drawing {
 					if(paramNodeList[i].ChildNodes[j].Name=="TextContainer"){
 						if(paramNodeList[i].ChildNodes[j].Attributes["id"].Value==paramTextContainerId){ /* Vector object inside a text container */
 							lComposite=true;
-							lFloatTemp=Single.Parse(paramNodeList[i].ChildNodes[j].Attributes["order"].Value);
+							lFloatTemp=Single.Parse(paramNodeList[i].ChildNodes[j].Attributes["order"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 				}
@@ -209,7 +209,7 @@ namespace RaltaLia.Drawing {
 					if(paramNodeList[i].ChildNodes[j].Name=="Composite"){ /* Vector object inside a composite */
 						if(Int32.Parse(paramNodeList[i].ChildNodes[j].Attributes["n"].Value)==paramCompositeId){
 							lComposite=true;
-							lFloatTemp=Single.Parse(paramNodeList[i].ChildNodes[j].Attributes["order"].Value);
+							lFloatTemp=Single.Parse(paramNodeList[i].ChildNodes[j].Attributes["order"].Value, System.Globalization.CultureInfo.InvariantCulture);
 						}
 					}
 				}

@@ -197,9 +197,9 @@ namespace RaltaLia.Windows.GuiComponents.Debug
                 layerNode.Attributes.Append
                     (LV.LVVectorObjects2Xml.CreateAttribute(paramDoc, "id", GetLayer(i).LayerId.ToString()));
                 layerNode.AppendChild
-                    (LV.LVVectorObjects2Xml.CreateNodeWithAttribute(paramDoc,"MinVisibleZoom",GetLayer(i).MinVisibleZoom.ToString()));
+                    (LV.LVVectorObjects2Xml.CreateNodeWithAttribute(paramDoc,"MinVisibleZoom",GetLayer(i).MinVisibleZoom.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 layerNode.AppendChild
-                    (LV.LVVectorObjects2Xml.CreateNodeWithAttribute(paramDoc,"MaxVisibleZoom",GetLayer(i).MaxVisibleZoom.ToString()));
+                    (LV.LVVectorObjects2Xml.CreateNodeWithAttribute(paramDoc,"MaxVisibleZoom",GetLayer(i).MaxVisibleZoom.ToString(System.Globalization.CultureInfo.InvariantCulture)));
                 //XML		 
                 rootx.AppendChild(layerNode);
 
