@@ -327,12 +327,12 @@ namespace RaltaLia.GarmeTec.Acq
                     break;
 
                 case LVEmsGlobal.Commands.DynoComSetSpeedMode:
-                    dll8540.Set_TorqueMode();
+                    dll8540.Set_SpeedMode();
                     result = 0;
                     break;
 
                 case LVEmsGlobal.Commands.DynoComSetTorqueMode:
-                    dll8540.Set_SpeedMode();
+                    dll8540.Set_TorqueMode();
                     result = 0;
                     break;
 

@@ -401,7 +401,7 @@ public class LVHomeEnergyController : LVEmsInstrumentController
                 value = homeEnergyDCBusVoltageCmd * 10f;
                 break;
         }
-        // Bytes 13-14 are never written here and keep whatever value initCtrl already holds.
+        Utils.ConvertFloatInTwoBytes(homeEnergyDCBusCutOffFreq, out initCtrl[13], out initCtrl[14]);
         Utils.ConvertFloatInTwoBytes(value, out initCtrl[15], out initCtrl[16]);
         if (homeEnergyType == LVEmsHomeEnergy.FunctionType.MINIHESI_INVERTER_VOLTAGE)
         {

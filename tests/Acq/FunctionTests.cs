@@ -88,6 +88,32 @@ namespace RaltaLia.Tests.Acq
         }
 
         [Fact]
+        public void TheHomeEnergyFrameCarriesTheDCBusCutOffFrequency()
+        {
+            LVAcqEmsDaiDataReceiver receiver = new LVAcqEmsDaiDataReceiver();
+            new LVHomeEnergyController(receiver).SetHomeEnergyDCBusCutOffFreq(1200);
+            ArrayList queued = (ArrayList)typeof(LVAcqEmsDaiDataReceiver).GetField("commands9063", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(receiver);
+            byte[] frame = ((LVEmsCommand)queued[queued.Count - 1]).command;
+            Assert.Equal(1200, frame[13] * 256 + frame[14]);
+        }
+
+        [Fact]
+        public void The8960SimulatorFramesCarryWhatItComputes()
+        {
+            // The power supply side (state 1) starts a 450 W lamp at 20 degrees: 2457 of 4095.
+            Simul8960 simulator = new Simul8960();
+            simulator.Set8960SimParam(1);
+            simulator.WriteCommand(new byte[] { 0, 0x0F, 0, 0 });
+            ArrayList frame = simulator.GetSignals();
+            Assert.Equal(2457, (byte)frame[9] * 256 + (byte)frame[10]);
+            // The load side (state 0) sends the speed it was given: 1500 rpm.
+            simulator.Set8960SimParam(0);
+            simulator.WriteCommand(new byte[] { 0, 0x0C, 2, 1, 0x05, 0xDC, 0, 0 });
+            frame = simulator.GetSignals();
+            Assert.Equal(1500, (byte)frame[3] * 256 + (byte)frame[4]);
+        }
+
+        [Fact]
         public void The8960TakesItsModesAndSetPointsAndSendsItsValues()
         {
             LVAcqDataBuffer buffer = Buffer(LVAcqDataType.Ems8960);

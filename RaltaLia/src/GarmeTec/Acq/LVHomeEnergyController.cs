@@ -410,7 +410,7 @@ namespace RaltaLia.GarmeTec.Acq
                     break;
             }
 
-            // Bytes 13 and 14 are never written here and keep whatever initCtrl already holds.
+            Utils.ConvertFloatInTwoBytes(homeEnergyDCBusCutOffFreq, ref initCtrl[13], ref initCtrl[14]);
             Utils.ConvertFloatInTwoBytes(tempFloat, ref initCtrl[15], ref initCtrl[16]);
 
             switch (homeEnergyType)

@@ -292,11 +292,6 @@ namespace RaltaLia.GarmeTec.Acq
 					data[2]=(int)((temperature + 100)/200*4095);
 					break;
 			}
-			// These resets run after every case, so the frame always carries zero data whatever
-			// was computed above.
-			data[0]=0;
-			data[1]=0;
-			data[2]=0;
 		}
 
 		private void GenerateLoadInputs(ref int[] data)
@@ -341,11 +336,6 @@ namespace RaltaLia.GarmeTec.Acq
 				case 0x11: //dual chopper
 					break;
 			}
-			// As in the power-supply path, the values set above are cleared before they reach the
-			// frame.
-			data[0]=0;
-			data[1]=0;
-			data[2]=0;
 		}
 	}
 }
