@@ -133,6 +133,7 @@ namespace RaltaLia.Tests.Core
             Assert.Equal(10f, new FloatTypeConverter().ConvertFrom(new Context(s.GetModifier("Gain")), null, "12,5"));
             Assert.Equal(123, new IntTypeConverter().ConvertFrom(new Context(s.GetModifier("Count")), null, "1 2a3"));
             Assert.Equal(-123L, new LongTypeConverter().ConvertFrom(new Context(s.GetModifier("Total")), null, "-1 2a3"));
+            Assert.Equal("1A2B", new HexStringConverter().Validate("1a2b", (SettingModifier)s.GetModifier("Title")));
         }
 
         [Fact]

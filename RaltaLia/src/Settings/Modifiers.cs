@@ -637,8 +637,7 @@ namespace RaltaLia.Settings
             else throw new Exception("Mauvais Type");
         }
         /// <summary>
-        /// Unlike Compare and Step, the input is not upper-cased, so lowercase a through f are
-        /// removed here.
+        /// Like Compare and Step, the input is upper-cased, so lowercase a through f are kept.
         /// </summary>
         public object Validate(object obj, SettingModifier modifier)
         {
@@ -648,7 +647,7 @@ namespace RaltaLia.Settings
                 return res;
             if (obj is string)
             {
-                string val = (string)obj;
+                string val = ((string)obj).ToUpper();
                 if (val != "") for (int k = val.Length - 1; k >= 0; k--)
                         if (val[k] != '0' && val[k] != '1' && val[k] != '2' && val[k] != '3'
                             && val[k] != '4' && val[k] != '5' && val[k] != '6' && val[k] != '7'
