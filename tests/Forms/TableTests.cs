@@ -56,6 +56,11 @@ namespace RaltaLia.Tests.Forms
                 Assert.IsType<LVTextBoxItem>(grid[0][0]);
                 Assert.IsType<LVNumericTextBoxItem>(grid[1][0]);
                 Assert.IsType<LVButtonItem>(grid[2][0]);
+                // A column past the fields of the item types repeats the last one.
+                grid.ColumnCount = 4;
+                Assert.IsType<LVButtonItem>(grid[3][0]);
+                Assert.IsType<LVColorItem>(grid[3][1]);
+                grid.ColumnCount = 3;
                 Assert.IsType<LVCheckBoxItem>(grid[0][1]);
                 Assert.IsType<LVComboBoxItem>(grid[1][1]);
                 LVColorItem colour = (LVColorItem)grid[2][1];
@@ -87,6 +92,12 @@ namespace RaltaLia.Tests.Forms
             table.StoreData(new ArrayList { new ArrayList { 1, 2 }, new ArrayList { 3, 4 } });
             table.InitTable();
             Assert.Equal(new[] { 1, 2, 3, 4 }, table.UserEntryData);
+            // Data wider than the header and row texts, then fewer columns and rows again.
+            table.StoreData(new ArrayList { new ArrayList { 1, 2, 3 }, new ArrayList { 4, 5, 6 }, new ArrayList { 7, 8, 9 } });
+            table.Columns = 2;
+            table.Rows = 2;
+            table.InitTable();
+            Assert.Equal(new[] { 1, 2, 4, 5 }, table.UserEntryData);
 
             // A register view: hex cells laid out to the parent's width, edits written back.
             Panel host = new Panel { Size = new Size(200, 100) };

@@ -116,8 +116,8 @@ namespace RaltaLia.Windows.Forms {
 				ArrayList warrayStringTable = new ArrayList();
 				if(wItemTypes.Length!=0){
 					// The number of column strings comes from the first item type only. Each item
-					// type should split into at least this many entries, and it should be at least
-					// mColumnCount, since column i takes table entry i.
+					// type should split into at least this many entries. Columns past the last
+					// entry repeat it, as rows repeat the last item type.
 					int wArrayLenght = this.GetStringTable( wItemTypes[0]).Length;
 
 					for(int j=0;j<wArrayLenght;j++){
@@ -136,7 +136,7 @@ namespace RaltaLia.Windows.Forms {
 				
 				int wColumnSize=(this.Size.Width-16)/this.mColumnCount;
 				for(int i=0;i<this.mColumnCount;i++){
-					LVStaticColumn wColumn = new LVStaticColumn(new Point(i*(wColumnSize+1)+16,16),this.mRowCount,wColumnSize,(Form)this.TopLevelControl,(string[])(warrayStringTable[i]));
+					LVStaticColumn wColumn = new LVStaticColumn(new Point(i*(wColumnSize+1)+16,16),this.mRowCount,wColumnSize,(Form)this.TopLevelControl,(string[])(warrayStringTable[Math.Min(i, warrayStringTable.Count - 1)]));
 					wColumn.WidthPercentage=(int)(100.0f/this.mColumnCount);
 					int wIndex = this.mColumns.Add(wColumn);
  					this.Controls.Add(((LVStaticColumn)this.mColumns[wIndex]).Panel);
