@@ -122,6 +122,20 @@ namespace RaltaLia.Tests.Forms
         }
 
         [Fact]
+        public void AxisTicksAndHeaderKeepToTheValuesWhenTheRangeIsNoMultipleOfTheSpacing()
+        {
+            // 0 to 110 by 30 over 220 pixels: 2 pixels a unit. Inverted, 30 stands at 220 - 60.
+            LVGraphicLinAxis x = new LVGraphicLinAxis { Orientation = Orientation.South, Invert = true, Min = 0, Max = 110, Spacing = 30 };
+            Bitmap b = Pixels.Draw(x, 220, 20);
+            Assert.True(Pixels.Near(b, 160, 2, Color.Black));
+            Assert.False(Pixels.Near(b, 165, 2, Color.Black));
+            // The header's divider runs half a spacing below the top, across the axis.
+            LVGraphicLinAxis y = new LVGraphicLinAxis { Orientation = Orientation.West, Min = 0, Max = 110, Spacing = 30, UseHeader = true, Header = "H" };
+            b = Pixels.Draw(y, 60, 220);
+            Assert.True(Pixels.Near(b, 10, 30, Color.Black));
+        }
+
+        [Fact]
         public void CursorsMoveToTheirValue()
         {
             LVGraphicLinAxis x = new LVGraphicLinAxis { Orientation = Orientation.South, WindowSize = new Size(300, 200) };

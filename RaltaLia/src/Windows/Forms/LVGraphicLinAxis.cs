@@ -476,31 +476,31 @@ namespace RaltaLia.Windows.Forms
                         }
                     }
                 }
-                else if ((i == (count - 1)) && this.UseHeader)
+                else if ((i == (Math.Ceiling(count) - 1)) && this.UseHeader)
                 {
                     SizeF hSize = g.MeasureString(this.Header, tFont);
                     lock (this.mTextPen)
                     {
-                        // The header is centred horizontally in the window, with its middle at 0.7
-                        // partition above tick i, between that tick and the top.
+                        // The header is centred horizontally in the window, with its middle 0.3
+                        // partition below the top, between the last tick and the top.
                         g.DrawString(
                             this.Header,
                             tFont,
                             this.mTextPen.Brush,
                             this.WindowSize.Width - (hSize.Width + ((this.WindowSize.Width - hSize.Width) / 2)) +
-                            this.mLocation.X, this.WindowSize.Height - (partitionWidth * (i + (float)(0.7))) - (hSize.Height / 2) + this.mLocation.Y);
+                            this.mLocation.X, this.WindowSize.Height - (partitionWidth * (count - (float)(0.3))) - (hSize.Height / 2) + this.mLocation.Y);
                     }
 
                     // middle line of header
                     lock (this.mPen)
                     {
-                        // The divider runs at 0.5 partition above tick i. Its y omits mLocation.Y,
-                        // unlike the other marks in this method.
+                        // The divider runs 0.5 partition below the top, where the multi-axis header
+                        // band ends. Its y omits mLocation.Y, unlike the other marks in this method.
                         g.DrawLine(
                             this.mPen,
-                            new Point(this.mLocation.X, this.WindowSize.Height - (int)(partitionWidth * (i + (float)(0.5)))),
+                            new Point(this.mLocation.X, this.WindowSize.Height - (int)(partitionWidth * (count - (float)(0.5)))),
                             new Point(this.WindowSize.Width
-                                      + this.mLocation.X, this.WindowSize.Height - (int)(partitionWidth * (i + (float)(0.5)))));
+                                      + this.mLocation.X, this.WindowSize.Height - (int)(partitionWidth * (count - (float)(0.5)))));
                     }
 
                     // right aligned
@@ -704,9 +704,10 @@ namespace RaltaLia.Windows.Forms
             float lastCMax = (float)(0.0);
             // Unlike the normal layout, count is rounded to the nearest whole number instead of
             // ceiling. With a range of 110 and step 30, 3.67 becomes 4. With step 40, 2.75 becomes
-            // 3. With step 50, 2.2 becomes 2 where the normal layout uses 3.
+            // 3. With step 50, 2.2 becomes 2 where the normal layout uses 3. The partition width
+            // comes from the unrounded ratio, so each tick and label sits at its value.
             float count = (int)((this.mMax - this.mMin) / mSpacing + 0.5);
-            float partitionWidth = this.WindowSize.Width / count;
+            float partitionWidth = this.WindowSize.Width / ((this.mMax - this.mMin) / mSpacing);
             string measureCopy;
             SizeF size;
 
@@ -719,8 +720,8 @@ namespace RaltaLia.Windows.Forms
                 {
                     g.DrawLine(
                         this.mPen,
-                        new Point((int)(partitionWidth * i) + this.mLocation.X, this.WindowSize.Height + this.mLocation.Y),
-                        new Point((int)(partitionWidth * i) + this.mLocation.X, this.WindowSize.Height - this.mLineLength + this.mLocation
+                        new Point((int)(this.WindowSize.Width - partitionWidth * i) + this.mLocation.X, this.WindowSize.Height + this.mLocation.Y),
+                        new Point((int)(this.WindowSize.Width - partitionWidth * i) + this.mLocation.X, this.WindowSize.Height - this.mLineLength + this.mLocation
                                   .Y));
                 }
 
@@ -728,7 +729,7 @@ namespace RaltaLia.Windows.Forms
                 size = g.MeasureString(measureCopy, this.mFont);
                 // With count 11 and width 220, the value at i = 10 lands 20 px from the left edge,
                 // and the value at i = 1 lands at 200 px.
-                lastCMin = partitionWidth * (count - i) - (size.Width / 2) + this.mLocation.X;
+                lastCMin = (this.WindowSize.Width - partitionWidth * i) - (size.Width / 2) + this.mLocation.X;
                 if (lastCMin >= lastCMax)
                 {
                     lastCMax = lastCMin + size.Width;
@@ -817,7 +818,7 @@ namespace RaltaLia.Windows.Forms
             float lastCMin = (float)(0.0);
             float lastCMax = (float)(0.0);
             float count = (int)((this.mMax - this.mMin) / mSpacing + 0.5);
-            float partitionWidth = this.WindowSize.Width / count;
+            float partitionWidth = this.WindowSize.Width / ((this.mMax - this.mMin) / mSpacing);
             string measureCopy;
             SizeF size;
 
@@ -827,15 +828,15 @@ namespace RaltaLia.Windows.Forms
                 {
                     g.DrawLine(
                         this.mPen,
-                        new Point((int)(partitionWidth * i + this.mLocation.X), this.mLocation.Y),
-                        new Point((int)(partitionWidth * i) + this.mLocation.X, this.mLineLength + this.mLocation.Y));
+                        new Point((int)(this.WindowSize.Width - partitionWidth * i + this.mLocation.X), this.mLocation.Y),
+                        new Point((int)(this.WindowSize.Width - partitionWidth * i) + this.mLocation.X, this.mLineLength + this.mLocation.Y));
                 }
 
                 measureCopy = ((float)(i * this.mSpacing + this.mMin)).ToString(mFormat);
 
                 size = g.MeasureString(measureCopy, this.mFont);
                 // With count 11 and width 220, the value at i = 10 lands 20 px from the left edge.
-                lastCMin = partitionWidth * (count - i) - (size.Width / 2) + this.mLocation.X;
+                lastCMin = (this.WindowSize.Width - partitionWidth * i) - (size.Width / 2) + this.mLocation.X;
                 if (lastCMin >= lastCMax)
                 {
                     lastCMax = lastCMin + size.Width;
@@ -914,7 +915,7 @@ namespace RaltaLia.Windows.Forms
             // false.
             float lastCMax = this.WindowSize.Height + this.mLocation.Y;
             float count = (int)((this.mMax - this.mMin) / mSpacing + 0.5);
-            float partitionWidth = this.WindowSize.Height / count;
+            float partitionWidth = this.WindowSize.Height / ((this.mMax - this.mMin) / mSpacing);
             string measureCopy;
             SizeF size;
             Font tFont;
@@ -1069,7 +1070,7 @@ namespace RaltaLia.Windows.Forms
             float lastCMin = (float)(0.0);
             float lastCMax = this.WindowSize.Height + this.mLocation.Y;
             float count = (int)((this.mMax - this.mMin) / mSpacing + 0.5);
-            float partitionWidth = this.WindowSize.Height / count;
+            float partitionWidth = this.WindowSize.Height / ((this.mMax - this.mMin) / mSpacing);
             string measureCopy;
             SizeF size;
             SizeF unitSize;
