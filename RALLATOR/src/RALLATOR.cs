@@ -350,9 +350,10 @@ namespace RALLATOR
                 return "";
             }
 
-            // Once any data has arrived, this loop only ends when a carriage return has been
-            // received.
-            while (!bEnd)
+            // Once any data has arrived, this loop ends when a carriage return has been received,
+            // or after as many more passes, and then a reply cut short is as empty as a missing one.
+            Timeout = 0;
+            while (!bEnd && Timeout <= 50000)
             {
                 for (int x = 0; x < strBytes.Length; x++)
                 {
@@ -364,11 +365,19 @@ namespace RALLATOR
 
                 if (!bEnd)
                 {
-                    strBytes = strBytes + RS232.ReadExisting();
+                    try
+                    {
+                        strBytes = strBytes + RS232.ReadExisting();
+                    }
+                    catch (TimeoutException)
+                    {
+                        return "";
+                    }
+                    Timeout++;
                 }
             }
 
-            return strBytes;
+            return bEnd ? strBytes : "";
         }
 
         private int ReadValue(string strMessage)
@@ -396,7 +405,7 @@ namespace RALLATOR
 
                 if (strResponse.Length == 0)
                 {
-                    // An empty string means no byte arrived within the polling limit in
+                    // An empty string means no whole reply arrived within the polling limits in
                     // ReadCommPort.
                     return -9999;
                 }

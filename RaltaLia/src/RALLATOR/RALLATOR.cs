@@ -429,9 +429,10 @@ namespace RALLATOR
             if (nCount > 50000) return "";
 
             bool bStringCompleted = false;
-            // Once data has arrived, this loop keeps polling with no limit until a carriage return
-            // is seen. A partial reply without CR will block this call.
-            while (!bStringCompleted)
+            // Once data has arrived, this loop polls until a carriage return is seen, or up to
+            // as many more times, and then a partial reply is as empty as a missing one.
+            nCount = 0;
+            while (!bStringCompleted && nCount <= 50000)
             {
                 for (int i = 0; i < strResult.Length; i++)
                 {
@@ -445,9 +446,10 @@ namespace RALLATOR
                 if (bStringCompleted) break;
 
                 strResult += RS232.ReadExisting();
+                nCount++;
             }
 
-            return strResult;
+            return bStringCompleted ? strResult : "";
         }
         // --------------------------------------------------------------------------------------------
         private int ReadValue(string strMessage)
