@@ -229,8 +229,8 @@ namespace RaltaLia.Tests.Drawing
             {
                 XmlNode node = LVVectorObjects2Xml.CreateObjectNode(doc, "LAYER");
                 node.Attributes.Append(LVVectorObjects2Xml.CreateAttribute(doc, "id", l.LayerId.ToString()));
-                node.AppendChild(LVVectorObjects2Xml.CreateNodeWithAttribute(doc, "MinVisibleZoom", l.MinVisibleZoom.ToString()));
-                node.AppendChild(LVVectorObjects2Xml.CreateNodeWithAttribute(doc, "MaxVisibleZoom", l.MaxVisibleZoom.ToString()));
+                node.AppendChild(LVVectorObjects2Xml.CreateNodeWithAttribute(doc, "MinVisibleZoom", l.MinVisibleZoom.ToString(CultureInfo.InvariantCulture)));
+                node.AppendChild(LVVectorObjects2Xml.CreateNodeWithAttribute(doc, "MaxVisibleZoom", l.MaxVisibleZoom.ToString(CultureInfo.InvariantCulture)));
                 doc.DocumentElement.AppendChild(node);
             }
             LVVectorObjects2Xml.SortNodes(doc);

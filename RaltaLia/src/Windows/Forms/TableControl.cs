@@ -103,14 +103,14 @@ namespace RaltaLia.Windows.Forms
 			set
 			{
 				// headerTexts holds columns+1 entries, index 0 being the corner cell above the row
-				// titles; StoreData and HeaderTitleTextAuto may leave it shorter or longer, so the
-				// texts past the new count are removed by the list's own length. Neither this setter
+				// titles; StoreData and HeaderTitleTextAuto may leave it shorter or longer, so what
+				// stands past the new count is removed by the list's own length. Neither this setter
 				// nor Rows rebuilds controls or resizes data; call InitTable after changing them.
 				if(value > this.columns) // Add new
 					for(int i=0, max = (value+1) - this.headerTexts.Count;i<max;i++)
 						this.headerTexts.Add("");
-				else if (value < this.columns) // remove 
-					this.headerTexts.RemoveRange(Math.Min(value+1, this.headerTexts.Count), Math.Max(0, this.headerTexts.Count - (value+1)));
+				else if (value < this.columns && value+1 < this.headerTexts.Count) // remove 
+					this.headerTexts.RemoveRange(value+1, this.headerTexts.Count - (value+1));
 
 				this.columns = value;
 			}
@@ -128,8 +128,8 @@ namespace RaltaLia.Windows.Forms
 				if(value > this.rows) // Add new
 					for(int i=0, max = (value) - this.firstColumnTexts.Count;i<max;i++)
 						this.firstColumnTexts.Add("");
-				else if (value < this.rows) // remove 
-					this.firstColumnTexts.RemoveRange(Math.Min(value, this.firstColumnTexts.Count), Math.Max(0, this.firstColumnTexts.Count - value));
+				else if (value < this.rows && value < this.firstColumnTexts.Count) // remove 
+					this.firstColumnTexts.RemoveRange(value, this.firstColumnTexts.Count - value);
 
 				this.rows = value;
 			}
