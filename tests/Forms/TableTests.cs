@@ -98,6 +98,10 @@ namespace RaltaLia.Tests.Forms
             table.Rows = 2;
             table.InitTable();
             Assert.Equal(new[] { 1, 2, 4, 5 }, table.UserEntryData);
+            // An empty list leaves the table as it was.
+            table.StoreData(new ArrayList());
+            table.InitTable();
+            Assert.Equal(new[] { 1, 2, 4, 5 }, table.UserEntryData);
 
             // A register view: hex cells laid out to the parent's width, edits written back.
             Panel host = new Panel { Size = new Size(200, 100) };

@@ -412,9 +412,8 @@ namespace RaltaLia.Windows.Forms
 		public virtual void StoreData(ArrayList newData)
 		{
 			// The type is matched by its exact name, so a subclass of ArrayList is refused; an
-			// empty list passes this check and then reading data[0] throws after data and rows are
-			// already replaced.
-			if((newData.Count > 0) && (newData[0].GetType().ToString().CompareTo("System.Collections.ArrayList") != 0))
+			// empty list is ignored, as ResizableTableControl does, so the previous data stays.
+			if((newData.Count == 0) || (newData[0].GetType().ToString().CompareTo("System.Collections.ArrayList") != 0))
 				return;
 
 			this.data = newData;
