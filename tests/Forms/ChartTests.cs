@@ -136,6 +136,29 @@ namespace RaltaLia.Tests.Forms
         }
 
         [Fact]
+        public void PolarAxisDrawsItsRingsAndSpokesWhereItsConversionsPutTheValues()
+        {
+            // 0 to 10 by 2 over 300x300: five rings of 25 pixels around (150, 150); the outer
+            // ring is black, the rest and the spokes take the item colour.
+            LVGraphicPolarAxis polar = new LVGraphicPolarAxis { Min = 0, Max = 10, Spacing = 2, AngularSubSpacing = 3, ItemColor = Color.Red };
+            Bitmap b = Pixels.Draw(polar, 300, 300);
+            Point outer = polar.GetImgDataFromAxisData(20, 10);
+            Assert.True(Pixels.Near(b, outer.X, outer.Y, Color.Black));
+            // Sub-spokes every 15 degrees between the 45-degree spokes.
+            foreach (float angle in new[] { 30f, 75f })
+            {
+                Point sub = polar.GetImgDataFromAxisData(angle, 7);
+                Assert.True(Pixels.Near(b, sub.X, sub.Y, Color.Red), angle.ToString());
+            }
+            // A half circle from 90 to 270 starts at the zero position, as its spokes do.
+            polar = new LVGraphicPolarAxis { Min = 0, Max = 10, Spacing = 2, AngularMin = 90, AngularMax = 270 };
+            b = Pixels.Draw(polar, 300, 300);
+            Point inside = polar.GetImgDataFromAxisData(100, 10), outside = polar.GetImgDataFromAxisData(300, 10);
+            Assert.True(Pixels.Near(b, inside.X, inside.Y, Color.Black));
+            Assert.False(Pixels.Near(b, outside.X, outside.Y, Color.Black));
+        }
+
+        [Fact]
         public void CursorsMoveToTheirValue()
         {
             LVGraphicLinAxis x = new LVGraphicLinAxis { Orientation = Orientation.South, WindowSize = new Size(300, 200) };

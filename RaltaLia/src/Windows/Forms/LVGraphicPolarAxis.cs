@@ -393,9 +393,9 @@ namespace RaltaLia.Windows.Forms
             if (WindowSize.Height > WindowSize.Width)
             {
 
-                // This is the plot radius in pixels, and it is 5 pixels smaller than the radius
-                // used by the coordinate conversions.
-                nZeroPosition = (WindowSize.Width / 2.0f - mBorderLength - 5);
+                // This is the plot radius in pixels, the same one that the coordinate
+                // conversions use before they round it to whole pixels per ring.
+                nZeroPosition = (WindowSize.Width / 2.0f - mBorderLength);
                 nLeftSpacing = (WindowSize.Height - WindowSize.Width) / 2;
                 lCenter.X = (int)(mBorderLength + nZeroPosition);
                 lCenter.Y = (int)(mBorderLength + nLeftSpacing + nZeroPosition);
@@ -403,7 +403,7 @@ namespace RaltaLia.Windows.Forms
             else
             {
 
-                nZeroPosition = (WindowSize.Height / 2.0f - mBorderLength - 5);
+                nZeroPosition = (WindowSize.Height / 2.0f - mBorderLength);
                 nLeftSpacing = (WindowSize.Width - WindowSize.Height) / 2;
                 lCenter.X = (int)(mBorderLength + nLeftSpacing + nZeroPosition);
                 lCenter.Y = (int)(mBorderLength + nZeroPosition);
@@ -446,9 +446,9 @@ namespace RaltaLia.Windows.Forms
                     float y = center.Y - radius + i * nSpacing;
                     float tWidth = (nRadiusNumber - i) * 2 * nSpacing;
                     float tHeight = (nRadiusNumber - i) * 2 * nSpacing;
-                    // The arc starts at AngularMin rotated by ZeroPosition, negated to turn the
-                    // GDI+ clockwise convention into the mathematical one.
-                    float tStartAngle = -(float)(mAngularMin + mZeroPosition);
+                    // The arc starts at ZeroPosition, where the spokes and labels put AngularMin,
+                    // negated to turn the GDI+ clockwise convention into the mathematical one.
+                    float tStartAngle = -(float)(mZeroPosition);
                     float tSweepAngle = (float)(direction * (mAngularMax - mAngularMin));
                     if (i == 0)
                     {
@@ -552,10 +552,9 @@ namespace RaltaLia.Windows.Forms
                 float nSubSpacingAngle = mAngularSpacing / nbAngSubSpacing;
                 for (int i2 = 1; i2 < nbAngSubSpacing; i2++)
                 {
-                    // This adds onto the running mTheta and subtracts ZeroPosition again on each
-                    // step, so the sub-spokes gather around the main spoke rather than at even
-                    // steps.
-                    mTheta = (float)(Math.PI * (direction * i2 * nSubSpacingAngle - mZeroPosition) / 180) + mTheta;
+                    // Each sub-spoke is measured from ZeroPosition as its main spoke is, i2
+                    // sub-spacings further on.
+                    mTheta = (float)(Math.PI * (direction * (i * mAngularSpacing + i2 * nSubSpacingAngle) - mZeroPosition) / 180);
                     mDX = (float)(Math.Cos(mTheta));
                     mDY = (float)(Math.Sin(mTheta));
                     tEnd = new Point((int)(center.X + radius * mDX + 0.5), (int)(center.Y + radius * mDY + 0.5));
